@@ -1,0 +1,14 @@
+using HeadSetupProUI.Model;
+using System.Windows;
+
+namespace HeadSetupProUI.ViewModel
+{
+    public class HelpViewModel : ViewModelBase
+    {
+        public HelpViewModel()
+        {
+            
+        }
+
+    }
+}

@@ -1,0 +1,96 @@
+using HeadSetupProUI.ViewModel;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace HeadSetupProUI.View
+{
+    /// <summary>
+    /// Interaction logic for OptionsMenuUserControl.xaml
+    /// </summary>
+    public partial class OptionsMenuUserControl : UserControl
+    {
+        private string localFolderPath =
+            System.IO.Directory.GetParent(Assembly.GetExecutingAssembly().Location).ToString();
+
+        public OptionsMenuUserControl()
+        {
+            InitializeComponent();
+        }
+        private void Menu_PreviewKeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Left)
+                e.Handled = true;
+        }
+        private void Menu_PreviewKeyDown1(object sender, KeyEventArgs e)
+        {
+
+            if (e.Key == Key.Left || e.Key == Key.Right)
+                e.Handled = true;
+        }
+        private void Menu_PreviewKeyDown2(object sender, KeyEventArgs e)
+        {
+            // To prevent Right key closing the Menu when in sub menu
+            if (e.Key == Key.Right)
+            {
+                e.Handled = true;
+                return;
+            }
+            if(e.Key == Key.Return)
+            {
+                OptionsMenuViewModel optionsViewModel = (OptionsMenuViewModel)(Model.ViewModelBase.OptionsMenuViewModel);
+                optionsViewModel.Normal_Click(sender); 
+                optionsViewModel.IsOptionsMenuOpened = false;
+            }
+        }
+        private void Menu_PreviewKeyDown3(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Left || e.Key == Key.Right)
+            {
+                e.Handled = true;
+                return;
+            }
+            if (e.Key == Key.Return)
+            {
+                OptionsMenuViewModel optionsViewModel = (OptionsMenuViewModel)(Model.ViewModelBase.OptionsMenuViewModel);
+                optionsViewModel.UpdateFromFile_Click(sender);
+                optionsViewModel.IsOptionsMenuOpened = false;
+            }
+        }
+        private void Menu_PreviewKeyDown4(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Right)
+                e.Handled = true;
+        }
+        private void MenuItem_PreviewKeyDown(object sender, KeyEventArgs e)
+        {
+            // To prevent Right key closing the Menu when in sub menu
+            if (e.Key == Key.Right)
+            {
+                e.Handled = true;
+                return;
+            }
+            if (e.Key == Key.Return)
+            {
+                OptionsMenuViewModel optionsViewModel = (OptionsMenuViewModel)(Model.ViewModelBase.OptionsMenuViewModel);
+                optionsViewModel.LogFile_Click(sender);
+                optionsViewModel.IsOptionsMenuOpened = false;
+            }
+        }
+        private void MenuItem_PreviewKeyDown_1(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Left || e.Key == Key.Right)
+            {
+                e.Handled = true;
+                return;
+            }
+            if (e.Key == Key.Return)
+            {
+                OptionsMenuViewModel optionsViewModel = (OptionsMenuViewModel)(Model.ViewModelBase.OptionsMenuViewModel);
+                optionsViewModel.UserGuide_Click(sender);
+                optionsViewModel.IsOptionsMenuOpened = false;
+            }
+        }
+    }
+}
