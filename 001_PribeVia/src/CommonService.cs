@@ -153,9 +153,9 @@ namespace HeadSetupProUI.ViewModel
         /// Used to set agent details for the details page.
         /// </summary>
         /// <returns>Details</returns>
-        public Details SetAgentDetails()
+        public UpdateInfo SetAgentDetails()
         {
-            Details agentDetails = new Details();
+            UpdateInfo agentDetails = new UpdateInfo();
             try
             {
                 agentDetails.ProductImage = new BitmapImage(new Uri(pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Images\\DetailsImages\\AldeZa_S.png"));
@@ -469,9 +469,9 @@ namespace HeadSetupProUI.ViewModel
         /// </summary>
         /// <param connectedDevicesList="collection">List<DeviceInfoList> collection</param>
         /// <returns>List<Details></returns>
-        public List<Details> ConvertDeviceInfoListToDetailInfoList(List<DeviceInfo> connectedDevicesList)
+        public List<UpdateInfo> ConvertDeviceInfoListToDetailInfoList(List<DeviceInfo> connectedDevicesList)
         {
-            List<Details> detailedList = new List<Details>();
+            List<UpdateInfo> detailedList = new List<UpdateInfo>();
             try
             {
                 detailedList.Add(SetAgentDetails());
@@ -479,7 +479,7 @@ namespace HeadSetupProUI.ViewModel
                 {
                     foreach (DeviceInfo deviceInfo in connectedDevicesList)
                     {
-                        Details details = new Details();
+                        UpdateInfo details = new UpdateInfo();
                         if (!String.IsNullOrEmpty(deviceInfo.deviceId))
                         {
                             if (deviceInfo.deviceId.Length >= 19)

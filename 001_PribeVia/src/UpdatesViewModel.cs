@@ -14,7 +14,6 @@ using HeadSetupProUI.Constants;
 using HeadSetupProUI.Model;
 using HeadSetupProUI.Model.Device;
 using HeadSetupProUI.PopupWindows;
-using HeadSetupProUI.ViewModel.Command;
 using static HeadSetupProUI.Constants.TabItems;
 
 namespace HeadSetupProUI.ViewModel

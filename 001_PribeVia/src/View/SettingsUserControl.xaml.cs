@@ -18,7 +18,7 @@ namespace HeadSetupProUI.View
     /// </summary>
     public partial class SettingsUserControl : UserControl
     {
-        SettingsViewModel device = new SettingsViewModel();
+        SettingsViewModel device = ViewModelBase.SettingsViewModel;
         public bool isUserClickedTab = false;
         public bool isSwitch = false;
         public SettingsUserControl()

@@ -23,7 +23,7 @@ namespace HeadSetupProUI.PopupWindows
 
                 CommonService.SetMainWindowGrayOpacity();
 
-                if (message == Resources.BTDDongleAlertMsg)
+                if (message == Properties.Resources.BTDDongleAlertMsg)
                 {
                     var previousDeviceName = string.Empty;
                     var newDeviceName = string.Empty;
@@ -42,68 +42,68 @@ namespace HeadSetupProUI.PopupWindows
                     {
                         newDeviceName = newBTDonlge.Value.deviceName;
                     }
-                    removeDeviceWindowTextBlock.Text = newDeviceName + " " + Resources.BTDDongleAlertMsg + " " + previousDeviceName + ". " + Resources.BTDDonglePluginMsg;
+                    removeDeviceWindowTextBlock.Text = newDeviceName + " " + Properties.Resources.BTDDongleAlertMsg + " " + previousDeviceName + ". " + Properties.Resources.BTDDonglePluginMsg;
                     removeDeviceWindowTextBlock1.Visibility = Visibility.Hidden;
                     removeDeviceWindowTextBlock2.Visibility = Visibility.Hidden;
                 }
-                else if (message == Resources.DualSPNotSupported)
+                else if (message == Properties.Resources.DualSPNotSupported)
                 {
-                    removeDeviceWindowTextBlock.Text = Resources.DualSPNotSupported;
+                    removeDeviceWindowTextBlock.Text = Properties.Resources.DualSPNotSupported;
                     removeDeviceWindowTextBlock1.Visibility = Visibility.Hidden;
                     removeDeviceWindowTextBlock2.Visibility = Visibility.Hidden;
                 }
-                else if (message == Resources.UpdateCancelForDeviceInCall)
+                else if (message == Properties.Resources.UpdateCancelForDeviceInCall)
                 {
-                    removeDeviceWindowTextBlock.Text = Resources.UpdateCancelForDeviceInCall;
+                    removeDeviceWindowTextBlock.Text = Properties.Resources.UpdateCancelForDeviceInCall;
                     removeDeviceWindowTextBlock1.Visibility = Visibility.Hidden;
                     removeDeviceWindowTextBlock2.Visibility = Visibility.Hidden;
                 }
-                else if (message == Resources.ConfigCancelForDeviceInCall)
+                else if (message == Properties.Resources.ConfigCancelForDeviceInCall)
                 {
-                    removeDeviceWindowTextBlock.Text = Resources.ConfigCancelForDeviceInCall;
+                    removeDeviceWindowTextBlock.Text = Properties.Resources.ConfigCancelForDeviceInCall;
                     removeDeviceWindowTextBlock1.Visibility = Visibility.Hidden;
                     removeDeviceWindowTextBlock2.Visibility = Visibility.Hidden;
                 }
-                else if (message == Resources.ConfigCancelForDeviceInMusic)
+                else if (message == Properties.Resources.ConfigCancelForDeviceInMusic)
                 {
-                    removeDeviceWindowTextBlock.Text = Resources.ConfigCancelForDeviceInMusic;
+                    removeDeviceWindowTextBlock.Text = Properties.Resources.ConfigCancelForDeviceInMusic;
                     removeDeviceWindowTextBlock1.Visibility = Visibility.Hidden;
                     removeDeviceWindowTextBlock2.Visibility = Visibility.Hidden;
                 }
-                else if (message == Resources.DisconnectSCDevice)
+                else if (message == Properties.Resources.DisconnectSCDevice)
                 {
-                    removeDeviceWindowTextBlock.Text = Resources.DisconnectSCDevice;
-                    removeDeviceWindowTextBlock1.Text = Resources.DisconnectSCDevice1;
-                    removeDeviceWindowTextBlock2.Text = Resources.DisconnectSCDevice2;
+                    removeDeviceWindowTextBlock.Text = Properties.Resources.DisconnectSCDevice;
+                    removeDeviceWindowTextBlock1.Text = Properties.Resources.DisconnectSCDevice1;
+                    removeDeviceWindowTextBlock2.Text = Properties.Resources.DisconnectSCDevice2;
                 }
-                else if (message == Resources.PlacingHeadsetOntoCradle)
+                else if (message == Properties.Resources.PlacingHeadsetOntoCradle)
                 {
-                    removeDeviceWindowTextBlock.Text = Resources.PlacingHeadsetOntoCradle;
-                    removeDeviceWindowTextBlock1.Text = Resources.PlacingHeadsetOntoCradle1;
+                    removeDeviceWindowTextBlock.Text = Properties.Resources.PlacingHeadsetOntoCradle;
+                    removeDeviceWindowTextBlock1.Text = Properties.Resources.PlacingHeadsetOntoCradle1;
                     removeDeviceWindowTextBlock2.Visibility = Visibility.Hidden;
                 }
-                else if (message == Resources.RemoveDectDeviceMessage)
+                else if (message == Properties.Resources.RemoveDectDeviceMessage)
                 {
-                    removeDeviceWindowTextBlock.Text = Resources.RemoveDectDeviceMessage;
-                    removeDeviceWindowTextBlock1.Text = Resources.RemoveDectDeviceMessage1;
-                    removeDeviceWindowTextBlock2.Text = Resources.RemoveDeviceMessage;
+                    removeDeviceWindowTextBlock.Text = Properties.Resources.RemoveDectDeviceMessage;
+                    removeDeviceWindowTextBlock1.Text = Properties.Resources.RemoveDectDeviceMessage1;
+                    removeDeviceWindowTextBlock2.Text = Properties.Resources.RemoveDeviceMessage;
                 }
-                else if (message == Resources.RemoveSCDeviceMessage)
+                else if (message == Properties.Resources.RemoveSCDeviceMessage)
                 {
-                    removeDeviceWindowTextBlock.Text = Resources.RemoveSCDeviceMessage;
-                    removeDeviceWindowTextBlock1.Text = Resources.RemoveSCDeviceMessage1;
-                    removeDeviceWindowTextBlock2.Text = Resources.RemoveDeviceMessage;
+                    removeDeviceWindowTextBlock.Text = Properties.Resources.RemoveSCDeviceMessage;
+                    removeDeviceWindowTextBlock1.Text = Properties.Resources.RemoveSCDeviceMessage1;
+                    removeDeviceWindowTextBlock2.Text = Properties.Resources.RemoveDeviceMessage;
                 }
-                else if (message == Resources.RemoveSPDeviceMessage)
+                else if (message == Properties.Resources.RemoveSPDeviceMessage)
                 {
-                    removeDeviceWindowTextBlock.Text = Resources.RemoveSPDeviceMessage;
-                    removeDeviceWindowTextBlock1.Text = Resources.RemoveSPDeviceMessage1;
-                    removeDeviceWindowTextBlock2.Text = Resources.RemoveDeviceMessage;
+                    removeDeviceWindowTextBlock.Text = Properties.Resources.RemoveSPDeviceMessage;
+                    removeDeviceWindowTextBlock1.Text = Properties.Resources.RemoveSPDeviceMessage1;
+                    removeDeviceWindowTextBlock2.Text = Properties.Resources.RemoveDeviceMessage;
                 }
-                else if (message == Resources.RemoveModiDeviceMessage)
+                else if (message == Properties.Resources.RemoveModiDeviceMessage)
                 {
-                    removeDeviceWindowTextBlock.Text = Resources.RemoveModiDeviceMessage;
-                    removeDeviceWindowTextBlock1.Text = Resources.RemoveModiDeviceMessage1;
+                    removeDeviceWindowTextBlock.Text = Properties.Resources.RemoveModiDeviceMessage;
+                    removeDeviceWindowTextBlock1.Text = Properties.Resources.RemoveModiDeviceMessage1;
                     removeDeviceWindowTextBlock2.Visibility = Visibility.Hidden;
                 }
                 else

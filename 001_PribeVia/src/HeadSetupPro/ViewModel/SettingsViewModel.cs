@@ -2,7 +2,6 @@ using HeadSetupProUI.Constants;
 using HeadSetupProUI.Model;
 using HeadSetupProUI.Model.Device;
 using HeadSetupProUI.View;
-using HeadSetupProUI.ViewModel.Commands;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,14 +1,10 @@
 using System.Runtime.InteropServices;
 
-namespace HeadSetupProUI.Model
+namespace HeadSetupProUI.Model.Device
 {
-    public class Device
-    {
         /// <summary>
         /// Device Info Sturuct it contains the device propertises like devices name,id manufacturer
         /// </summary>
-        public Device()
-        { }
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
         public struct DeviceInfo
         {
@@ -61,5 +57,4 @@ namespace HeadSetupProUI.Model
             public bool voicePromptAvailable;
             public int  currentmode;
         }
-    }
 }

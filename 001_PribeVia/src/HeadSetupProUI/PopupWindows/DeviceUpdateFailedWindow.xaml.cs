@@ -11,7 +11,6 @@ namespace HeadSetupProUI.PopupWindows {
     using System.Windows.Media.Animation;
     using HeadSetupProUI.Model;
     using HeadSetupProUI.Properties;
-    using HeadSetupProUI.UserControls;
     using HeadSetupProUI.ViewModel;
     
     

@@ -17,7 +17,6 @@ namespace HeadSetupProUI.PopupWindows
     using System.Reflection;
     using System.IO;
     using HeadSetupProUI.Properties;
-    using ViewModel.CommandExecutor;
 
     /// <summary>
     /// DeviceUpdateStatusWindow

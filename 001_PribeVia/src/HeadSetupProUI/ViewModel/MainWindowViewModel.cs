@@ -1,13 +1,8 @@
-using CustomMsgBox;
-using PribeVia.Langauges;
-using HeadSetupProUI.Configuration;
 using HeadSetupProUI.Constants;
-using HeadSetupProUI.Interface;
 using HeadSetupProUI.Model;
 using HeadSetupProUI.Model.Device;
 using HeadSetupProUI.Properties;
 using HeadSetupProUI.View;
-using Microsoft.Shell;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -23,7 +18,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Forms;
-using WpfCloseablePage;
 
 namespace HeadSetupProUI.ViewModel
 {

@@ -12,10 +12,8 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using HeadSetupProUI.Common;
-using HeadSetupProUI.Enum;
 using HeadSetupProUI.Model;
 using HeadSetupProUI.Model.Device;
-using HeadSetupProUI.Model.Settings;
 using HeadSetupProUI.PopupWindows;
 using Newtonsoft.Json;
 
@@ -178,7 +176,6 @@ namespace HeadSetupProUI.ViewModel
             }
         }
 
-        public static bool isLocalUpgradeChecked = false;
         public bool IsLocalUpgradeChecked
         {
             get
@@ -196,7 +193,6 @@ namespace HeadSetupProUI.ViewModel
             }
         }
 
-        public static bool isCloudUpgradeChecked = false;
 
         public bool IsCloudUpgradeChecked
         {

@@ -11,7 +11,6 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using HeadSetupProUI;
-using HeadSetupProUI.Exceptions;
 using System.Net.NetworkInformation;
 using System.Diagnostics;
 using Newtonsoft.Json;

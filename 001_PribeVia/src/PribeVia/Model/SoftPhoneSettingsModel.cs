@@ -1,4 +1,3 @@
-using HeadSetupProUI.Model.DeviceSettingsModel;
 using HeadSetupProUI.ViewModel;
 using Newtonsoft.Json;
 using System.Collections.Generic;

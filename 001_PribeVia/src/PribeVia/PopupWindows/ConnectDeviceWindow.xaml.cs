@@ -91,7 +91,7 @@ namespace HeadSetupProUI.PopupWindows
 
                 IChangeState();
 
-                if (!((ViewModel.UpdatesViewModel)Model.ViewModelBase.UpdateViewModel).IsNormalModeVisible)
+                if (((ViewModel.UpdatesViewModel)Model.ViewModelBase.UpdateViewModel).IsNormalModeVisible != Visibility.Visible)
                     ((ViewModel.UpdatesViewModel)Model.ViewModelBase.UpdateViewModel).IsCloudUpdateAllButtonEnabled = true;
 
                 this.Close();
@@ -155,7 +155,7 @@ namespace HeadSetupProUI.PopupWindows
             {
                 HeadSetupProUI.ViewModel.CommonService.PopupWindowClose((Window)sender);
                 IChangeState();
-                if (!((ViewModel.UpdatesViewModel)Model.ViewModelBase.UpdateViewModel).IsNormalModeVisible)
+                if (((ViewModel.UpdatesViewModel)Model.ViewModelBase.UpdateViewModel).IsNormalModeVisible != Visibility.Visible)
                     ((ViewModel.UpdatesViewModel)Model.ViewModelBase.UpdateViewModel).IsCloudUpdateAllButtonEnabled = true;
 
                 e.Handled = true;

@@ -1,4 +1,3 @@
-using HeadSetupProUI.Model.Device;
 using HeadSetupProUI.PopupWindows;
 using System;
 using System.Collections.Generic;

@@ -12,7 +12,6 @@ using System.Windows.Controls;
 using System.Diagnostics;
 using System.Windows.Threading;
 using HeadSetupProUI.PopupWindows;
-using HeadSetupProUI.Views;
 using HeadSetupProUI.Model.Device;
 #endregion
 

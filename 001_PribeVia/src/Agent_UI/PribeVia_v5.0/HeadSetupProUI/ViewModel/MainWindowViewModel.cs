@@ -3,22 +3,11 @@ using System.Security.Cryptography;
 using System.Windows;
 using System.Windows.Threading;
 using HeadSetupProUI.Constants;
-using HeadSetupProUI.Enums;
-using HeadSetupProUI.Exceptions;
-using HeadSetupProUI.Factory;
 using HeadSetupProUI.Model;
 using HeadSetupProUI.PopupWindows;
 using HeadSetupProUI.Properties;
-using HeadSetupProUI.R;
-using HeadSetupProUI.Settings;
-using HeadSetupProUI.UTelemetry.Contracts;
-using HeadSetupProUI.UTelemetry.EventArgs;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using HeadSetupProUI.UTelemetry;
-using HeadSetupProUI.UTelemetry.Beans;
-using HeadSetupProUI.Enums.SettingsEnum;
-using Xceed.Wpf.Toolkit;
 using System.Text;
 using System.Linq;
 using System.Globalization;
@@ -29,14 +18,11 @@ using Microsoft.Win32;
 using System.Windows.Forms;
 using Clipboard = System.Windows.Clipboard;
 using ContextMenu = System.Windows.Controls.ContextMenu;
-using Help = HeadSetupProUI.Service_Class.Help;
-using IServiceIntf = HeadSetupProUI.Service_Class.IServiceIntf;
 using MenuItem = System.Windows.Controls.MenuItem;
 using MessageBox = System.Windows.MessageBox;
 using Timer = System.Timers.Timer;
 using UserControl = System.Windows.Controls.UserControl;
 using Window = System.Windows.Window;
-using HeadSetupProUI.Service_Class;
 
 namespace HeadSetupProUI.ViewModel
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Input;
-using HeadSetUpPro.Helper;
 using HeadSetupProUI.Common;
 using HeadSetupProUI.Model;
 using HeadSetupProUI.Model.Device;
@@ -13,9 +12,7 @@ using System.IO;
 using System.Reflection;
 using System.ComponentModel;
 using System.Windows;
-using Router;
 using System.Collections.ObjectModel;
-using AutoUpdateHelper;
 using System.Xaml;
 using System.Windows.Threading;
 

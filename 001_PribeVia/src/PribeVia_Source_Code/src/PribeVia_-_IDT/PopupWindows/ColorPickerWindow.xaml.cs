@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Collections.ObjectModel;
-using Xceed.Wpf.Toolkit;
 using HeadSetupProUI.ViewModel;
 using HeadSetupProUI.Model;
 using HeadSetupProUI.Model.Device;

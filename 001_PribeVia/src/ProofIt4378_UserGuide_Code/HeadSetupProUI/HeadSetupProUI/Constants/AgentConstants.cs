@@ -417,6 +417,116 @@ namespace HeadSetupProUI.Constants
             /// Message sent to internal agent  FWU DLL relevant to UI for Restart Service
             /// </summary>
             CALLBACK_UI_RESTART_SERVICE_SUCCESS = 2532,
+
+            /// <summary>
+            /// Busy light state changed; value1 is the BusylightState
+            /// </summary>
+            BUSYLIGHT_EVENT = 2601,
+
+            /// <summary>
+            /// Advanced busy light state changed; value1 is the state
+            /// </summary>
+            ADV_BUSYLIGHT_EVENT = 2602,
+
+            /// <summary>
+            /// Connected devices changed
+            /// </summary>
+            CHECK_DEVICE_CONNECTED = 2603,
+
+            /// <summary>
+            /// Agent exception; value1 is the AgentException code
+            /// </summary>
+            EXCEPTION_HANDLER = 2604,
+
+            /// <summary>
+            /// Bring the main window to the front
+            /// </summary>
+            WINDOW_BRING_UP = 2605,
+
+            /// <summary>
+            /// Silent update progress; value1 is the percent
+            /// </summary>
+            UPDATE_PROGRESS = 2606,
+
+            /// <summary>
+            /// A device needs recovery
+            /// </summary>
+            DEVICE_RECOVERY = 2607,
+
+            /// <summary>
+            /// The voice prompt file name is not valid
+            /// </summary>
+            INVALID_VP_FILENAME = 2608,
+
+            /// <summary>
+            /// A Modi device needs recovery
+            /// </summary>
+            MODI_DEVICE_RECOVERY = 2609,
+
+            /// <summary>
+            /// Silent cloud update found, update starts
+            /// </summary>
+            LOC_UPDATE_CLOUD_SUCCESS = 2610,
+
+            /// <summary>
+            /// Silent update client acknowledgement; value1 is the status
+            /// </summary>
+            MC_PROGRESS_UPDATE = 2611,
+
+            /// <summary>
+            /// Silent cloud update: token received
+            /// </summary>
+            CLOUD_AUTHENTICATION_SUCCESS = 2612,
+
+            /// <summary>
+            /// Silent cloud update: token refused
+            /// </summary>
+            CLOUD_AUTHENTICATION_FAIL = 2613,
+
+            /// <summary>
+            /// Silent cloud update: download done
+            /// </summary>
+            CLOUD_DOWNLOAD_SUCCESS = 2614,
+
+            /// <summary>
+            /// Silent cloud update: download cancelled
+            /// </summary>
+            CLOUD_DOWNLOAD_CANCELED = 2615,
+
+            /// <summary>
+            /// Silent cloud update: download failed
+            /// </summary>
+            CLOUD_DOWNLOAD_FAILED = 2616,
+
+            /// <summary>
+            /// Silent cloud update: installation done
+            /// </summary>
+            WINDOW_INSTALLATION_COMPLETED = 2617,
+
+            /// <summary>
+            /// Silent cloud update: installation cancelled
+            /// </summary>
+            WINDOW_INSTALLATION_CANCELED = 2618,
+
+            /// <summary>
+            /// Silent cloud update: installation failed
+            /// </summary>
+            WINDOW_INSTALLATION_FAILED = 2619,
+        }
+
+        /// <summary>
+        /// Interfaces (ifwAdapter) of the Modi devices
+        /// </summary>
+        public enum IfwAdapterType
+        {
+            /// <summary>
+            /// Modi Bluetooth dongle
+            /// </summary>
+            ModiBTD = 5,
+            /// <summary>
+            /// Modi Bluetooth headset
+            /// </summary>
+            ModiBTH = 10
         }
 
         /// <summary>

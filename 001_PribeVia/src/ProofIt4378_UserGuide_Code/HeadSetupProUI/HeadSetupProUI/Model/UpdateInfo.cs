@@ -1,5 +1,4 @@
 using HeadSetupProUI.Constants;
-using HeadSetupProUI.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Windows;

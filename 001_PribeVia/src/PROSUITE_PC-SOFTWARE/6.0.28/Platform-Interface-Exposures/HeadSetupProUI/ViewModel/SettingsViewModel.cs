@@ -1,4 +1,3 @@
-using BusyIndicatorWindow;
 using HeadSetupProUI.Constants;
 using HeadSetupProUI.Model;
 using HeadSetupProUI.Model.Device;
@@ -19,7 +18,6 @@ using System.Windows.Media;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using WillowRFCommLibrary;
 
 namespace HeadSetupProUI.ViewModel
 {

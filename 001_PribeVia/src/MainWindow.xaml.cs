@@ -1,0 +1,86 @@
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using HeadSetupProUI.Constants;
+
+namespace HeadSetupProUI
+{
+    /// <summary>
+    /// Interaction logic for MainWindow.xaml
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+        private bool isSettingsTabEnabled = true;
+
+        public MainWindow()
+        {
+            InitializeComponent();
+            UpdateTabItemsLanguages();
+        }
+
+        /// <summary>
+        /// Selects the given tab.
+        /// </summary>
+        /// <param name="tab">tab to select</param>
+        public void SwitchToOtherTab(TabItems.TabSelectionEnum tab)
+        {
+            mainTabControl.SelectedIndex = (int)tab;
+        }
+
+        /// <summary>
+        /// Selects the home tab.
+        /// </summary>
+        public void ShowHomeTab()
+        {
+            SwitchToOtherTab(TabItems.TabSelectionEnum.HomeTab);
+        }
+
+        /// <summary>
+        /// Enables the settings tab when there are settings to show.
+        /// </summary>
+        /// <param name="enable">true to enable</param>
+        public void EnableSettingsTab(bool enable)
+        {
+            isSettingsTabEnabled = enable;
+            settingsTab.IsEnabled = enable;
+        }
+
+        /// <summary>
+        /// Enables or disables every tab but the one in use: the updates tab during an update, else the settings tab.
+        /// </summary>
+        /// <param name="isEnable">true to enable</param>
+        /// <param name="isUpdatesTabInUse">true when the updates tab is in use</param>
+        public void SetTabAccessibilty(bool isEnable, bool isUpdatesTabInUse = false)
+        {
+            TabItem tabInUse = isUpdatesTabInUse ? updatesTab : settingsTab;
+            foreach (TabItem tab in mainTabControl.Items)
+            {
+                if (tab != tabInUse)
+                {
+                    tab.IsEnabled = isEnable && (tab != settingsTab || isSettingsTabEnabled);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads the tab headers again in the current language.
+        /// </summary>
+        public void UpdateTabItemsLanguages()
+        {
+            homeTab.Header = Properties.Resources.HomeTab;
+            detailsTab.Header = Properties.Resources.DetailsTab;
+            updatesTab.Header = Properties.Resources.UpdatesTab;
+            settingsTab.Header = Properties.Resources.SettingsTab;
+            helpTab.Header = Properties.Resources.HelpTab;
+        }
+
+        /// <summary>
+        /// Closing the window hides it to the tray; the program ends from the tray's Exit.
+        /// </summary>
+        private void Window_Closing(object sender, CancelEventArgs e)
+        {
+            e.Cancel = true;
+            Hide();
+        }
+    }
+}

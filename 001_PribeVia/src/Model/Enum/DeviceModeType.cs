@@ -1,0 +1,10 @@
+namespace HeadSetupProUI.Model.Enum
+{
+    /// <summary>
+    /// Device modes (currentmode) values.
+    /// </summary>
+    public enum DeviceModeType
+    {
+        Recovery = 3
+    }
+}
