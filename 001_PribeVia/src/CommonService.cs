@@ -1065,6 +1065,55 @@ namespace HeadSetupProUI.ViewModel
         }
 
         /// <summary>
+        /// Used to bring the main window to the foreground on the agent's request
+        /// </summary>
+        public static void BringWindowForeground()
+        {
+            try
+            {
+                ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).ShowAllOpenedWindows();
+            }
+            catch (Exception ex)
+            {
+                CommonService.LogError("BringWindowForeground: " + ex.Message + ex.StackTrace);
+            }
+        }
+
+        /// <summary>
+        /// Used to show the busy light state reported by the agent in the tray and options menus
+        /// </summary>
+        /// <param name="busylightState">the busy light state</param>
+        public static void UpdateBusylightState(BusylightState busylightState)
+        {
+            try
+            {
+                List<Configuration> configSettings = new List<Configuration>() { new Configuration() { FeatureName = SP_FeatureName.Busy_Light_Integration_Level_HSUP.ToString(), FeatureValue = busylightState.ToString() } };
+                ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).UpdateTrayIconBusyLightValue(configSettings);
+            }
+            catch (Exception ex)
+            {
+                CommonService.LogError("UpdateBusylightState: " + ex.Message + ex.StackTrace);
+            }
+        }
+
+        /// <summary>
+        /// Used to show the advanced busy light state reported by the agent in the tray and options menus
+        /// </summary>
+        /// <param name="advancedBusylightState">the advanced busy light state</param>
+        public static void UpdateAdvancedBusylightState(IntPtr advancedBusylightState)
+        {
+            try
+            {
+                List<Configuration> configSettings = new List<Configuration>() { new Configuration() { FeatureName = SP_FeatureName.LED_Color_ABL.ToString(), FeatureValue = ((AdvancedBusylightState)(int)advancedBusylightState).ToString() } };
+                ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).UpdateTrayIconAdvancedBusyLightValue(configSettings);
+            }
+            catch (Exception ex)
+            {
+                CommonService.LogError("UpdateAdvancedBusylightState: " + ex.Message + ex.StackTrace);
+            }
+        }
+
+        /// <summary>
         /// Used to get the release notes
         /// </summary>
         /// <param releaseNotesPath="releaseNotesPath"></param>

@@ -69,6 +69,21 @@ namespace HeadSetupProUI.Model
     }
 
     /// <summary>
+    /// Advanced busy light states the agent reports; each name is the advanced busy light feature value it stands for.
+    /// </summary>
+    public enum AdvancedBusylightState
+    {
+        LED_Off_ABL,
+        LED_Manual_Red_ABL,
+        LED_Manual_Yellow_ABL,
+        LED_Manual_Green_ABL,
+        LED_Manual_Blue_ABL,
+        LED_Manual_Purple_ABL,
+        LED_Manual_Custom_ABL,
+        LED_Softphone_Integration_ABL
+    }
+
+    /// <summary>
     /// Device interface (ifwAdapter) values.
     /// </summary>
     public class IfwAdapters

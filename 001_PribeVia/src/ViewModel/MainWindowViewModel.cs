@@ -672,6 +672,7 @@ namespace HeadSetupProUI.ViewModel
         {
             try
             {
+                IsApplicationExit = true;
                 ni.Icon = null;
                 ni.Dispose();
                 callback = null;

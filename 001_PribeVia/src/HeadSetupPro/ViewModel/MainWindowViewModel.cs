@@ -83,7 +83,7 @@ namespace HeadSetupProUI.ViewModel
         {
             List<DeviceInfoConfig> _listOfProducts = GetProductsFromDeviceInfoConfigFile().Where(condition).ToList();
             UpdateInfo _selectedRecoveryDevice = null;
-            Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Send, new Action(() =>
+            Dispatcher.CurrentDispatcher.Invoke(DispatcherPriority.Send, new Action(() =>
             {
                 if (recoveryDeviceWindow == null)
                 {
@@ -216,6 +216,46 @@ namespace HeadSetupProUI.ViewModel
                 _recoveryDeviceList.Add(_deviceObject);
             }
             return _recoveryDeviceList;
+        }
+        #endregion
+
+        #region Silent recovery
+        /// <summary>
+        /// Starts the cloud recovery, asked for by the agent, of the device in recovery mode with the firmware of the selected product
+        /// </summary>
+        /// <param name="productName">Product selected in the device recovery window</param>
+        public void SilentRecoveryStart(string productName)
+        {
+            try
+            {
+                CommonService.LogMsg("SilentRecoveryStart for Device: " + productName);
+                UpdateInfo recoveryDevice = UpdatesViewModel.updateDevicesList.FirstOrDefault(x => x.IsRecoveryDevice);
+                recoveryDevice.RecoveryDeviceProductName = productName;
+                ((UpdatesViewModel)UpdateViewModel).CallAgentMethodForDeviceRecovery(recoveryDevice, "Cloud");
+            }
+            catch (Exception ex)
+            {
+                CommonService.LogError("SilentRecoveryStart : " + ex.Message + ex.StackTrace);
+            }
+        }
+
+        /// <summary>
+        /// Starts the cloud recovery, asked for by the agent, of the Modi device in service mode with the firmware of the selected product
+        /// </summary>
+        /// <param name="productName">Product selected in the device recovery window</param>
+        public void SilentModiRecoveryStart(string productName)
+        {
+            try
+            {
+                CommonService.LogMsg("SilentModiRecoveryStart for Device: " + productName);
+                UpdateInfo modiDevice = UpdatesViewModel.updateDevicesList.FirstOrDefault(x => x.Currentmode == (int)DeviceMode.Modi);
+                modiDevice.RecoveryDeviceProductName = productName;
+                ((UpdatesViewModel)UpdateViewModel).CallAgentMethodForDeviceRecovery(modiDevice, "Cloud");
+            }
+            catch (Exception ex)
+            {
+                CommonService.LogError("SilentModiRecoveryStart : " + ex.Message + ex.StackTrace);
+            }
         }
         #endregion
         #endregion
@@ -382,10 +422,10 @@ namespace HeadSetupProUI.ViewModel
 
                         #region UPDATE_PROGRESS
                         case AgentEventMap.EventMap.UPDATE_PROGRESS:
-                            ((UpdatesViewModel)ViewModelBase.UpdateViewModel).IsVisible = true;
+                            ((UpdatesViewModel)ViewModelBase.UpdateViewModel).WarningMessageForUpdate = Visibility.Visible;
                             CommonService.LogMsg("Event " + AgentEventMap.EventMap.UPDATE_PROGRESS + " - Call Back for UpdateForce. Display DataBridge_Update_Popup");
                             UpdatesViewModel updatesVM = (UpdatesViewModel)ViewModelBase.UpdateViewModel;
-                            updatesVM.SetUpdateStatus(Properties.Resources.UpdateStatus_Progress + " " + value1.ToString() + "%");
+                            updatesVM.WarningMessage = Properties.Resources.UpdateStatus_Progress + " " + value1.ToString() + "%";
                             if ((int)value1 > 0)
                                 UpdatesViewModel.IsProgressBarEventRecieved = true;
                             break;
@@ -396,8 +436,8 @@ namespace HeadSetupProUI.ViewModel
                             UpdateInfo deviceForRecovery = GetDeviceRecoveryPopupWindow(productVariant => productVariant.Category == "P" || productVariant.Category == "HPA" || productVariant.Category == "EBT" || productVariant.Category == "GSA");
                             if (deviceForRecovery != null)
                             {
-                                UpdatesViewModel.locVersionFilePath = null;
-                                this.SilentRecoveryStart(deviceForRecovery.DeviceId);
+                                UpdatesViewModel.localUpdateFilePath = null;
+                                this.SilentRecoveryStart(deviceForRecovery.ProductName);
                             }
                             break;
                         #endregion
@@ -417,7 +457,7 @@ namespace HeadSetupProUI.ViewModel
                                     productVariant => productVariant.Category == "BTB");
                             if (_deviceForModiRecovery != null)
                             {
-                                SilentModiRecoveryStart(_deviceForModiRecovery.DeviceId);
+                                SilentModiRecoveryStart(_deviceForModiRecovery.ProductName);
                             }
                             break;
                         #endregion
@@ -425,7 +465,7 @@ namespace HeadSetupProUI.ViewModel
                         #region LOC_UPDATE_CLOUD_SUCCESS
                         case AgentEventMap.EventMap.LOC_UPDATE_CLOUD_SUCCESS:
                             CommonService.LogMsg("Event " + AgentEventMap.EventMap.LOC_UPDATE_CLOUD_SUCCESS + " - Local Update download from cloud successful");
-                            SilentUpdateStart();
+                            SilentUpdateStart(new List<PayloadDetails>());
                             break;
                         #endregion
 
@@ -484,7 +524,7 @@ namespace HeadSetupProUI.ViewModel
 
                         #region DEFAULT
                         default:
-                            CommonService.LogMsg("Unknown Callback msg received " + agentEvent.ToString());
+                            ProcessAgentEvents(msg, value1, value2);
                             break;
                             #endregion
                     }

@@ -571,7 +571,7 @@ namespace HeadSetupProUI.ViewModel
         /// <summary>
         /// This method sends Device infomation for Device/Modi recovery
         /// </summary>
-        private void CallAgentMethodForDeviceRecovery(UpdateInfo updateDevice, string upgardeMode)
+        public void CallAgentMethodForDeviceRecovery(UpdateInfo updateDevice, string upgardeMode)
         {
             try
             {

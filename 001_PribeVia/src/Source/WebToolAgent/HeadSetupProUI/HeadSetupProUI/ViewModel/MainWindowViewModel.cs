@@ -494,6 +494,101 @@ namespace HeadSetupProUI.ViewModel
             ((UpdatesViewModel)UpdateViewModel).WarningMessage = Resources.SilentUpdate_Progress;
         }
 
+        /// <summary>
+        /// Shows the progress of the silent update that the client acknowledged
+        /// </summary>
+        /// <param name="value">progress value</param>
+        public void SetMC_ClientAckStatus(IntPtr value)
+        {
+            try
+            {
+                ((UpdatesViewModel)UpdateViewModel).WarningMessage = Resources.UpdateStatus_Progress + " " + value.ToString() + "%";
+            }
+            catch (Exception ex)
+            {
+                CommonService.LogError("SetMC_ClientAckStatus : " + ex.Message + ex.StackTrace);
+            }
+        }
+
+        /// <summary>
+        /// Silent cloud update: the cloud accepted the token, the download starts
+        /// </summary>
+        public void SilentCloudUpdateTokenSuccess()
+        {
+            try
+            {
+                ((UpdatesViewModel)UpdateViewModel).StartProgressBar();
+                ((UpdatesViewModel)UpdateViewModel).WarningMessage = Resources.Downloading;
+            }
+            catch (Exception ex)
+            {
+                CommonService.LogError("SilentCloudUpdateTokenSuccess : " + ex.Message + ex.StackTrace);
+            }
+        }
+
+        /// <summary>
+        /// Silent cloud update: the cloud refused the token, the update ends
+        /// </summary>
+        public void SilentCloudUpdateTokenFailed()
+        {
+            try
+            {
+                DisplayBallonPopup(Resources.UpdateFailed);
+                SilentCloudInstallationCompleted();
+            }
+            catch (Exception ex)
+            {
+                CommonService.LogError("SilentCloudUpdateTokenFailed : " + ex.Message + ex.StackTrace);
+            }
+        }
+
+        /// <summary>
+        /// Silent cloud update: the download is done, the installation follows
+        /// </summary>
+        public void SilentCloudDownloadSuccess()
+        {
+            try
+            {
+                ((UpdatesViewModel)UpdateViewModel).WarningMessage = Resources.DownloadCompleted;
+            }
+            catch (Exception ex)
+            {
+                CommonService.LogError("SilentCloudDownloadSuccess : " + ex.Message + ex.StackTrace);
+            }
+        }
+
+        /// <summary>
+        /// Silent cloud update: the download failed or was cancelled, the update ends
+        /// </summary>
+        public void SilentCloudDownloadFailed()
+        {
+            try
+            {
+                DisplayBallonPopup(Resources.UpdateFailed);
+                SilentCloudInstallationCompleted();
+            }
+            catch (Exception ex)
+            {
+                CommonService.LogError("SilentCloudDownloadFailed : " + ex.Message + ex.StackTrace);
+            }
+        }
+
+        /// <summary>
+        /// Silent cloud update: the installation ended, the Updates tab is given back as after ENABLE_OK_BUTTON
+        /// </summary>
+        public void SilentCloudInstallationCompleted()
+        {
+            try
+            {
+                ((UpdatesViewModel)UpdateViewModel).EnableOkButtonForProgressBar();
+                ((UpdatesViewModel)UpdateViewModel).IsSilentUpdate = false;
+            }
+            catch (Exception ex)
+            {
+                CommonService.LogError("SilentCloudInstallationCompleted : " + ex.Message + ex.StackTrace);
+            }
+        }
+
 
     }
 }
