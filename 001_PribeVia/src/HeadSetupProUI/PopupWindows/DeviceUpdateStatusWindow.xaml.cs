@@ -21,22 +21,8 @@ namespace HeadSetupProUI.PopupWindows
     /// <summary>
     /// DeviceUpdateStatusWindow
     /// </summary>
-    public class DeviceUpdateStatusWindow : System.Windows.Window, System.Windows.Markup.IComponentConnector
+    public partial class DeviceUpdateStatusWindow : System.Windows.Window
     {
-        internal System.Windows.Input.CommandBinding DeviceUpdateStatusWindowClose;
-
-        internal System.Windows.Controls.StackPanel deviceUpdateStatusWindowStackPanel;
-
-        internal System.Windows.Controls.Image deviceUpdateStatusWindowImage;
-
-        internal System.Windows.Controls.TextBlock deviceUpdateStatusWindowTextForSingleDevice;
-
-        internal System.Windows.Controls.TextBlock deviceUpdateStatusWindowTextForMultipleDevice;
-
-        internal System.Windows.Controls.Button deviceUpdateStatusWindowOkButton;
-
-        private bool _contentLoaded;
-
         private static string localFolderPath = Directory.GetParent(Assembly.GetExecutingAssembly().Location).ToString();
 
         /// <summary>
@@ -140,57 +126,6 @@ namespace HeadSetupProUI.PopupWindows
                 }
             }
 
-        }
-
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (_contentLoaded)
-            {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/PribeVia;component/popupwindows/deviceupdatestatuswindow.xaml", System.UriKind.Relative);
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
-
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-            case 1:
-            this.MouseDown += new System.Windows.Input.MouseButtonEventHandler(this.Window_MouseDown);
-            return;
-            case 2:
-            this.DeviceUpdateStatusWindowClose = ((System.Windows.Input.CommandBinding)(target));
-            this.DeviceUpdateStatusWindowClose.CanExecute += new System.Windows.Input.CanExecuteRoutedEventHandler(this.DeviceUpdateStatusWindowClose_CanExecute);
-            this.DeviceUpdateStatusWindowClose.Executed += new System.Windows.Input.ExecutedRoutedEventHandler(this.DeviceUpdateStatusWindowClose_Executed);
-            return;
-            case 3:
-            this.deviceUpdateStatusWindowStackPanel = ((System.Windows.Controls.StackPanel)(target));
-            return;
-            case 4:
-            this.deviceUpdateStatusWindowImage = ((System.Windows.Controls.Image)(target));
-            return;
-            case 5:
-            this.deviceUpdateStatusWindowTextForSingleDevice = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 6:
-            this.deviceUpdateStatusWindowTextForMultipleDevice = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 7:
-            this.deviceUpdateStatusWindowOkButton = ((System.Windows.Controls.Button)(target));
-            this.deviceUpdateStatusWindowOkButton.Click += new System.Windows.RoutedEventHandler(this.deviceUpdateStatusWindowOkButton_Click);
-            return;
-            }
-            this._contentLoaded = true;
         }
     }
 }
