@@ -42,6 +42,7 @@ namespace HeadSetupProUI.View
                 OptionsMenuViewModel optionsViewModel = (OptionsMenuViewModel)(Model.ViewModelBase.OptionsMenuViewModel);
                 optionsViewModel.Normal_Click(sender); 
                 optionsViewModel.IsOptionsMenuOpened = false;
+                e.Handled = true;
             }
         }
         private void Menu_PreviewKeyDown3(object sender, KeyEventArgs e)
@@ -56,6 +57,7 @@ namespace HeadSetupProUI.View
                 OptionsMenuViewModel optionsViewModel = (OptionsMenuViewModel)(Model.ViewModelBase.OptionsMenuViewModel);
                 optionsViewModel.UpdateFromFile_Click(sender);
                 optionsViewModel.IsOptionsMenuOpened = false;
+                e.Handled = true;
             }
         }
         private void Menu_PreviewKeyDown4(object sender, KeyEventArgs e)
@@ -76,6 +78,7 @@ namespace HeadSetupProUI.View
                 OptionsMenuViewModel optionsViewModel = (OptionsMenuViewModel)(Model.ViewModelBase.OptionsMenuViewModel);
                 optionsViewModel.LogFile_Click(sender);
                 optionsViewModel.IsOptionsMenuOpened = false;
+                e.Handled = true;
             }
         }
         private void MenuItem_PreviewKeyDown_1(object sender, KeyEventArgs e)
@@ -90,7 +93,51 @@ namespace HeadSetupProUI.View
                 OptionsMenuViewModel optionsViewModel = (OptionsMenuViewModel)(Model.ViewModelBase.OptionsMenuViewModel);
                 optionsViewModel.UserGuide_Click(sender);
                 optionsViewModel.IsOptionsMenuOpened = false;
+                e.Handled = true;
             }
+        }
+        private void Language_Click(object sender, RoutedEventArgs e)
+        {
+            if (((FrameworkElement)e.OriginalSource).DataContext is Model.Language language)
+                Model.ViewModelBase.MainWindowViewModel.SetLocalization(language.LanguageName);
+        }
+        private void Normal_Click(object sender, RoutedEventArgs e)
+        {
+            Model.ViewModelBase.OptionsMenuViewModel.Normal_Click(sender);
+        }
+        private void UpdateFromFile_Click(object sender, RoutedEventArgs e)
+        {
+            Model.ViewModelBase.OptionsMenuViewModel.UpdateFromFile_Click(sender);
+        }
+        private void CheckForUpdates_Click(object sender, RoutedEventArgs e)
+        {
+            Model.ViewModelBase.OptionsMenuViewModel.CheckForUpdates_Click(sender);
+        }
+        private void BusyLight_Click(object sender, RoutedEventArgs e)
+        {
+            if (((FrameworkElement)e.OriginalSource).DataContext is Model.AdvancedBusyLight busyLight)
+                Model.ViewModelBase.OptionsMenuViewModel.BusyLight_Click(busyLight.AdvancedBusyLightMenuItem);
+        }
+        private void AdvancedBusyLight_Click(object sender, RoutedEventArgs e)
+        {
+            if (((FrameworkElement)e.OriginalSource).DataContext is Model.AdvancedBusyLight advancedBusyLight)
+                Model.ViewModelBase.OptionsMenuViewModel.AdvancedBusyLight_Click(advancedBusyLight.AdvancedBusyLightMenuItem);
+        }
+        private void LogFile_Click(object sender, RoutedEventArgs e)
+        {
+            Model.ViewModelBase.OptionsMenuViewModel.LogFile_Click(sender);
+        }
+        private void Mail_Click(object sender, RoutedEventArgs e)
+        {
+            Model.ViewModelBase.OptionsMenuViewModel.Mail_Click(sender);
+        }
+        private void UserGuide_Click(object sender, RoutedEventArgs e)
+        {
+            Model.ViewModelBase.OptionsMenuViewModel.UserGuide_Click(sender);
+        }
+        private void About_Click(object sender, RoutedEventArgs e)
+        {
+            new CommonService().ShowAboutWindow();
         }
     }
 }

@@ -698,6 +698,10 @@ namespace HeadSetupProUI.ViewModel
                     {
                         ChangeAdvancedBusyLightVisibility(false);
                     }
+                    else
+                    {
+                        ChangeAdvancedBusyLightVisibility(true);
+                    }
                     ((HomeViewModel)ViewModelBase.HomeViewModel).SetHomePage(connectedDevices);
                     ((DetailsViewModel)ViewModelBase.DetailsViewModel).SetDetailsPage(connectedDevices);
                     ((UpdatesViewModel)ViewModelBase.UpdateViewModel).UpdateDeviceList(connectedDevices);

@@ -48,6 +48,12 @@ namespace HeadSetupProUI.PopupWindows
         /// </summary>
         [DllImport("WebToolAgent.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void ICancelCheckForUpdates();
+
+        /// <summary>
+        /// Check for Updates - PInvoke event calling
+        /// </summary>
+        [DllImport("WebToolAgent.dll", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void ICheckForUpdates();
         
         /// <summary>
         /// Moves the window directly based on barMouse position

@@ -261,7 +261,6 @@ namespace HeadSetupProUI.ViewModel
                 menu.Items.Add(miStatus);
 
                 ni.ContextMenuStrip = menu;
-                ni.BalloonTipClicked += NotifyIcon_BalloonTipClicked;
 
                 ((MainWindow)MainWindow).UpdateTabItemsLanguages();
             }
@@ -392,7 +391,7 @@ namespace HeadSetupProUI.ViewModel
                     {
                         CommonService.LogMsg("Focusing to Updates Page");
                         ((MainWindow)MainWindow).SwitchToOtherTab(TabItems.TabSelectionEnum.UpdatesTab);
-                        ((UpdatesViewModel)UpdateViewModel).IsCloudUpgradeChecked = true;
+                        ((OptionsMenuViewModel)OptionsMenuViewModel).Normal_Click(sender);
                         IsUpdateTabFocus = false;
                     }
                     else

@@ -24,7 +24,7 @@ namespace HeadSetupProUI.ViewModel
     public partial class MainWindowViewModel : ViewModelBase
     {
         private static NotifyIcon ni;
-        private static Dictionary<string, string> languageMap;
+        internal static Dictionary<string, string> languageMap;
         private ContextMenuStrip menu;
         public static List<DeviceInfo> connectedDevices = null;
         public static List<DeviceInfo> previouslyConnectedDevices = null;
@@ -135,6 +135,7 @@ namespace HeadSetupProUI.ViewModel
                 if (ni == null)
                 {
                     ni = new NotifyIcon();
+                    ni.BalloonTipClicked += NotifyIcon_BalloonTipClicked;
                     ni.Icon = GetIconFromEmbeddedResource("TrayIcon.ico", new System.Drawing.Size(16, 16));
                   
                     string productVersion = GetAgentCurrentVersion();
