@@ -175,7 +175,13 @@ namespace HeadSetupProUI.Model
     /// </summary>
     public enum DeviceSettingControlType
     {
-        DropDown
+        DropDown,
+        CheckBox,
+        Slider,
+        TextBox,
+        Upload,
+        PairingList,
+        Button
     }
 
     /// <summary>

@@ -61,7 +61,7 @@ namespace HeadSetupProUI.ViewModel
                                     {
                                         currentConfigValues.Add(devConfigs.SelectedFeatureItem);
                                     }
-                                    if (devConfigs.FeatureGroupName == Resources.HeadsetGroupName)
+                                    if (devConfigs.FeatureGroupName == Resources.Headset_HSUP)
                                     {
                                         defaultDeviceSelected = devConfigs.SelectedFeatureItem;
                                     }
@@ -323,7 +323,7 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 foreach (DeviceSetting currentSetting in currentGroup.DeviceSettings)
                                 {
-                                    if (currentSetting.FeatureGroupName == Resources.SoftphoneGroupName)
+                                    if (currentSetting.FeatureGroupName == Resources.Softphone_HSUP)
                                     {
                                         currentSetting.IsFeatureDisabled = isDropDownDisabled;
                                     }

@@ -327,7 +327,7 @@ namespace HeadSetupProUI.ViewModel
                                 softphoneIntegrationFeature.IsButtonEnabled = true;
                             }
 
-                            if (features.SelectedFeatureItem == SP_CallTransfer.Transfer_Call_Enabled_HSUP.ToString())
+                            if (softphoneConfigInfo?.FeatureValue == SP_CallTransfer.Transfer_Call_Enabled_HSUP.ToString())
                             {
                                 if (HeadSetupProUI.ViewModel.MainWindowViewModel.connectedSoftPhoneSettings.SPDetails.FirstOrDefault(x => x.IsCallTransferable == true) != null)
                                 {

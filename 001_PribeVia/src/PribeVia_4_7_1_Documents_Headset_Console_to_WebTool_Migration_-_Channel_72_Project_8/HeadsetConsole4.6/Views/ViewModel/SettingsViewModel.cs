@@ -485,7 +485,7 @@ public void UpdateSettingsForVPLangUpdate() // Called on resetting the current V
             EnableOtherControlDuringConfiguration(true);
             PopupWindows.ConfigurationStatusWindow configurationStatusWindow = null;
             string deviceName = deviceSelected != null ? deviceSelected.DisplayName : string.Empty;
-            if (!isSucess)
+            if (isSucess)
             {
                 configurationStatusWindow = new PopupWindows.ConfigurationStatusWindow(Resources.RestoreConfigurationSuccessful, "Successful", deviceName);
                 ShowConfigurationStatusWindow(configurationStatusWindow);
