@@ -195,8 +195,7 @@ namespace HeadSetupProUI.Model
         Slider,
         TextBox,
         Upload,
-        PairingList,
-        Button
+        PairingList
     }
 
     /// <summary>
