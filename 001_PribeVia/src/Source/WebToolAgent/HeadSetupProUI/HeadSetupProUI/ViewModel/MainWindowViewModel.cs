@@ -527,19 +527,11 @@ namespace HeadSetupProUI.ViewModel
         }
 
         /// <summary>
-        /// Silent cloud update: the cloud refused the token, the update ends
+        /// Silent cloud update: the cloud refused the token, the update ends as when the download fails
         /// </summary>
         public void SilentCloudUpdateTokenFailed()
         {
-            try
-            {
-                DisplayBallonPopup(Resources.UpdateFailed);
-                SilentCloudInstallationCompleted();
-            }
-            catch (Exception ex)
-            {
-                CommonService.LogError("SilentCloudUpdateTokenFailed : " + ex.Message + ex.StackTrace);
-            }
+            SilentCloudDownloadFailed();
         }
 
         /// <summary>
