@@ -11,6 +11,7 @@ namespace HeadSetupProUI
     public partial class MainWindow : Window
     {
         private bool isSettingsTabEnabled = true;
+        private bool isSettingsTabLocked;
 
         public MainWindow()
         {
@@ -28,21 +29,24 @@ namespace HeadSetupProUI
         }
 
         /// <summary>
-        /// Selects the home tab.
+        /// Leaves the settings tab for the home tab when the settings tab is the one selected.
         /// </summary>
         public void ShowHomeTab()
         {
-            SwitchToOtherTab(TabItems.TabSelectionEnum.HomeTab);
+            if (mainTabControl.SelectedItem == settingsTab)
+            {
+                SwitchToOtherTab(TabItems.TabSelectionEnum.HomeTab);
+            }
         }
 
         /// <summary>
-        /// Enables the settings tab when there are settings to show.
+        /// Enables the settings tab when there are settings to show; while an update locks the tabs, the value applies when the lock is lifted.
         /// </summary>
         /// <param name="enable">true to enable</param>
         public void EnableSettingsTab(bool enable)
         {
             isSettingsTabEnabled = enable;
-            settingsTab.IsEnabled = enable;
+            settingsTab.IsEnabled = enable && !isSettingsTabLocked;
         }
 
         /// <summary>
@@ -53,6 +57,7 @@ namespace HeadSetupProUI
         public void SetTabAccessibilty(bool isEnable, bool isUpdatesTabInUse = false)
         {
             TabItem tabInUse = isUpdatesTabInUse ? updatesTab : settingsTab;
+            isSettingsTabLocked = !isEnable && isUpdatesTabInUse;
             foreach (TabItem tab in mainTabControl.Items)
             {
                 if (tab != tabInUse)

@@ -88,11 +88,8 @@ namespace HeadSetupProUI.ViewModel
                 if (recoveryDeviceWindow == null)
                 {
                     List<DeviceRecovery> deviceRecoveryCollection = GetRecoveryDeviceListForUpdate(_listOfProducts);
-                    if (drvm == null)
-                    {
-                        drvm = new DeviceRecoveryViewModel();
-                        drvm.RecoverableProducts = new ObservableCollection<DeviceRecovery>(deviceRecoveryCollection);
-                    }
+                    drvm = new DeviceRecoveryViewModel();
+                    drvm.RecoverableProducts = new ObservableCollection<DeviceRecovery>(deviceRecoveryCollection);
                     recoveryDeviceWindow = new DeviceRecoveryWindow(drvm);
                     recoveryDeviceWindow.Closing += recoveryDeviceWindow_Closing;
                     CommonService.PopUpWindow(recoveryDeviceWindow);
@@ -200,10 +197,7 @@ namespace HeadSetupProUI.ViewModel
         public List<DeviceRecovery> GetRecoveryDeviceListForUpdate(List<DeviceInfoConfig> _productList)
         {
             DeviceRecovery _deviceObject = null;
-            if (_recoveryDeviceList == null)
-            {
-                _recoveryDeviceList = new List<DeviceRecovery>();
-            }
+            _recoveryDeviceList = new List<DeviceRecovery>();
             string imagepath;
             foreach (DeviceInfoConfig item in _productList)
             {
@@ -240,17 +234,23 @@ namespace HeadSetupProUI.ViewModel
         }
 
         /// <summary>
-        /// Starts the cloud recovery, asked for by the agent, of the Modi device in service mode with the firmware of the selected product
+        /// Starts the cloud update, asked for by the agent, of the Modi device in service mode with the new firmware of the selected product, as the Updates tab does
         /// </summary>
-        /// <param name="productName">Product selected in the device recovery window</param>
-        public void SilentModiRecoveryStart(string productName)
+        /// <param name="selectedProduct">Product selected in the device recovery window, with the new firmware version that the window found</param>
+        public void SilentModiRecoveryStart(UpdateInfo selectedProduct)
         {
             try
             {
-                CommonService.LogMsg("SilentModiRecoveryStart for Device: " + productName);
+                CommonService.LogMsg("SilentModiRecoveryStart for Device: " + selectedProduct.ProductName);
                 UpdateInfo modiDevice = UpdatesViewModel.updateDevicesList.FirstOrDefault(x => x.Currentmode == (int)DeviceMode.Modi);
-                modiDevice.RecoveryDeviceProductName = productName;
-                ((UpdatesViewModel)UpdateViewModel).CallAgentMethodForDeviceRecovery(modiDevice, "Cloud");
+                // Without a new version the recovery window has shown the message 2369
+                if (!string.IsNullOrEmpty(selectedProduct.NewVersion))
+                {
+                    modiDevice.RecoveryDeviceProductName = selectedProduct.ProductName;
+                    modiDevice.NewVersion = selectedProduct.NewVersion;
+                    modiDevice.IsModiRecoveryTriggered = true;
+                    ((UpdatesViewModel)UpdateViewModel).CloudUpdate(modiDevice);
+                }
             }
             catch (Exception ex)
             {
@@ -457,7 +457,7 @@ namespace HeadSetupProUI.ViewModel
                                     productVariant => productVariant.Category == "BTB");
                             if (_deviceForModiRecovery != null)
                             {
-                                SilentModiRecoveryStart(_deviceForModiRecovery.ProductName);
+                                SilentModiRecoveryStart(_deviceForModiRecovery);
                             }
                             break;
                         #endregion

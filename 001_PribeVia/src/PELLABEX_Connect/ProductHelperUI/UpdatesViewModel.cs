@@ -44,7 +44,7 @@ namespace HeadSetupProUI.ViewModel
             foreach (var item in _productList)
             {
                 _deviceRecovery = new DeviceRecovery();
-                imagePath = pathTillNamespace + @"\EPOS\PELLABEX Connect\Images\UpdatesImages\" + item.USB_userfriendly_Name + ".png";
+                imagePath = pathTillNamespace + @"\PELLABEX\PELLABEX Connect\Images\UpdatesImages\" + item.USB_userfriendly_Name + ".png";
                 _deviceRecovery.ProductName = item.USB_userfriendly_Name.TrimEnd().Replace('_', ' ');
                 _deviceRecovery.DisplayName = item.DisplayName;
 
@@ -292,7 +292,7 @@ namespace HeadSetupProUI.ViewModel
         /// <summary>
         /// This method updates the given device to newest SW/FW versions from the cloud
         /// </summary>
-        private void CloudUpdate(UpdateInfo updateDevice)
+        public void CloudUpdate(UpdateInfo updateDevice)
         {
             try
             {
