@@ -485,7 +485,7 @@ namespace HeadSetupProUI.ViewModel
                         device.ProductNameColumnWidth = 95;
 
                         string imageName = device.ProductName.Split('(').FirstOrDefault().TrimEnd().Replace(' ', '_');
-                        string imagepath = pathTillNamespace + "\\EPOS\\EPOS Connect\\Images\\UpdatesImages\\" + imageName + ".png";
+                        string imagepath = pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Images\\UpdatesImages\\" + imageName + ".png";
 
                         device.ProductImage = CommonService.DecideImagePath(device.ProductName, imagepath);
 
@@ -531,7 +531,7 @@ namespace HeadSetupProUI.ViewModel
                         device.ProductNameColumnWidth = 95;
 
                         string imageName = device.ProductName.Split('(').FirstOrDefault().TrimEnd().Replace(' ', '_');
-                        string imagepath = pathTillNamespace + "\\EPOS\\EPOS Connect\\Images\\UpdatesImages\\" + imageName + ".png";
+                        string imagepath = pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Images\\UpdatesImages\\" + imageName + ".png";
                         device.ProductImage = CommonService.DecideImagePath(device.ProductName, imagepath);
 
                         device.ProductImageAutoID = "Device" + deviceNumber.ToString() + "_ProductImageAutoID";
