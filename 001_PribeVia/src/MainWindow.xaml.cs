@@ -68,7 +68,7 @@ namespace HeadSetupProUI
         }
 
         /// <summary>
-        /// Reads the tab headers again in the current language.
+        /// Reads the tab headers, the options menu items and the labels again in the current language.
         /// </summary>
         public void UpdateTabItemsLanguages()
         {
@@ -77,6 +77,15 @@ namespace HeadSetupProUI
             updatesTab.Header = Properties.Resources.UpdatesTab;
             settingsTab.Header = Properties.Resources.SettingsTab;
             helpTab.Header = Properties.Resources.HelpTab;
+            defaultHeadsetText.Text = Properties.Resources.DefaultHeadsetFeatureName;
+            optionsMenu.languageMenuItem.Header = Properties.Resources.TrayLanguage;
+            optionsMenu.busyLightMenuItem.Header = Properties.Resources.BusyLightTrayModi;
+            optionsMenu.advancedBusyLightMenuItem.Header = Properties.Resources.ABLTrayMenu;
+            optionsMenu.helpMenuItem.Header = Properties.Resources.TrayHelp;
+            optionsMenu.logFileMenuItem.Header = Properties.Resources.TrayLogFile;
+            optionsMenu.mailMenuItem.Header = Properties.Resources.TrayMail;
+            optionsMenu.userGuideMenuItem.Header = Properties.Resources.TrayUserGuide;
+            optionsMenu.aboutMenuItem.Header = Properties.Resources.TrayAbout;
         }
 
         /// <summary>

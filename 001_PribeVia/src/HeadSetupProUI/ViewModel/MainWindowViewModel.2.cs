@@ -235,6 +235,20 @@ namespace HeadSetupProUI.ViewModel
                 menu.Items.Add(advancedBusyLight);
 
                 miStatus = new ToolStripMenuItem();
+                miStatus.Name = "Language";
+                miStatus.Text = Resources.TrayLanguage;
+                foreach (var language in languageMap)
+                {
+                    ToolStripMenuItem miLanguage = new ToolStripMenuItem();
+                    miLanguage.Name = language.Key;
+                    miLanguage.Text = new System.Globalization.CultureInfo(language.Value).Parent.NativeName;
+                    miLanguage.Checked = language.Value == Resources.Culture.Name;
+                    miLanguage.Click += Language_Click;
+                    miStatus.DropDownItems.Add(miLanguage);
+                }
+                menu.Items.Add(miStatus);
+
+                miStatus = new ToolStripMenuItem();
                 miStatus.Text = Resources.TrayHelp;
                 miStatus.Image = System.Drawing.Image.FromFile(localFolderPath + "\\Logos\\Help_Tray.png");
 
