@@ -63,7 +63,7 @@ namespace HeadSetupProUI.ViewModel
                 {
                     var configSettings = ((SettingsViewModel)Model.ViewModelBase.SettingsViewModel).ConfigurationSettings.ToList();
 
-                    var setting = ((SettingsViewModel)Model.ViewModelBase.SettingsViewModel).ConfigurationSettings.ToList().FirstOrDefault(x => x.DeviceName.Equals(((SettingsViewModel)Model.ViewModelBase.SettingsViewModel).SelectedDevice.DeviceName)).GroupConfigurationSettings.FirstOrDefault(y => y.FeatureGroupName.Equals("Ringtone")).DeviceSettings.FirstOrDefault(c => c.ControlType.Equals("Upload"));
+                    var setting = ((SettingsViewModel)Model.ViewModelBase.SettingsViewModel).ConfigurationSettings.ToList().FirstOrDefault(x => x.DeviceName.Equals(((SettingsViewModel)Model.ViewModelBase.SettingsViewModel).SelectedDevice.DeviceName)).GroupConfigurationSettings.FirstOrDefault(y => y.FeatureGroupName.Equals(Properties.Resources.Ringtone)).DeviceSettings.FirstOrDefault(c => c.ControlType.Equals("Upload"));
                     setting.UploadProgressBarVisible = Visibility.Visible;
                     setting.UploadProgressBarStatusVisible = Visibility.Visible;
                     setting.RingtoneUploadStatusChanged = Visibility.Visible;
@@ -348,7 +348,7 @@ namespace HeadSetupProUI.ViewModel
                 else if (((SettingsViewModel)Model.ViewModelBase.SettingsViewModel).IsRingtoneUploadStarted == true)
                 {
                     var configSettings = ((SettingsViewModel)Model.ViewModelBase.SettingsViewModel).ConfigurationSettings.ToList();
-                    var setting = ((SettingsViewModel)Model.ViewModelBase.SettingsViewModel).ConfigurationSettings.ToList().FirstOrDefault(x => x.DeviceName.Equals(((SettingsViewModel)Model.ViewModelBase.SettingsViewModel).SelectedDevice.DeviceName)).GroupConfigurationSettings.FirstOrDefault(y => y.FeatureGroupName.Equals("Ringtone")).DeviceSettings.FirstOrDefault(c => c.ControlType.Equals("Upload"));
+                    var setting = ((SettingsViewModel)Model.ViewModelBase.SettingsViewModel).ConfigurationSettings.ToList().FirstOrDefault(x => x.DeviceName.Equals(((SettingsViewModel)Model.ViewModelBase.SettingsViewModel).SelectedDevice.DeviceName)).GroupConfigurationSettings.FirstOrDefault(y => y.FeatureGroupName.Equals(Properties.Resources.Ringtone)).DeviceSettings.FirstOrDefault(c => c.ControlType.Equals("Upload"));
 
                     setting.RingtoneUploadProgress = (int)lParam;
                     setting.UploadProgressBarStatus = Properties.Resources.UploadProgressBarStatusText;
