@@ -237,12 +237,12 @@ namespace HeadSetupProUI.ViewModel
                 miStatus = new ToolStripMenuItem();
                 miStatus.Name = "Language";
                 miStatus.Text = Resources.TrayLanguage;
-                foreach (var language in languageMap)
+                foreach (Language language in ((OptionsMenuViewModel)OptionsMenuViewModel).Languages)
                 {
                     ToolStripMenuItem miLanguage = new ToolStripMenuItem();
-                    miLanguage.Name = language.Key;
-                    miLanguage.Text = new System.Globalization.CultureInfo(language.Value).Parent.NativeName;
-                    miLanguage.Checked = language.Value == Resources.Culture.Name;
+                    miLanguage.Name = language.LanguageName;
+                    miLanguage.Text = language.LanguageDisplayName;
+                    miLanguage.Checked = language.LanguageCode == Resources.Culture.Name;
                     miLanguage.Click += Language_Click;
                     miStatus.DropDownItems.Add(miLanguage);
                 }
