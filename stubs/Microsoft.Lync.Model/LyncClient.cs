@@ -68,7 +68,7 @@ namespace Microsoft.Lync.Model
 
     public class DeviceManager
     {
-        public Device ActiveAudioDevice { get; } = new Device();
+        public Device ActiveAudioDevice { get; set; } = new Device();
     }
 
     public class Device

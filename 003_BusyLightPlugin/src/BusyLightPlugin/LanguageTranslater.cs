@@ -50,13 +50,13 @@ namespace SFBInterface
                     for (int i = 0; i < name.Length; i++)
                     {
                         RegistryKey key = mainKey.OpenSubKey(name[i]);
-                        object tempName = key.GetValue("ProductName");
+                        object tempName = key?.GetValue("ProductName");
                         if (tempName != null)
                         {
                             displayName = tempName.ToString();
                             if (displayName.Length >= 28 && displayName.Substring(0, 28) == "Microsoft Skype for Business")
                             {
-                                languageString = key.GetValue("Language").ToString();
+                                languageString = Convert.ToString(key.GetValue("Language"));
                                 if (languageString != "" && languageString != "0")
                                 {
                                     break;
@@ -79,13 +79,13 @@ namespace SFBInterface
                                 for (int j = 0; j < name.Length; j++)
                                 {
                                     RegistryKey key = mainKey2.OpenSubKey(name[j]);
-                                    object tempName = key.GetValue("");
+                                    object tempName = key?.GetValue("");
                                     if (tempName != null)
                                     {
                                         displayName = tempName.ToString();
                                         if (displayName.Length >= 28 && displayName.Substring(0, 28) == "Microsoft Skype for Business")
                                         {
-                                            languageString = key.GetValue("ProductLanguage").ToString();
+                                            languageString = Convert.ToString(key.GetValue("ProductLanguage"));
                                             if (languageString != "" && languageString != "0")
                                             {
                                                 break;
@@ -115,13 +115,13 @@ namespace SFBInterface
                                 for (int j = 0; j < name.Length; j++)
                                 {
                                     RegistryKey key = mainKey2.OpenSubKey(name[j]);
-                                    object tempName = key.GetValue("");
+                                    object tempName = key?.GetValue("");
                                     if (tempName != null)
                                     {
                                         displayName = tempName.ToString();
                                         if (displayName.Length >= 28 && displayName.Substring(0, 28) == "Microsoft Skype for Business")
                                         {
-                                            languageString = key.GetValue("ProductLanguage").ToString();
+                                            languageString = Convert.ToString(key.GetValue("ProductLanguage"));
                                             if (languageString != "" && languageString != "0")
                                             {
                                                 break;

@@ -76,6 +76,19 @@ namespace BusyLightPlugin.Tests
         }
 
         [Fact]
+        public void ReportsTheNoteAndTheCallWhileNoAudioDeviceIsActive()
+        {
+            SignInWithNote("");
+            client.DeviceManager.ActiveAudioDevice = null;
+            Modality call = client.ConversationManager.AddConversation().Modalities[ModalityTypes.AudioVideo];
+
+            SetNote("Beschäftigt");
+            call.SetState(ModalityState.Connected);
+
+            Assert.Equal(new[] { "Busy|", "In a call|" }, reports);
+        }
+
+        [Fact]
         public void ReportsANewInstantMessage()
         {
             SignInWithNote("");

@@ -184,7 +184,7 @@ namespace SFB_BusyLightPOC
         {
             string personalNote = "";
             string deviceName = "";            
-            deviceName = _LyncClient.DeviceManager.ActiveAudioDevice.Name.ToString();
+            deviceName = _LyncClient.DeviceManager.ActiveAudioDevice?.Name.ToString() ?? "";
             
             if (_LyncClient.State == Microsoft.Lync.Model.ClientState.Uninitialized
                 || _LyncClient.State == Microsoft.Lync.Model.ClientState.Initialized
@@ -270,7 +270,7 @@ namespace SFB_BusyLightPOC
         private static void ModalityStateChanged(object sender, ModalityStateChangedEventArgs e)
         {
             string deviceName = "";            
-            deviceName = _LyncClient.DeviceManager.ActiveAudioDevice.Name.ToString();
+            deviceName = _LyncClient.DeviceManager.ActiveAudioDevice?.Name.ToString() ?? "";
 
             if (e.NewState == ModalityState.Disconnected)
             {
@@ -354,6 +354,11 @@ namespace SFB_BusyLightPOC
                             {
                                 mobileEndpoint = endpoint;
                             }
+                        }
+                        if (mobileEndpoint == null)
+                        {
+                            aTransCallback("MOBILE_NUMBER_NOT_FOUND");
+                            return;
                         }
                         ((Modality)avModality).BeginTransfer(mobileEndpoint, TransferOptions.None,
                                                             new AsyncCallback(TransferModalityCallback), state);
