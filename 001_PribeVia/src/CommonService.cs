@@ -231,13 +231,15 @@ namespace HeadSetupProUI.ViewModel
                 string configFilePath = Path.Combine(pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Config\\", "PribeViaVersion.dat");
                 if (File.Exists(configFilePath))
                 {
-                    FileStream fs = File.Open(configFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                    StreamReader sr = new StreamReader(fs);
-                    string jsonString = sr.ReadToEnd();
+                    using (FileStream fs = File.Open(configFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    using (StreamReader sr = new StreamReader(fs))
+                    {
+                        string jsonString = sr.ReadToEnd();
 
-                    // Parse String to JObject object
-                    JObject agentVersionObject = JObject.Parse(jsonString);
-                    agentCurentVersion = agentVersionObject.First.Last.ToString();
+                        // Parse String to JObject object
+                        JObject agentVersionObject = JObject.Parse(jsonString);
+                        agentCurentVersion = agentVersionObject.First.Last.ToString();
+                    }
                 }
             }
             catch (Exception ex)
@@ -581,7 +583,7 @@ namespace HeadSetupProUI.ViewModel
                 updateDevice.IsButtonEnabled = deviceInfo.updateAvailable;
                 updateDevice.IsDefault = deviceInfo.isDefault;
                 updateDevice.IsUsb = deviceInfo.iIsUsb;
-                updateDevice.ProductName = !string.IsNullOrEmpty(deviceInfo.BtName) ? deviceInfo.deviceName + " [" + deviceInfo.BtName + "]" : deviceInfo.deviceName;
+                updateDevice.ProductName = !string.IsNullOrEmpty(deviceInfo.BtName) ? deviceInfo.deviceName + " [" + CommonService.ConvertHexToString(deviceInfo.BtName, Encoding.UTF8) + "]" : deviceInfo.deviceName;
                 updateDevice.ReleaseNotesPath = deviceInfo.releaseNotesPath;
                 updateDevice.IfwAdapter = deviceInfo.ifwAdapter;
                 updateDevice.SerialNo = deviceInfo.serialNo;

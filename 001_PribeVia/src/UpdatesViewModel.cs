@@ -86,7 +86,7 @@ namespace HeadSetupProUI.ViewModel
                         else
                         {
                             ((MainWindow)MainWindow).SwitchToOtherTab(TabSelectionEnum.UpdatesTab);
-                            if (string.IsNullOrEmpty(updateMessage))
+                            if (postponeUpdateWindow != null && string.IsNullOrEmpty(updateMessage))
                             {
                                 postponeUpdateWindow.UpdateForceUpdateDevicesList(forceUpdatesList);
                             }
@@ -147,7 +147,7 @@ namespace HeadSetupProUI.ViewModel
                     }
                     updateDetailsList = JsonConvert.DeserializeObject<List<UpdateDetails>>(jsonFileContent);
                 }
-                var updateMessage = updateDetailsList.Where(x => x.UpdateSchedulerId == iSchedulerID).Select(x => x.UpdateMessage).FirstOrDefault();
+                var updateMessage = updateDetailsList?.Where(x => x.UpdateSchedulerId == iSchedulerID).Select(x => x.UpdateMessage).FirstOrDefault();
                 text = CommonService.ConvertHexToString(updateMessage, System.Text.Encoding.UTF8);
             }
             catch (Exception ex)
@@ -175,7 +175,7 @@ namespace HeadSetupProUI.ViewModel
                     }
                     updateDetailsList = JsonConvert.DeserializeObject<List<UpdateDetails>>(jsonFileContent);
                 }
-                var desktopicon = updateDetailsList.Where(x => x.Type == "Software").Select(x => x.CreateDesktopShortcut).FirstOrDefault();
+                var desktopicon = updateDetailsList?.Where(x => x.Type == "Software").Select(x => x.CreateDesktopShortcut).FirstOrDefault();
                 CommonService.LogMsg("desktopicon value " + desktopicon);
                 if(desktopicon == "False")
                 {

@@ -57,7 +57,7 @@ namespace HeadSetupProUI.ViewModel
                             if (string.IsNullOrWhiteSpace(currentDevice.DeviceAddress) || currentDevice.DeviceAddress != device.deviceAddress)
                             {
                                 int deviceIndex = UpdatesViewModel.updateDevicesList.FindIndex(x => ((x.DeviceId == device.deviceId) || (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == device.deviceAddress)));
-                                if (deviceIndex <= currentDevice.DeviceIndex)
+                                if (deviceIndex != -1 && deviceIndex <= currentDevice.DeviceIndex)
                                 {
                                     if (!(((currentDevice.IfwAdapter == (int)EnumDeviceFramework.Wireless) || (currentDevice.IfwAdapter == (int)EnumDeviceFramework.WirelessDual)) && (currentDevice.DevicePath.Contains("Paired@") || currentDevice.DevicePath.Contains("MasterHSPaired@")) && ((device.ifwAdapter == (int)EnumDeviceFramework.Wireless) || (device.ifwAdapter == (int)EnumDeviceFramework.WirelessDual)) && !device.devicePath.Contains("Paired@") && !device.devicePath.Contains("MasterHSPaired@")))
                                     {
@@ -82,7 +82,7 @@ namespace HeadSetupProUI.ViewModel
                                         localUpdateList.RemoveAll(x => x.DeviceId == device.deviceId || (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == device.deviceAddress));
                                         foreach (UpdateInfo updateinfo in localUpdateList)
                                         {
-                                            if (deviceIndex <= updateinfo.DeviceIndex)
+                                            if (deviceIndex != -1 && deviceIndex <= updateinfo.DeviceIndex)
                                             {
                                                 updateinfo.DeviceIndex = updateinfo.DeviceIndex - 1;
                                             }
@@ -96,7 +96,7 @@ namespace HeadSetupProUI.ViewModel
                                         cloudUpdateList.RemoveAll(x => x.DeviceId == device.deviceId || (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == device.deviceAddress));
                                         foreach (UpdateInfo updateinfo in cloudUpdateList)
                                         {
-                                            if (deviceIndex <= updateinfo.DeviceIndex)
+                                            if (deviceIndex != -1 && deviceIndex <= updateinfo.DeviceIndex)
                                             {
                                                 updateinfo.DeviceIndex = updateinfo.DeviceIndex - 1;
                                             }
@@ -113,7 +113,7 @@ namespace HeadSetupProUI.ViewModel
                                         successList.RemoveAll(x => x.DeviceId == device.deviceId || (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == device.deviceAddress));
                                         foreach (UpdateInfo updateinfo in successList)
                                         {
-                                            if (deviceIndex <= updateinfo.DeviceIndex)
+                                            if (deviceIndex != -1 && deviceIndex <= updateinfo.DeviceIndex)
                                             {
                                                 updateinfo.DeviceIndex = updateinfo.DeviceIndex - 1;
                                             }
@@ -127,7 +127,7 @@ namespace HeadSetupProUI.ViewModel
                                         failureList.RemoveAll(x => x.DeviceId == device.deviceId || (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == device.deviceAddress));
                                         foreach (UpdateInfo updateinfo in failureList)
                                         {
-                                            if (deviceIndex <= updateinfo.DeviceIndex)
+                                            if (deviceIndex != -1 && deviceIndex <= updateinfo.DeviceIndex)
                                             {
                                                 updateinfo.DeviceIndex = updateinfo.DeviceIndex - 1;
                                             }
@@ -161,7 +161,7 @@ namespace HeadSetupProUI.ViewModel
                     {
                         if (string.IsNullOrWhiteSpace(currentDevice.DeviceAddress) || currentDevice.DeviceAddress != device.deviceAddress)
                         {
-                            if (UpdatesViewModel.successfullUpdateDevicesList != null && UpdatesViewModel.successfullUpdateDevicesList.Select(x => x.DeviceId == device.deviceId).FirstOrDefault())
+                            if (UpdatesViewModel.successfullUpdateDevicesList != null && UpdatesViewModel.successfullUpdateDevicesList.Any(x => x.DeviceId == device.deviceId))
                             {
                                 return;
                             }

@@ -324,7 +324,7 @@ namespace HeadSetupProUI.ViewModel
                             break;
                         case CPCallBack.No_Update_Available_For_Incompatible_Device:
                             CommonService.LogMsg("Event: " + CPCallBack.No_Update_Available_For_Incompatible_Device + " - Recieved from Agent.");
-                            if (UpdatesViewModel.safeModeUpdateDeviceList != null && UpdatesViewModel.safeModeUpdateDeviceList.Count > 0)
+                            if (payloadDetails != null && UpdatesViewModel.safeModeUpdateDeviceList != null && UpdatesViewModel.safeModeUpdateDeviceList.Count > 0)
                             {
                                 bool IsIncompatibleDevice = UpdatesViewModel.safeModeUpdateDeviceList.Any(x => payloadDetails.Select(y => y.Value).Contains(x.DeviceId));
                                 if (IsIncompatibleDevice)
@@ -339,7 +339,7 @@ namespace HeadSetupProUI.ViewModel
                             break;
                         case CPCallBack.Update_Available_For_Incompatible_Device:
                             CommonService.LogMsg("Event: " + CPCallBack.Update_Available_For_Incompatible_Device + " - Recieved from Agent.");
-                            if (UpdatesViewModel.safeModeUpdateDeviceList != null && UpdatesViewModel.safeModeUpdateDeviceList.Count > 0)
+                            if (payloadDetails != null && UpdatesViewModel.safeModeUpdateDeviceList != null && UpdatesViewModel.safeModeUpdateDeviceList.Count > 0)
                             {
                                 bool IsIncompatibleDevice = UpdatesViewModel.safeModeUpdateDeviceList.Any(x => payloadDetails.Select(y => y.Value).Contains(x.DeviceId));
                                 if (IsIncompatibleDevice)
@@ -529,12 +529,16 @@ namespace HeadSetupProUI.ViewModel
                             #endregion
                     }
                 });
+                // The wait after an agent exception balloon is spent here on the agent's thread, not on the UI thread
+                Thread.Sleep(Interlocked.Exchange(ref agentExceptionWaitTime, 0));
             }
             catch (Exception ex)
             {
                 CommonService.LogError("CallBackUI : " + ex.Message + ex.StackTrace);
             }
         }
+
+        private int agentExceptionWaitTime = 0;
 
         /// <summary>
         /// Handle Agent Exception
@@ -554,7 +558,7 @@ namespace HeadSetupProUI.ViewModel
                     {
                         ni.ShowBalloonTip(1);
                     }
-                    Thread.Sleep(10 * 1000);
+                    agentExceptionWaitTime = 10 * 1000;
                     break;
                 case AgentException.EventMap.ExceptionTwo:
                     ni.BalloonTipText = Properties.Resources.Two;
@@ -566,7 +570,7 @@ namespace HeadSetupProUI.ViewModel
                     {
                         ni.ShowBalloonTip(1);
                     }
-                    Thread.Sleep(5 * 1000);
+                    agentExceptionWaitTime = 5 * 1000;
                     break;
                 case AgentException.EventMap.ExceptionThree:
                     ni.BalloonTipText = Properties.Resources.Three;
@@ -578,7 +582,7 @@ namespace HeadSetupProUI.ViewModel
                     {
                         ni.ShowBalloonTip(1);
                     }
-                    Thread.Sleep(5 * 1000);
+                    agentExceptionWaitTime = 5 * 1000;
                     break;
                 case AgentException.EventMap.ExceptionFour:
                     ni.BalloonTipText = Properties.Resources.Four;
@@ -590,7 +594,7 @@ namespace HeadSetupProUI.ViewModel
                     {
                         ni.ShowBalloonTip(1);
                     }
-                    Thread.Sleep(5 * 1000);
+                    agentExceptionWaitTime = 5 * 1000;
                     break;
             }
         }

@@ -97,7 +97,7 @@ namespace HeadSetupProUI.ViewModel
                                 deviceSetting.ModeMargin = "8,5";
                                 if (SP_FeatureName.Default_Headset_HSUP.ToString() == feature.FeatureName)
                                 {
-                                    softPhoneConfig = GetSoftPhoneConfigurationForFeature(softphoneSettings.CCConfigs, SP_FeatureName.Default_Headset_HSUP.ToString());
+                                    softPhoneConfig = GetSoftPhoneConfigurationForFeature(softphoneSettings?.CCConfigs, SP_FeatureName.Default_Headset_HSUP.ToString());
                                     if (softPhoneConfig != null)
                                     {
                                         deviceSetting.IsLocked = softPhoneConfig.IsLocked;
@@ -117,7 +117,7 @@ namespace HeadSetupProUI.ViewModel
                                 }
                                 else if (SP_FeatureName.Default_Softphone_HSUP.ToString() == feature.FeatureName)
                                 {
-                                    softPhoneConfig = GetSoftPhoneConfigurationForFeature(softphoneSettings.CCConfigs, SP_FeatureName.Default_Softphone_HSUP.ToString());
+                                    softPhoneConfig = GetSoftPhoneConfigurationForFeature(softphoneSettings?.CCConfigs, SP_FeatureName.Default_Softphone_HSUP.ToString());
                                     if (softPhoneConfig != null)
                                     {
                                         deviceSetting.IsLocked = softPhoneConfig.IsLocked;
@@ -152,7 +152,7 @@ namespace HeadSetupProUI.ViewModel
                             }
                             else if (groupSetting.FeatureGroupName.Equals(SoftphoneTabGroups.General_HSUP.ToString()))
                             {
-                                softPhoneConfig = GetSoftPhoneConfigurationForFeature(softphoneSettings.CCConfigs, SP_FeatureName.Pause_Media_HSUP.ToString());
+                                softPhoneConfig = GetSoftPhoneConfigurationForFeature(softphoneSettings?.CCConfigs, SP_FeatureName.Pause_Media_HSUP.ToString());
                                 if (softPhoneConfig != null)
                                 {
                                     if (softPhoneConfig.Preference == ConfigurationPreference.Tenant)
@@ -171,7 +171,7 @@ namespace HeadSetupProUI.ViewModel
                                     IsPauseMediaEnabled = true;
                                     this.IsPauseMediaLocked = true;
                                 }
-                                softPhoneConfig = GetSoftPhoneConfigurationForFeature(softphoneSettings.CCConfigs, SP_FeatureName.Disable_Call_Control_HSUP.ToString());
+                                softPhoneConfig = GetSoftPhoneConfigurationForFeature(softphoneSettings?.CCConfigs, SP_FeatureName.Disable_Call_Control_HSUP.ToString());
                                 if (softPhoneConfig != null)
                                 {
                                     if (softPhoneConfig.Preference == ConfigurationPreference.Tenant)
@@ -190,7 +190,7 @@ namespace HeadSetupProUI.ViewModel
                                     IsDisableCCEnabled = true;
                                     IsDisableCCLocked = true;
                                 }
-                                softPhoneConfig = GetSoftPhoneConfigurationForFeature(softphoneSettings.CCConfigs, SP_FeatureName.Always_Audio_HSUP.ToString());
+                                softPhoneConfig = GetSoftPhoneConfigurationForFeature(softphoneSettings?.CCConfigs, SP_FeatureName.Always_Audio_HSUP.ToString());
                                 if (connectedDevicesList == null || connectedDevicesList.Count == 0)
                                 {
                                     IsAlwaysAudioVisible = Visibility.Collapsed;
@@ -213,7 +213,7 @@ namespace HeadSetupProUI.ViewModel
                                 DeviceInfo? defaultConnectedDevice = null;
                                 if (connectedDevicesList != null && !string.IsNullOrEmpty(GetDefaultHeadset()))
                                 {
-                                    defaultConnectedDevice = connectedDevicesList.FirstOrDefault(x => x.deviceName == GetDefaultHeadset());
+                                    defaultConnectedDevice = connectedDevicesList.FirstOrDefault(x => x.isDefault);
                                 }
                                 if (defaultConnectedDevice != null && defaultConnectedDevice.HasValue)
                                 {
@@ -287,7 +287,7 @@ namespace HeadSetupProUI.ViewModel
         {
             Configuration config = null;
             bool isfeatureExist = false;
-            foreach (Configuration softphoneConfig in softphoneConfigs)
+            foreach (Configuration softphoneConfig in softphoneConfigs ?? new List<Configuration>())
             {
                 if (!isfeatureExist && softphoneConfig.FeatureName == featureName)
                 {
@@ -379,12 +379,11 @@ namespace HeadSetupProUI.ViewModel
                 isfeatureDisabled = true;
             }
 
-            string defaultHeadsetName = GetDefaultHeadset();
             bool isDualSPSupported = true;
             DeviceInfo? device = null;
             if (deviceList != null)
             {
-                device = deviceList.FirstOrDefault(x => x.deviceName == defaultHeadsetName);
+                device = deviceList.FirstOrDefault(x => x.isDefault);
             }
             if (device != null && device.HasValue)
             {
@@ -412,7 +411,7 @@ namespace HeadSetupProUI.ViewModel
             try
             {
                 List<DeviceInfo> connectedDevices = MainWindowViewModel.connectedDevices;
-                defaultHeadsetDeviceName = GetDefaultHeadset();
+                defaultHeadsetDeviceName = connectedDevices?.FirstOrDefault(x => x.isDefault).deviceName;
                 if (connectedDevices != null && connectedDevices.Count > 0)
                 {
                     foreach (DeviceInfo device in connectedDevices)
@@ -538,12 +537,11 @@ namespace HeadSetupProUI.ViewModel
                     isfeatureDisabled = true;
                 }
 
-                string defaultHeadsetName = GetDefaultHeadset();
                 bool isDualSPSupported = true;
                 DeviceInfo? device = null;
                 if (connectedDevices != null)
                 {
-                    device = connectedDevices.FirstOrDefault(x => x.deviceName == defaultHeadsetName);
+                    device = connectedDevices.FirstOrDefault(x => x.isDefault);
                 }
                 if (device != null && device.HasValue)
                 {
@@ -587,7 +585,7 @@ namespace HeadSetupProUI.ViewModel
 
         public string GetCommercialSPName(string spName)
         {
-            string mappedSPName = string.Empty;
+            string mappedSPName = spName;
             string softphoneNamesJsonRaw = string.Empty;
             try
             {

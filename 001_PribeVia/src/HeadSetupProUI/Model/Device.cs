@@ -45,7 +45,7 @@ namespace HeadSetupProUI.Model.Device
             public bool dualSoftphoneSupport;
             [MarshalAs(UnmanagedType.LPStr)]
             public string telephonyPath;
-            [MarshalAs(UnmanagedType.LPStr)]
+            [MarshalAs(UnmanagedType.I4)]
             public ConfigurationPreference defHSPreference;
             [MarshalAs(UnmanagedType.LPStr)]
             public string softphoneFeatures;

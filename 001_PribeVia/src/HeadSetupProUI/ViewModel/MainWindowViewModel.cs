@@ -163,11 +163,13 @@ namespace HeadSetupProUI.ViewModel
                 string configFilePath = Path.Combine(configFileLocation, configFileName);
                 if (File.Exists(configFilePath))
                 {
-                    FileStream fileStream = File.Open(configFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                    StreamReader reader = new StreamReader(fileStream);
-                    string readFile = reader.ReadToEnd();
-                    JObject root = JObject.Parse(readFile);
-                    currentVersion = ((JToken)root).First.Last.ToString();
+                    using (FileStream fileStream = File.Open(configFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    using (StreamReader reader = new StreamReader(fileStream))
+                    {
+                        string readFile = reader.ReadToEnd();
+                        JObject root = JObject.Parse(readFile);
+                        currentVersion = ((JToken)root).First.Last.ToString();
+                    }
                 }
             }
             catch (Exception ex)
@@ -238,7 +240,7 @@ namespace HeadSetupProUI.ViewModel
                 string languagePrefDuringInstallPath = Path.Combine(pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Config\\", "LanguagePreferenceDuringInstallation.txt");
                 if (File.Exists(languagePrefDuringInstallPath))
                 {
-                    using (var fs = new FileStream(languagePrefDuringInstallPath, FileMode.Open, FileAccess.ReadWrite))
+                    using (var fs = new FileStream(languagePrefDuringInstallPath, FileMode.Open, FileAccess.Read))
                     {
                         var loadFile = new StreamReader(fs);
                         jsonStr = loadFile.ReadToEnd();
@@ -257,13 +259,13 @@ namespace HeadSetupProUI.ViewModel
                         CommonService.LogMsg("Language Selected During Installation: " + languageSelectedDuringInstallation + " Override Value: " + overRideValue);
                     }
                 }
-                // if override option selected is No , sets the language preference to English
+                // if override option selected is No (or there is no installation language file), sets the language preference to English
                 var m_diskCacheTs = new
                 {
                     Language = Resources.English
 
                 };
-                if (overRideValue == "No")
+                if (overRideValue == "No" || string.IsNullOrEmpty(overRideValue))
                 {
                     CommonService.LogMsg("Serializing Json Data With Language Preference as English");
                     string serializedjson = JsonConvert.SerializeObject(m_diskCacheTs);

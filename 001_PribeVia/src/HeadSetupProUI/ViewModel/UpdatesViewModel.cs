@@ -460,9 +460,9 @@ namespace HeadSetupProUI.ViewModel
                                 && x.DevicePath.Contains("MasterHSPaired@"));
                             if (pairedHeadSetDevice != -1)
                             {
+                                localUpdateDevicesList.RemoveAt(pairedHeadSetDevice);
                                 int indexOfUSBDevice = localUpdateDevicesList.FindIndex(x => x.IfwAdapter == IfwAdapters.CONEXANT
                                     && x.IsUsb == true);
-                                localUpdateDevicesList.RemoveAt(pairedHeadSetDevice);
                                 localUpdateDevicesList.Insert(indexOfUSBDevice + 1, pairedHeadSet);
                             }
                         }

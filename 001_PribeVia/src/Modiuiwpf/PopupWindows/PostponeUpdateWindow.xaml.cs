@@ -77,21 +77,22 @@ namespace HeadSetupProUI.PopupWindows
                 foreach (var device in forceUpdatesList)
                 {
                     string BtName = !string.IsNullOrEmpty(device.BTName) ? device.BTName : string.Empty;
+                    string separator = !string.IsNullOrEmpty(txtforPostponeWindow.Text) ? Environment.NewLine : string.Empty;
                     if (device.ProductName.Contains("HeadSetup"))
                     {
-                        txtforPostponeWindow.Text = HeadSetupProUI.Properties.Resources.SoftwareforPostponeWindow + HeadSetupProUI.Properties.Resources.PostponeUpdateText1 + HeadSetupProUI.Properties.Resources.PELLABEX_Connect + ".";
+                        txtforPostponeWindow.Text += separator + HeadSetupProUI.Properties.Resources.SoftwareforPostponeWindow + HeadSetupProUI.Properties.Resources.PostponeUpdateText1 + HeadSetupProUI.Properties.Resources.PELLABEX_Connect + ".";
                     }
                     else
                     {
-                        txtforPostponeWindow.Text = HeadSetupProUI.Properties.Resources.FirmwareforPostponeWindow + HeadSetupProUI.Properties.Resources.PostponeUpdateText1 + device.DisplayName + BtName + ".";
+                        txtforPostponeWindow.Text += separator + HeadSetupProUI.Properties.Resources.FirmwareforPostponeWindow + HeadSetupProUI.Properties.Resources.PostponeUpdateText1 + device.DisplayName + BtName + ".";
                     }
                     if (device.ProductName.Contains("HeadSetup"))
                     {
-                        txtPostPoneWindowNote.Text = HeadSetupProUI.Properties.Resources.PostponeUpdateText2 + HeadSetupProUI.Properties.Resources.PELLABEX_Connect + " " + HeadSetupProUI.Properties.Resources.PostponeUpdateText7;
+                        txtPostPoneWindowNote.Text += separator + HeadSetupProUI.Properties.Resources.PostponeUpdateText2 + HeadSetupProUI.Properties.Resources.PELLABEX_Connect + " " + HeadSetupProUI.Properties.Resources.PostponeUpdateText7;
                     }
                     else
                     {
-                        txtPostPoneWindowNote.Text = HeadSetupProUI.Properties.Resources.PostponeUpdateText2 + device.DisplayName + BtName + " " + HeadSetupProUI.Properties.Resources.PostponeUpdateText7;
+                        txtPostPoneWindowNote.Text += separator + HeadSetupProUI.Properties.Resources.PostponeUpdateText2 + device.DisplayName + BtName + " " + HeadSetupProUI.Properties.Resources.PostponeUpdateText7;
                     }
                 }
             }

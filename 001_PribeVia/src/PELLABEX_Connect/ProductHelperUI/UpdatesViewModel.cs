@@ -176,7 +176,7 @@ namespace HeadSetupProUI.ViewModel
                 if (selectedDevice.IfwAdapter == (int)IFWADAPTER.IFWAdapterUSB && !selectedDevice.DevicePath.Contains("USBPaired@") &&
                     !selectedDevice.DevicePath.Contains("Paired@USBPaired@"))
                 {
-                    string basePath = selectedDevice.DevicePath.Substring("MasterHSPaired@".Length);
+                    string basePath = selectedDevice.DevicePath.Replace("MasterHSPaired@", "");
                     UpdateInfo baseDevice = UpdateDevices.FirstOrDefault(x => x.IfwAdapter == (int)IFWADAPTER.IFWAdapterUSB
                     && x.IsButtonEnabled && (x.DeviceId == selectedDevice.DeviceId || x.DeviceId == selectedDevice.BaseDeviceId
                     || x.DevicePath == basePath));
@@ -234,10 +234,12 @@ namespace HeadSetupProUI.ViewModel
                         string baseDevicePath = currentDevice.DevicePath.Replace("Paired@", "");
                         dectBaseDevice = updateDevicesList.FirstOrDefault(x => x.DevicePath == baseDevicePath);
                         if (dectBaseDevice != null)
+                        {
                             dectBaseDevice.DeviceIndex = updateDevicesList.FindIndex(x => x.DeviceId == dectBaseDevice.DeviceId);
 
-                        deviceId = dectBaseDevice.DeviceId;
-                        deviceAddress = dectBaseDevice.DeviceAddress;
+                            deviceId = dectBaseDevice.DeviceId;
+                            deviceAddress = dectBaseDevice.DeviceAddress;
+                        }
                     }
 
                     // USB updates
@@ -453,7 +455,7 @@ namespace HeadSetupProUI.ViewModel
             }
             catch (Exception exc)
             {
-                if (exc.Message == "The operation was canceled by the user") //US12978
+                if (exc is Win32Exception win32Exception && win32Exception.NativeErrorCode == 1223) //US12978 ERROR_CANCELLED
                 {
                     mainWindowViewModel.ShowBallonPopUp(Resources.UpdateCancelled);
                 }

@@ -107,7 +107,7 @@ namespace HeadSetupProUI.PopupWindows
                     {
                         if (ViewModel.UpdatesViewModel.forceUpdatesList != null && ViewModel.UpdatesViewModel.forceUpdatesList.Count > 0)
                         {
-                            ViewModel.UpdatesViewModel.cloudUpdateDevicesList = GetUpdatedDeviceList(ViewModel.UpdatesViewModel.cloudUpdateDevicesList);
+                            ViewModel.UpdatesViewModel.forceUpdatesList = GetUpdatedDeviceList(ViewModel.UpdatesViewModel.forceUpdatesList);
                         }
                     }
                 }
@@ -121,7 +121,7 @@ namespace HeadSetupProUI.PopupWindows
                     {
                         if (ViewModel.UpdatesViewModel.forceUpdatesList != null && ViewModel.UpdatesViewModel.forceUpdatesList.Count > 0)
                         {
-                            ViewModel.UpdatesViewModel.cloudUpdateDevicesList = GetUpdatedDeviceList(ViewModel.UpdatesViewModel.cloudUpdateDevicesList);
+                            ViewModel.UpdatesViewModel.forceUpdatesList = GetUpdatedDeviceList(ViewModel.UpdatesViewModel.forceUpdatesList);
                         }
                     }
                 }

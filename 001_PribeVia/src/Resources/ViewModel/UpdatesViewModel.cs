@@ -307,8 +307,11 @@ namespace HeadSetupProUI.ViewModel
                     var ls = updateList.FirstOrDefault(x => x.IfwAdapter == 5 && !x.DevicePath.Contains("MasterHSPaired@"));
 
                     var index = updateList.FindIndex(x => x.IfwAdapter == 5 && !x.DevicePath.Contains("MasterHSPaired@"));
-                    updateList.RemoveAt(index);
-                    updateList.Insert(index + 1, ls);
+                    if (index != -1 && index < updateList.Count - 1)
+                    {
+                        updateList.RemoveAt(index);
+                        updateList.Insert(index + 1, ls);
+                    }
                 }
 
                 CloudUpdate(updateList.FirstOrDefault());

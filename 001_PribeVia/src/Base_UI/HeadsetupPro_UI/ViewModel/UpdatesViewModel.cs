@@ -241,7 +241,7 @@ namespace HeadSetupProUI.ViewModel
 
                         UpdateInfo deviceUpdateSetUpCheck = updateInfosList.Where(x => x.DeviceId != faileddevice.DeviceId).FirstOrDefault();
 
-                        if (deviceUpdateSetUpCheck != null)
+                        if (deviceUpdateSetUpCheck != null && !updateInfosList.Exists(x => x.DeviceId == faileddevice.DeviceId))
                         {
                             int TotalDevices = updateInfosList.Count;
                             if (faileddevice.DeviceIndex >= 0 && TotalDevices > faileddevice.DeviceIndex)
@@ -297,7 +297,7 @@ namespace HeadSetupProUI.ViewModel
                                 dectBaseDevice.CurrentVersion = baseDevice.CurrentVersion;
                                 duplicateUpdateInfoList.RemoveAll(x => x.DeviceId == baseDevice.DeviceId || (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == baseDevice.DeviceAddress));
                             }
-                            dectBaseDevice.DeviceIndex = currentDevice.DeviceIndex - 1;
+                            dectBaseDevice.DeviceIndex = Math.Min(currentDevice.DeviceIndex - 1, duplicateUpdateInfoList.Count);
                             duplicateUpdateInfoList.Insert(dectBaseDevice.DeviceIndex, dectBaseDevice);
                         }
 
@@ -310,7 +310,7 @@ namespace HeadSetupProUI.ViewModel
                                 modiBaseDevice.CurrentVersion = modiBase.CurrentVersion;
                                 duplicateUpdateInfoList.RemoveAll(x => x.DeviceId == modiBase.DeviceId || (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == modiBase.DeviceAddress));
                             }
-                            modiBaseDevice.DeviceIndex = currentDevice.DeviceIndex - 1;
+                            modiBaseDevice.DeviceIndex = Math.Min(currentDevice.DeviceIndex - 1, duplicateUpdateInfoList.Count);
                             duplicateUpdateInfoList.Insert(modiBaseDevice.DeviceIndex, modiBaseDevice);
                         }
 
@@ -335,7 +335,7 @@ namespace HeadSetupProUI.ViewModel
                         if (currentDevice.IfwAdapter == 1 && !currentDevice.DevicePath.Contains("Paired@") && dectHeadSetDevice != null)
                         {
                             duplicateUpdateInfoList.RemoveAll(x => x.DeviceId == dectHeadSetDevice.DeviceId || (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == dectHeadSetDevice.DeviceAddress));
-                            dectHeadSetDevice.DeviceIndex = currentDevice.DeviceIndex + 1;
+                            dectHeadSetDevice.DeviceIndex = Math.Min(currentDevice.DeviceIndex + 1, duplicateUpdateInfoList.Count);
                             duplicateUpdateInfoList.Insert(dectHeadSetDevice.DeviceIndex, dectHeadSetDevice);
                         }
 
@@ -343,7 +343,7 @@ namespace HeadSetupProUI.ViewModel
                         if (currentDevice.IfwAdapter == 5 && !currentDevice.DevicePath.Contains("MasterHSPaired@") && modiHeadsetDevice != null)
                         {
                             duplicateUpdateInfoList.RemoveAll(x => x.DeviceId == modiHeadsetDevice.DeviceId || (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == modiHeadsetDevice.DeviceAddress));
-                            modiHeadsetDevice.DeviceIndex = currentDevice.DeviceIndex + 1;
+                            modiHeadsetDevice.DeviceIndex = Math.Min(currentDevice.DeviceIndex + 1, duplicateUpdateInfoList.Count);
                             duplicateUpdateInfoList.Insert(modiHeadsetDevice.DeviceIndex, modiHeadsetDevice);
                         }
                     }
@@ -494,7 +494,7 @@ namespace HeadSetupProUI.ViewModel
                         device.CurrentVersionAutoID = "Device" + deviceNumber.ToString() + "_CurrentVersionAutoID";
                         device.UpdateFromFileTextBoxAutoID = "Device" + deviceNumber.ToString() + "_LocalUpdateTextBoxAutoID";
                         device.BrowseBtnAutoID = "Device" + deviceNumber.ToString() + "_BrowseBtnAutoID";
-                        device.RemoveBtnAutoID = "Device" + deviceNumber.ToString() + "_RemoveBtn`AutoID";
+                        device.RemoveBtnAutoID = "Device" + deviceNumber.ToString() + "_RemoveBtnAutoID";
 
                         if(IsForceUpdate == true && forceUpdates != null && forceUpdates.Contains(device.DeviceId))
                         {

@@ -107,7 +107,7 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 _softphoneConfigs = MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs.Where(s => s.FeatureName == SP_FeatureName.Busy_Light_HSUP.ToString()).FirstOrDefault();
                             }
-                            if (!string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneConfigValues.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
+                            if (_softphoneConfigs != null && softphoneConfigValues != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneConfigValues.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
                             {
                                 dictValues.Add(_softphoneConfigs.FeatureValue);
                             }
@@ -115,7 +115,7 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 _softphoneConfigs = MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs.Where(s => s.FeatureName == SP_FeatureName.Busy_Light_Integration_Level_HSUP.ToString()).FirstOrDefault();
                             }
-                            if (!string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && !_softphoneConfigs.FeatureValue.Equals("NA")
+                            if (_softphoneConfigs != null && softphoneConfigValues != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && !_softphoneConfigs.FeatureValue.Equals("NA")
                                 && softphoneConfigValues.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
                             {
                                 dictValues.Add(_softphoneConfigs.FeatureValue);
@@ -125,7 +125,7 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 _softphoneConfigs = MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs.Where(s => s.FeatureName == SP_FeatureName.Headset_Status_Sync_HSUP.ToString()).FirstOrDefault();
                             }
-                            if (!string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneConfigValues.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
+                            if (_softphoneConfigs != null && softphoneConfigValues != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneConfigValues.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
                             {
                                 dictValues.Add(_softphoneConfigs.FeatureValue);
                             }
@@ -133,7 +133,7 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 _softphoneConfigs = MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs.Where(s => s.FeatureName == SP_FeatureName.Mute_Notification_HSUP.ToString()).FirstOrDefault();
                             }
-                            if (!string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneConfigValues.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
+                            if (_softphoneConfigs != null && softphoneConfigValues != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneConfigValues.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
                             {
                                 dictValues.Add(_softphoneConfigs.FeatureValue);
                             }
@@ -170,7 +170,7 @@ namespace HeadSetupProUI.ViewModel
                        
                         if (!string.IsNullOrWhiteSpace(defaultDeviceSelected))
                         {
-                            DeviceInfo? currentDevice = connectedDeviceList.
+                            DeviceInfo? currentDevice = connectedDeviceList?.
                             FirstOrDefault(x => x.deviceName == defaultDeviceSelected.Split('(').FirstOrDefault().Trim());
                             if (currentDevice.HasValue && currentDevice.HasValue && !string.IsNullOrWhiteSpace(currentDevice.Value.softphoneFeatures))
                             {
@@ -377,7 +377,7 @@ namespace HeadSetupProUI.ViewModel
         {
             try
             {
-                var proc = Process.Start("mmsys.cpl");
+                Process.Start("mmsys.cpl")?.Dispose();
             }
             catch (Exception ex)
             {
@@ -444,7 +444,7 @@ namespace HeadSetupProUI.ViewModel
 
         private bool IsDefaultHeadsetDevice(DeviceInfo device)
         {
-            return device.deviceName == GetDefaultHeadset();
+            return device.isDefault;
         }
     }
 }

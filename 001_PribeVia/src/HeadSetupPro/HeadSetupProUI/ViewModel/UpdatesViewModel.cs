@@ -131,8 +131,8 @@ namespace HeadSetupProUI.ViewModel
                         var firstNonPairedMHS = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter== 5 && x.DevicePath.Contains("MasterHSPaired@"));
                         if (firstNonPairedMHS != -1)
                         {
-                            var firstPairedMHS = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == 5 && x.IsUsb && MasterHS.BaseDeviceId == x.DeviceId);
                             cloudUpdateDevicesList.RemoveAt(firstNonPairedMHS);
+                            var firstPairedMHS = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == 5 && x.IsUsb && MasterHS.BaseDeviceId == x.DeviceId);
                             cloudUpdateDevicesList.Insert(firstPairedMHS + 1, MasterHS);
                         }
                     }
@@ -296,7 +296,7 @@ namespace HeadSetupProUI.ViewModel
                 string fileName = Path.Combine(pathTillNamespace + @"\EPOS\PELLABEX Connect\Config\", "LanguagePreferenceDuringInstallation.txt");
                 if (File.Exists(fileName))
                 {
-                    using (FileStream fileStream = new FileStream(fileName, FileMode.Open, FileAccess.ReadWrite))
+                    using (FileStream fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                     {
                         var reader = new StreamReader(fileStream);
                         fileContents = reader.ReadToEnd();

@@ -277,7 +277,7 @@ namespace HeadSetupProUI.ViewModel
                         IsDeviceNotInList = false;
                     }
 
-					if (cloudUpdateDevicesList.FirstOrDefault().DevicePath.Contains("Paired@") && cloudUpdateDevicesList.FirstOrDefault().IfwAdapter == 1)
+					if (cloudUpdateDevicesList.Count > 0 && cloudUpdateDevicesList.FirstOrDefault().DevicePath.Contains("Paired@") && cloudUpdateDevicesList.FirstOrDefault().IfwAdapter == 1)
                     {
                         cloudUpdateDevicesList.RemoveAt(0);
                     }
@@ -297,6 +297,11 @@ namespace HeadSetupProUI.ViewModel
                     {
                         localUpdateDevicesList.RemoveAll(x => x.DeviceId == currentDevice.DeviceId);
                         IsDeviceNotInList = false;
+                    }
+                    if (localUpdateDevicesList.Count == 0)
+                    {
+                        SetUpdatesPage();
+                        return;
                     }
                     if (localUpdateDevicesList.FirstOrDefault().DevicePath.Contains("Paired@") && localUpdateDevicesList.FirstOrDefault().IfwAdapter == 1)
                     {
@@ -443,6 +448,7 @@ namespace HeadSetupProUI.ViewModel
                             if (cloudUpdateDevicesList.FirstOrDefault(x => x.ProductName == modiBaseDevice.ProductName) == null)
                             {
                                 cloudUpdateDevicesList.RemoveAll(x => x.DeviceId == modiBaseDevice.DeviceId);
+                                cloudUpdateDevicesList.Insert(0, modiBaseDevice);
                             }
                         }
                         else

@@ -73,7 +73,7 @@ namespace HeadSetupProUI.ViewModel
         private GroupConfigurationSettings GetSoftphoneIntegration(GroupConfigurationSettings groupFeatures, string languagePreference, DeviceInfo? selectedHS)
         {
             Configuration softphoneConfigInfo = null;
-            List<String> softphoneCapabilities = null;
+            List<String> softphoneCapabilities = new List<String>();
 
             if (selectedHS != null && selectedHS != null && !string.IsNullOrWhiteSpace(selectedHS.Value.softphoneFeatures))
             {
@@ -111,7 +111,7 @@ namespace HeadSetupProUI.ViewModel
                     {
                         if (softphoneCapabilities.Any(x => x.Contains(SP_FeatureName.Busy_Light_HSUP.ToString())))
                         {
-                            softphoneConfigInfo = GetSoftPhoneConfigurationForFeature(HeadSetupProUI.ViewModel.MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs, SP_FeatureName.Busy_Light_HSUP.ToString());
+                            softphoneConfigInfo = GetSoftPhoneConfigurationForFeature(HeadSetupProUI.ViewModel.MainWindowViewModel.connectedSoftPhoneSettings?.CCConfigs, SP_FeatureName.Busy_Light_HSUP.ToString());
                             if (softphoneConfigInfo != null)
                             {
                                 softphoneIntegrationFeature.IsLocked = softphoneConfigInfo.IsLocked;
@@ -135,7 +135,7 @@ namespace HeadSetupProUI.ViewModel
                             softphoneIntegrationFeature.FeatureKeyValues = GetSoftphoneIntegrationFeatureKeyValues(features.FeatureValues, languagePreference);
                             softphoneIntegrationFeature.FeatureValues = GetSoftphoneIntegrationFeatureValues(features.FeatureValues, languagePreference);
 
-                            softphoneIntegrationFeature.SelectedFeatureItem = softphoneConfigInfo.FeatureValue;
+                            softphoneIntegrationFeature.SelectedFeatureItem = softphoneConfigInfo?.FeatureValue;
                             softphoneConfigInfo = null;
 
                             if (softphoneIntegrationFeature != null && softphoneIntegrationFeature.FeatureNameLocalized == null)
@@ -155,8 +155,8 @@ namespace HeadSetupProUI.ViewModel
                     {
                         if (softphoneCapabilities.Any(x => x.Contains(SP_FeatureName.Busy_Light_Integration_Level_HSUP.ToString())))
                         {
-                            softphoneConfigInfo = GetSoftPhoneConfigurationForFeature(HeadSetupProUI.ViewModel.MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs, SP_FeatureName.Busy_Light_Integration_Level_HSUP.ToString());
-                            if (softphoneConfigInfo.FeatureValue == "NA")
+                            softphoneConfigInfo = GetSoftPhoneConfigurationForFeature(HeadSetupProUI.ViewModel.MainWindowViewModel.connectedSoftPhoneSettings?.CCConfigs, SP_FeatureName.Busy_Light_Integration_Level_HSUP.ToString());
+                            if (softphoneConfigInfo?.FeatureValue == "NA")
                             {
                                 softphoneIntegrationFeature = null;
                                 continue;
@@ -180,7 +180,7 @@ namespace HeadSetupProUI.ViewModel
                                     if (deviceInfo.ifwAdapter.Equals(5))
                                     {
                                        ((MainWindowViewModel)MainWindowViewModel).ChangeBusyLightVisibility(true);
-                                       ((MainWindowViewModel)MainWindowViewModel).UpdateTrayIconBusyLightValue(HeadSetupProUI.ViewModel.MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs);
+                                       ((MainWindowViewModel)MainWindowViewModel).UpdateTrayIconBusyLightValue(HeadSetupProUI.ViewModel.MainWindowViewModel.connectedSoftPhoneSettings?.CCConfigs);
                                     }
                                 }
                                 if (softphoneIntegrationFeature.Preference == ConfigurationPreference.Tenant)
@@ -195,7 +195,7 @@ namespace HeadSetupProUI.ViewModel
                             softphoneIntegrationFeature.FeatureKeyValues = GetSoftphoneIntegrationFeatureKeyValues(features.FeatureValues, languagePreference);
                             softphoneIntegrationFeature.FeatureValues = GetSoftphoneIntegrationFeatureValues(features.FeatureValues, languagePreference);
 
-                            softphoneIntegrationFeature.SelectedFeatureItem = softphoneConfigInfo.FeatureValue;
+                            softphoneIntegrationFeature.SelectedFeatureItem = softphoneConfigInfo?.FeatureValue;
                             softphoneConfigInfo = null;
 
                             if (softphoneIntegrationFeature != null && softphoneIntegrationFeature.FeatureNameLocalized == null)
@@ -215,7 +215,7 @@ namespace HeadSetupProUI.ViewModel
                     {
                         if (softphoneCapabilities.Any(x => x.Contains(SP_FeatureName.Headset_Status_Sync_HSUP.ToString())))
                         {
-                            softphoneConfigInfo = GetSoftPhoneConfigurationForFeature(HeadSetupProUI.ViewModel.MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs, SP_FeatureName.Headset_Status_Sync_HSUP.ToString());
+                            softphoneConfigInfo = GetSoftPhoneConfigurationForFeature(HeadSetupProUI.ViewModel.MainWindowViewModel.connectedSoftPhoneSettings?.CCConfigs, SP_FeatureName.Headset_Status_Sync_HSUP.ToString());
                             if (softphoneConfigInfo != null)
                             {
                                 softphoneIntegrationFeature.IsLocked = softphoneConfigInfo.IsLocked;
@@ -239,7 +239,7 @@ namespace HeadSetupProUI.ViewModel
                             softphoneIntegrationFeature.FeatureKeyValues = GetSoftphoneIntegrationFeatureKeyValues(features.FeatureValues, languagePreference);
                             softphoneIntegrationFeature.FeatureValues = GetSoftphoneIntegrationFeatureValues(features.FeatureValues, languagePreference);
 
-                            softphoneIntegrationFeature.SelectedFeatureItem = softphoneConfigInfo.FeatureValue;
+                            softphoneIntegrationFeature.SelectedFeatureItem = softphoneConfigInfo?.FeatureValue;
                             softphoneConfigInfo = null;
 
                             if (softphoneIntegrationFeature != null && softphoneIntegrationFeature.FeatureNameLocalized == null)
@@ -259,7 +259,7 @@ namespace HeadSetupProUI.ViewModel
                     {
                         if (softphoneCapabilities.Any(x => x.Contains(SP_FeatureName.Mute_Notification_HSUP.ToString())))
                         {
-                            softphoneConfigInfo = GetSoftPhoneConfigurationForFeature(HeadSetupProUI.ViewModel.MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs, SP_FeatureName.Mute_Notification_HSUP.ToString());
+                            softphoneConfigInfo = GetSoftPhoneConfigurationForFeature(HeadSetupProUI.ViewModel.MainWindowViewModel.connectedSoftPhoneSettings?.CCConfigs, SP_FeatureName.Mute_Notification_HSUP.ToString());
                             if (softphoneConfigInfo != null)
                             {
                                 softphoneIntegrationFeature.IsLocked = softphoneConfigInfo.IsLocked;
@@ -284,7 +284,7 @@ namespace HeadSetupProUI.ViewModel
                             softphoneIntegrationFeature.FeatureKeyValues = GetSoftphoneIntegrationFeatureKeyValues(features.FeatureValues, languagePreference);
                             softphoneIntegrationFeature.FeatureValues = GetSoftphoneIntegrationFeatureValues(features.FeatureValues, languagePreference);
 
-                            softphoneIntegrationFeature.SelectedFeatureItem = softphoneConfigInfo.FeatureValue;
+                            softphoneIntegrationFeature.SelectedFeatureItem = softphoneConfigInfo?.FeatureValue;
                             softphoneConfigInfo = null;
 
                             if (softphoneIntegrationFeature != null && softphoneIntegrationFeature.FeatureNameLocalized == null)
@@ -305,7 +305,7 @@ namespace HeadSetupProUI.ViewModel
                     {
                         if (softphoneCapabilities.Any(x => x.Contains(SP_FeatureName.Transfer_Call_HSUP.ToString())))
                         {
-                            softphoneConfigInfo = GetSoftPhoneConfigurationForFeature(HeadSetupProUI.ViewModel.MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs, SP_FeatureName.Transfer_Call_HSUP.ToString());
+                            softphoneConfigInfo = GetSoftPhoneConfigurationForFeature(HeadSetupProUI.ViewModel.MainWindowViewModel.connectedSoftPhoneSettings?.CCConfigs, SP_FeatureName.Transfer_Call_HSUP.ToString());
 
                             if (softphoneConfigInfo != null)
                             {                               

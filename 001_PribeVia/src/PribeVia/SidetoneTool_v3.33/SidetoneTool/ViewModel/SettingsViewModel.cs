@@ -403,7 +403,7 @@ namespace HeadSetupProUI.ViewModel
             set
             {
                 isDisableCCLocked = value;
-                OnPropertyChanged("IsDisableCCEnabled");
+                OnPropertyChanged("IsDisableCCLocked");
             }
         }
         private bool isPauseMediaLocked = false;
@@ -416,7 +416,7 @@ namespace HeadSetupProUI.ViewModel
             set
             {
                 isPauseMediaLocked = value;
-                OnPropertyChanged("IsDisableCCEnabled");
+                OnPropertyChanged("IsPauseMediaLocked");
             }
         }
 
@@ -648,7 +648,7 @@ namespace HeadSetupProUI.ViewModel
                                     {
                                         var exisitngConfigurationSettings =
 											deviceConfigurationSettingsList.FirstOrDefault(x => x.DeviceId == device.deviceId);
-                                        if (exisitngConfigurationSettings != null)
+                                        if (exisitngConfigurationSettings != null && deviceConfigurationsettings != null)
                                         {
                                             exisitngConfigurationSettings.DeviceId = deviceConfigurationsettings.DeviceId;
                                             exisitngConfigurationSettings.DeviceName = deviceConfigurationsettings.DeviceName;

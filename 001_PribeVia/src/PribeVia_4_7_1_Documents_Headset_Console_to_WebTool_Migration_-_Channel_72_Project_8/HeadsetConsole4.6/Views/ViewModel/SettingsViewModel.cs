@@ -201,9 +201,9 @@ System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(System.Windows
         }
         else if(PopupWindows.ManagePairedDeviceWindow.IsBtnCancelClicked)
         {
-            if(selectedDevice.IfwAdapter==Constants.IfwAdapter.WIRED)
+            if(_selectedDevConfig.IfwAdapter==Constants.IfwAdapter.WIRED)
             {
-            IResetUserConfig(SelectedDevice.DeviceId, Constants.SelectedFeatureName.Voice_Prompt_Language_Capricon.ToString());
+            IResetUserConfig(_selectedDevConfig.DeviceId, Constants.SelectedFeatureName.Voice_Prompt_Language_Capricon.ToString());
             }
              PopupWindows.ManagePairedDeviceWindow.IsBtnCancelClicked = false;
         }
@@ -235,7 +235,7 @@ public void UpdateSettingsForVPLangUpdate() // Called on resetting the current V
                 foreach (var items in DevConfigSettingsCopy)
                 {
                     VPlangDevSetting = items.GroupConfigurationSettings.SelectMany(x => x.DeviceSettings).ToList().FirstOrDefault(y=>y.FeatureName.Contains("Voice_Prompt_Language"));
-                    if (VPlangDevSetting != null && (SelectedDevice == null || SelectedDevice.DeviceId == items.DeviceId))
+                    if (VPlangDevSetting != null && (_selectedDevConfig == null || _selectedDevConfig.DeviceId == items.DeviceId))
                     {
                         _selectedDevConfig = items; // first pair's VP details
                         VPlangDevSetting.IsFeatureDisabled = true;
@@ -280,7 +280,7 @@ public void UpdateSettingsForVPLangUpdate() // Called on resetting the current V
 
                 if (!string.IsNullOrWhiteSpace(defaultDeviceSelected) && connectedDevices != null)
                 {
-                    deviceSelected = connectedDevices.FirstOrDefault(x => x.deviceName == defaultDeviceSelected);
+                    deviceSelected = connectedDevices.Where(x => x.deviceName == defaultDeviceSelected).Cast<HeadSetupProUI.Model.Device.DeviceInfo?>().FirstOrDefault();
                 }
                 if (deviceSelected != null && deviceSelected.HasValue)
                 {
@@ -370,7 +370,7 @@ public void UpdateSettingsForVPLangUpdate() // Called on resetting the current V
                     config = new Configuration()
                     {
                         FeatureName = HeadSetupProUI.Model.SP_FeatureName.Default_Headset_HSUP.ToString(),
-                        FeatureValue = device.ProductName,
+                        FeatureValue = device != null ? device.ProductName : string.Empty,
                         IsLocked = false,
                         Preference = HeadSetupProUI.Model.ConfigurationPreference.User,
                     };

@@ -135,7 +135,7 @@ namespace HeadSetupProUI.PopupWindows
                 IsBtnOKClicked = false;
 
                 var connectedDevice1 = MainWindowViewModel.connectedDevices;
-                DeviceInfo? connectedDevice = connectedDevice1.FirstOrDefault(x => x.deviceName.Contains(((SettingsViewModel)(ViewModelBase.SettingsViewModel)).SelectedDevice.DeviceName));
+                DeviceInfo? connectedDevice = connectedDevice1.Where(x => x.deviceName.Contains(((SettingsViewModel)(ViewModelBase.SettingsViewModel)).SelectedDevice.DeviceName)).Cast<DeviceInfo?>().FirstOrDefault();
                 if (connectedDevice != null)
                 {
                     var configSettings = ((SettingsViewModel)(ViewModelBase.SettingsViewModel)).DeserializeConfigValues(connectedDevice.Value.configs);

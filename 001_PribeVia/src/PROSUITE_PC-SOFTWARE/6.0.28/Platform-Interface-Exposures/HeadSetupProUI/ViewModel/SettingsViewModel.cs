@@ -75,7 +75,7 @@ namespace HeadSetupProUI.ViewModel
             if (!string.IsNullOrEmpty(changedHS))
             {
                 List<DeviceConfigurationSettings> ConfigSettings = null;
-                DeviceInfo? HSDeviceInfo = MainWindowViewModel.connectedDevices?.FirstOrDefault(x => (x.showInCCSettings && changedHS.Contains(x.deviceName)));
+                DeviceInfo? HSDeviceInfo = MainWindowViewModel.connectedDevices?.FirstOrDefault(x => (x.showInCCSettings && x.deviceName != null && changedHS.Contains(x.deviceName)));
 
                 if (HSDeviceInfo == null || string.IsNullOrEmpty(HSDeviceInfo.Value.deviceName) || DEVICE_FOR_SI == null)
                     return;

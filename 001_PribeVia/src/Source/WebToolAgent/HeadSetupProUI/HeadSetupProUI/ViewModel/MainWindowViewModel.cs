@@ -44,6 +44,10 @@ namespace HeadSetupProUI.ViewModel
         private static int count = 0;
 
         public static HSUNotificationWindow hSUNotificationWindow = null;
+        private static IntPtr pngIconHandle = IntPtr.Zero;
+
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
 
         public void ShowAllOpenedWindows()
         {
@@ -196,7 +200,13 @@ namespace HeadSetupProUI.ViewModel
             {
                 if (ni != null)
                 {
+                    IntPtr previousIconHandle = pngIconHandle;
                     ni.Icon = GetIconFromPng(iconName);
+                    pngIconHandle = ni.Icon != null ? ni.Icon.Handle : IntPtr.Zero;
+                    if (previousIconHandle != IntPtr.Zero)
+                    {
+                        DestroyIcon(previousIconHandle);
+                    }
                     var commonService = new CommonService();
                     ni.Text = Resources.PELLABEX_Connect + " - "
                          + toolTipMsg;
@@ -332,9 +342,11 @@ namespace HeadSetupProUI.ViewModel
             Icon icon = null;
             try
             {
-                Bitmap bitmap = new Bitmap(localFolderPath + "\\Logos\\" + iconName);
-                IntPtr ptrToNativeHandle = bitmap.GetHicon();
-                icon = System.Drawing.Icon.FromHandle(ptrToNativeHandle);
+                using (Bitmap bitmap = new Bitmap(localFolderPath + "\\Logos\\" + iconName))
+                {
+                    IntPtr ptrToNativeHandle = bitmap.GetHicon();
+                    icon = System.Drawing.Icon.FromHandle(ptrToNativeHandle);
+                }
             }
             catch (Exception ex)
             {
@@ -348,15 +360,15 @@ namespace HeadSetupProUI.ViewModel
         {
             string sourceFile = "D:\\Git\\Dev WebToolAgent\\Localization - Copy\\WebToolAgent\\Source\\WebToolAgent\\HeadSetupProUI\\Properties\\Resources.resx";
             string destfile = "D:\\Git\\Dev WebToolAgent\\Localization - Copy\\WebToolAgent\\Source\\WebToolAgent\\HeadSetupProUI\\Properties\\Resources.da-DK.resx";
-            ResXResourceReader resxReader = new ResXResourceReader(sourceFile);
-            ResXResourceWriter resXResourceWriter = new ResXResourceWriter(destfile);
-
-
-            foreach (DictionaryEntry entry in resxReader)
+            using (ResXResourceReader resxReader = new ResXResourceReader(sourceFile))
+            using (ResXResourceWriter resXResourceWriter = new ResXResourceWriter(destfile))
             {
-                resXResourceWriter.AddResource(entry.Key.ToString(), "#" + entry.Value.ToString() + "#");
+                foreach (DictionaryEntry entry in resxReader)
+                {
+                    resXResourceWriter.AddResource(entry.Key.ToString(), "#" + entry.Value.ToString() + "#");
+                }
+                resXResourceWriter.Close();
             }
-            resXResourceWriter.Close();
 
         }
 
@@ -370,7 +382,7 @@ namespace HeadSetupProUI.ViewModel
             List<SilentUpdateDetails> silentUpdateDetails = null;
             if (connectedDevices != null && connectedDevices.Count > 0)
             {
-                if (payloadDetails.Select(y => y.Value).Any())
+                if (payloadDetails != null && payloadDetails.Select(y => y.Value).Any())
                 {
                     try
                     {
@@ -388,10 +400,12 @@ namespace HeadSetupProUI.ViewModel
 
                   CommonService commonService = new CommonService();
                   List<UpdateInfo> connectedUpdateDevices = commonService.ConvertDeviceInfoListToUpdateInfoList(connectedDevices);
-                    string deviceID = silentUpdateDetails.Select(x => x.DeviceID).FirstOrDefault();
-                    string newVersion = silentUpdateDetails.Select(x => x.NewVersion).FirstOrDefault();
+                    string deviceID = silentUpdateDetails?.Select(x => x.DeviceID).FirstOrDefault();
+                    string newVersion = silentUpdateDetails?.Select(x => x.NewVersion).FirstOrDefault();
 
-                        UpdatesViewModel.currentDevice = connectedUpdateDevices.Where(x => x.DeviceId == deviceID).FirstOrDefault();
+                    UpdatesViewModel.currentDevice = connectedUpdateDevices.Where(x => deviceID != null && x.DeviceId == deviceID).FirstOrDefault();
+                    if (UpdatesViewModel.currentDevice != null)
+                    {
                         if (UpdatesViewModel.currentDevice.IfwAdapter != (int)Model.DevicePath.SbcBase && UpdatesViewModel.currentDevice.IfwAdapter != (int)Model.DevicePath.serial_usb_com_port)
                         {
                             UpdatesViewModel.currentDevice.CloudUpdateProgressBarVisibilty = Visibility.Visible;
@@ -425,14 +439,14 @@ namespace HeadSetupProUI.ViewModel
                             ((UpdatesViewModel)UpdateViewModel).AddModiSilentUpdateDevices(UpdatesViewModel.currentDevice);
                             UpdatesViewModel.currentDevice.CloudUpdateProgressBarVisibilty = Visibility.Visible;
                             UpdatesViewModel.modiBaseDevice = connectedUpdateDevices.Where(x => x.IfwAdapter == (int)Model.DevicePath.serial_usb_com_port && !x.DevicePath.Contains("MasterHSPaired@")).FirstOrDefault();
-                            UpdatesViewModel.modiBaseDevice.CloudUpdateCurrentVersionVisibilty = Visibility.Collapsed;
-                            UpdatesViewModel.modiBaseDevice.NewVersion = newVersion;
-                            UpdatesViewModel.modiBaseDevice.NewVersionImage = new BitmapImage(new Uri(localFolderPath + "\\Logos\\NewVersionImage.png", UriKind.RelativeOrAbsolute));
-                            UpdatesViewModel.modiBaseDevice.CloudUpdateProgressBarVisibilty = Visibility.Visible;
-                            UpdatesViewModel.modiBaseDevice.UpdateStatus = Resources.WaitingText;
-                            UpdatesViewModel.modiBaseDevice.NewVersionColor = (System.Windows.Media.Brush)brushConverter.ConvertFrom("#000000");
                             if (UpdatesViewModel.modiBaseDevice != null)
                             {
+                                UpdatesViewModel.modiBaseDevice.CloudUpdateCurrentVersionVisibilty = Visibility.Collapsed;
+                                UpdatesViewModel.modiBaseDevice.NewVersion = newVersion;
+                                UpdatesViewModel.modiBaseDevice.NewVersionImage = new BitmapImage(new Uri(localFolderPath + "\\Logos\\NewVersionImage.png", UriKind.RelativeOrAbsolute));
+                                UpdatesViewModel.modiBaseDevice.CloudUpdateProgressBarVisibilty = Visibility.Visible;
+                                UpdatesViewModel.modiBaseDevice.UpdateStatus = Resources.WaitingText;
+                                UpdatesViewModel.modiBaseDevice.NewVersionColor = (System.Windows.Media.Brush)brushConverter.ConvertFrom("#000000");
                                 string productName = UpdatesViewModel.modiBaseDevice.ProductName.Split('(').FirstOrDefault().TrimEnd().Replace(' ', '_');
                                 string applicationPath = pathTillNamespace + "\\PELLABEX" + "\\PELLABEX Connect" + "\\Images\\UpdatesImages\\" + productName + ".png";
                                 UpdatesViewModel.modiBaseDevice.ProductImage = File.Exists(applicationPath) ? new BitmapImage(new Uri(applicationPath)) : new BitmapImage(new Uri(defaultDeviceImagePath));
@@ -449,7 +463,7 @@ namespace HeadSetupProUI.ViewModel
                         if (UpdatesViewModel.currentDevice.IfwAdapter == (int)Model.DevicePath.serial_usb_com_port && !(UpdatesViewModel.currentDevice.DevicePath.Contains("MasterHSPaired@")))
                         {
                             UpdatesViewModel.modiHeadsetDevice = connectedUpdateDevices.Where(x => x.IfwAdapter == (int)Model.DevicePath.serial_usb_com_port && x.DevicePath.Contains("MasterHSPaired@")).FirstOrDefault();
-                            if (UpdatesViewModel.updateSuccessfulList != null)
+                            if (UpdatesViewModel.updateSuccessfulList != null && UpdatesViewModel.modiHeadsetDevice != null)
                             {
                                 foreach (var device in UpdatesViewModel.updateSuccessfulList)
                                 {
@@ -462,7 +476,7 @@ namespace HeadSetupProUI.ViewModel
                                         UpdatesViewModel.modiHeadsetDevice.UpdateStatus = Resources.UpdateCompleted;
                                         UpdatesViewModel.modiHeadsetDevice.UpdateProgress = 100;
                                         UpdatesViewModel.modiHeadsetDevice.NewVersionColor = (System.Windows.Media.Brush)brushConverter.ConvertFrom("#000000");
-                                        UpdatesViewModel.modiBaseDevice.DeviceIndex = connectedUpdateDevices.FindIndex(x => x.DeviceId == UpdatesViewModel.modiBaseDevice.DeviceId);
+                                        UpdatesViewModel.currentDevice.DeviceIndex = connectedUpdateDevices.FindIndex(x => x.DeviceId == UpdatesViewModel.currentDevice.DeviceId);
 
                                         if (UpdatesViewModel.modiHeadsetDevice != null)
                                         {
@@ -486,7 +500,7 @@ namespace HeadSetupProUI.ViewModel
                         ((OptionsMenuViewModel)OptionsMenuViewModel).Normal_Click(sender);
                         CommonService.LogMsg("Device Id is received and current device is updated");
                         return;
-                   
+                    }
                 }
             }
 
