@@ -96,7 +96,7 @@ namespace HeadSetupProUI.ViewModel
                                 selectedDevice = connectedDeviceInfo.FirstOrDefault(x => x.isDefault);
                             }
                         
-                            List<string> softphoneConfigValues = null;
+                            List<string> softphoneConfigValues = new List<string>();
 
                             if (selectedDevice.HasValue && selectedDevice.HasValue && !string.IsNullOrWhiteSpace(selectedDevice.Value.softphoneFeatures))
                             {
@@ -107,7 +107,7 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 _softphoneConfigs = MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs.Where(s => s.FeatureName == SP_FeatureName.Busy_Light_HSUP.ToString()).FirstOrDefault();
                             }
-                            if (_softphoneConfigs != null && softphoneConfigValues != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneConfigValues.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
+                            if (_softphoneConfigs != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneConfigValues.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
                             {
                                 dictValues.Add(_softphoneConfigs.FeatureValue);
                             }
@@ -115,7 +115,7 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 _softphoneConfigs = MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs.Where(s => s.FeatureName == SP_FeatureName.Busy_Light_Integration_Level_HSUP.ToString()).FirstOrDefault();
                             }
-                            if (_softphoneConfigs != null && softphoneConfigValues != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && !_softphoneConfigs.FeatureValue.Equals("NA")
+                            if (_softphoneConfigs != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && !_softphoneConfigs.FeatureValue.Equals("NA")
                                 && softphoneConfigValues.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
                             {
                                 dictValues.Add(_softphoneConfigs.FeatureValue);
@@ -125,7 +125,7 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 _softphoneConfigs = MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs.Where(s => s.FeatureName == SP_FeatureName.Headset_Status_Sync_HSUP.ToString()).FirstOrDefault();
                             }
-                            if (_softphoneConfigs != null && softphoneConfigValues != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneConfigValues.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
+                            if (_softphoneConfigs != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneConfigValues.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
                             {
                                 dictValues.Add(_softphoneConfigs.FeatureValue);
                             }
@@ -133,7 +133,7 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 _softphoneConfigs = MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs.Where(s => s.FeatureName == SP_FeatureName.Mute_Notification_HSUP.ToString()).FirstOrDefault();
                             }
-                            if (_softphoneConfigs != null && softphoneConfigValues != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneConfigValues.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
+                            if (_softphoneConfigs != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneConfigValues.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
                             {
                                 dictValues.Add(_softphoneConfigs.FeatureValue);
                             }
