@@ -43,6 +43,7 @@ namespace SFBInterface
                 mainKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Classes\\Installer\\Products"); // Open for checking microsoft installer
                 rk1 = localKey.OpenSubKey("SOFTWARE\\Microsoft\\Office\\ClickToRun\\REGISTRY\\MACHINE\\Software\\Wow6432Node\\Microsoft\\Office"); // Open for checking click to run
                 rk2 = localKey.OpenSubKey("SOFTWARE\\Microsoft\\Office\\ClickToRun\\REGISTRY\\MACHINE\\Software\\Microsoft\\Office"); // Open for checking click to run
+                localKey.Close();
                 LanguageTranslater language_translater = new LanguageTranslater();
                 if (mainKey != null)
                 {
@@ -59,11 +60,14 @@ namespace SFBInterface
                                 languageString = Convert.ToString(key.GetValue("Language"));
                                 if (languageString != "" && languageString != "0")
                                 {
+                                    key.Close();
                                     break;
                                 }
                             }
                         }
+                        key?.Close();
                     }
+                    mainKey.Close();
                 }
                 if (rk1 != null)
                 {
@@ -88,11 +92,14 @@ namespace SFBInterface
                                             languageString = Convert.ToString(key.GetValue("ProductLanguage"));
                                             if (languageString != "" && languageString != "0")
                                             {
+                                                key.Close();
                                                 break;
                                             }
                                         }
                                     }
+                                    key?.Close();
                                 }
+                                mainKey2.Close();
                             }
                             if (languageString != "" && languageString != "0")
                             {
@@ -100,6 +107,7 @@ namespace SFBInterface
                             }
                         }
                     }
+                    rk1.Close();
                 }
                 if (rk2 != null)
                 {
@@ -124,11 +132,14 @@ namespace SFBInterface
                                             languageString = Convert.ToString(key.GetValue("ProductLanguage"));
                                             if (languageString != "" && languageString != "0")
                                             {
+                                                key.Close();
                                                 break;
                                             }
                                         }
                                     }
+                                    key?.Close();
                                 }
+                                mainKey2.Close();
                             }
                             if (languageString != "" && languageString != "0")
                             {
@@ -136,6 +147,7 @@ namespace SFBInterface
                             }
                         }
                     }
+                    rk2.Close();
                 }
                 language_name = language_translater.NAME_MAP[languageString] as string;
                 if (String.IsNullOrEmpty(language_name))
