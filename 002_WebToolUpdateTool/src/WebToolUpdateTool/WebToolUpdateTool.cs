@@ -34,26 +34,26 @@ namespace WebToolUpdateTool
 
         public static void WriteToLog(string msg)
         {
-            string factory_folder = Path.Combine("C:\\ProgramData", "PELLABEX");
-            string worder_folder = Path.Combine("C:\\ProgramData", "PELLABEX", "PELLABEX Connect");
-            string logfile = Path.Combine("C:\\ProgramData", "PELLABEX", "PELLABEX Connect", "Logs");
-            if (!Directory.Exists(factory_folder))
+            string pellabexFolder = Path.Combine("C:\\ProgramData", "PELLABEX");
+            string connectFolder = Path.Combine("C:\\ProgramData", "PELLABEX", "PELLABEX Connect");
+            string logFolder = Path.Combine("C:\\ProgramData", "PELLABEX", "PELLABEX Connect", "Logs");
+            if (!Directory.Exists(pellabexFolder))
             {
-                Directory.CreateDirectory(factory_folder);
-                Directory.CreateDirectory(worder_folder);
-                Directory.CreateDirectory(logfile);
+                Directory.CreateDirectory(pellabexFolder);
+                Directory.CreateDirectory(connectFolder);
+                Directory.CreateDirectory(logFolder);
             }
-            else if (!Directory.Exists(worder_folder))
+            else if (!Directory.Exists(connectFolder))
             {
-                Directory.CreateDirectory(worder_folder);
-                Directory.CreateDirectory(logfile);
+                Directory.CreateDirectory(connectFolder);
+                Directory.CreateDirectory(logFolder);
             }
-            else if (!Directory.Exists(logfile))
+            else if (!Directory.Exists(logFolder))
             {
-                Directory.CreateDirectory(logfile);
+                Directory.CreateDirectory(logFolder);
             }
 
-            using (var fs = new FileStream(Path.Combine(logfile, "HeadSetup Pro UpdateToolLog.txt"), FileMode.Append, FileAccess.Write))
+            using (var fs = new FileStream(Path.Combine(logFolder, "HeadSetup Pro UpdateToolLog.txt"), FileMode.Append, FileAccess.Write))
             {
                 StreamWriter sw = new StreamWriter(fs);
 
