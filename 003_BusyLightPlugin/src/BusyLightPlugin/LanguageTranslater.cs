@@ -11,15 +11,13 @@ namespace SFBInterface
     {
         public static string translateLanguage(string language, string strtotranslate)
         {
-            string translated = "";
             if (language != "English")
             {
-                string strTestDll = "SFBInterface." + language;
-                ResourceManager rmTest = new ResourceManager(strTestDll, Assembly.GetExecutingAssembly());
-                if (rmTest.GetString(strtotranslate) != null)
+                string resourceName = "SFBInterface." + language;
+                ResourceManager resourceManager = new ResourceManager(resourceName, Assembly.GetExecutingAssembly());
+                if (resourceManager.GetString(strtotranslate) != null)
                 {
-                    translated = rmTest.GetString(strtotranslate);
-                    return translated;
+                    return resourceManager.GetString(strtotranslate);
                 }
                 else
                 {
@@ -35,26 +33,26 @@ namespace SFBInterface
         public static string getLanguageFromRegistry ()
         {           
             string languageString = "", displayName = "", language_name ="";
-            RegistryKey mainKey, rk1, rk2;
+            RegistryKey installerProductsKey, clickToRunWow6432Key, clickToRunKey;
 
             try
             {
-                RegistryKey localKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-                mainKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Classes\\Installer\\Products"); // Open for checking microsoft installer
-                rk1 = localKey.OpenSubKey("SOFTWARE\\Microsoft\\Office\\ClickToRun\\REGISTRY\\MACHINE\\Software\\Wow6432Node\\Microsoft\\Office"); // Open for checking click to run
-                rk2 = localKey.OpenSubKey("SOFTWARE\\Microsoft\\Office\\ClickToRun\\REGISTRY\\MACHINE\\Software\\Microsoft\\Office"); // Open for checking click to run
-                localKey.Close();
+                RegistryKey localMachine64Key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
+                installerProductsKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Classes\\Installer\\Products"); // Open for checking microsoft installer
+                clickToRunWow6432Key = localMachine64Key.OpenSubKey("SOFTWARE\\Microsoft\\Office\\ClickToRun\\REGISTRY\\MACHINE\\Software\\Wow6432Node\\Microsoft\\Office"); // Open for checking click to run
+                clickToRunKey = localMachine64Key.OpenSubKey("SOFTWARE\\Microsoft\\Office\\ClickToRun\\REGISTRY\\MACHINE\\Software\\Microsoft\\Office"); // Open for checking click to run
+                localMachine64Key.Close();
                 LanguageTranslater language_translater = new LanguageTranslater();
-                if (mainKey != null)
+                if (installerProductsKey != null)
                 {
-                    string[] name = mainKey.GetSubKeyNames();
-                    for (int i = 0; i < name.Length; i++)
+                    string[] subKeyNames = installerProductsKey.GetSubKeyNames();
+                    for (int i = 0; i < subKeyNames.Length; i++)
                     {
-                        RegistryKey key = mainKey.OpenSubKey(name[i]);
-                        object tempName = key?.GetValue("ProductName");
-                        if (tempName != null)
+                        RegistryKey key = installerProductsKey.OpenSubKey(subKeyNames[i]);
+                        object productName = key?.GetValue("ProductName");
+                        if (productName != null)
                         {
-                            displayName = tempName.ToString();
+                            displayName = productName.ToString();
                             if (displayName.Length >= 28 && displayName.Substring(0, 28) == "Microsoft Skype for Business")
                             {
                                 languageString = Convert.ToString(key.GetValue("Language"));
@@ -67,26 +65,26 @@ namespace SFBInterface
                         }
                         key?.Close();
                     }
-                    mainKey.Close();
+                    installerProductsKey.Close();
                 }
-                if (rk1 != null)
+                if (clickToRunWow6432Key != null)
                 {
                     if (languageString == "" || languageString == "0")
                     {
-                        string[] microsoftOffice = rk1.GetSubKeyNames();
-                        for (int i = 0; i < microsoftOffice.Length; i++)
+                        string[] officeVersions = clickToRunWow6432Key.GetSubKeyNames();
+                        for (int i = 0; i < officeVersions.Length; i++)
                         {
-                            RegistryKey mainKey2 = rk1.OpenSubKey(microsoftOffice[i] + "\\Common\\InstalledPackages");
-                            if (mainKey2 != null)
+                            RegistryKey installedPackagesKey = clickToRunWow6432Key.OpenSubKey(officeVersions[i] + "\\Common\\InstalledPackages");
+                            if (installedPackagesKey != null)
                             {
-                                string[] name = mainKey2.GetSubKeyNames();
-                                for (int j = 0; j < name.Length; j++)
+                                string[] subKeyNames = installedPackagesKey.GetSubKeyNames();
+                                for (int j = 0; j < subKeyNames.Length; j++)
                                 {
-                                    RegistryKey key = mainKey2.OpenSubKey(name[j]);
-                                    object tempName = key?.GetValue("");
-                                    if (tempName != null)
+                                    RegistryKey key = installedPackagesKey.OpenSubKey(subKeyNames[j]);
+                                    object productName = key?.GetValue("");
+                                    if (productName != null)
                                     {
-                                        displayName = tempName.ToString();
+                                        displayName = productName.ToString();
                                         if (displayName.Length >= 28 && displayName.Substring(0, 28) == "Microsoft Skype for Business")
                                         {
                                             languageString = Convert.ToString(key.GetValue("ProductLanguage"));
@@ -99,7 +97,7 @@ namespace SFBInterface
                                     }
                                     key?.Close();
                                 }
-                                mainKey2.Close();
+                                installedPackagesKey.Close();
                             }
                             if (languageString != "" && languageString != "0")
                             {
@@ -107,26 +105,26 @@ namespace SFBInterface
                             }
                         }
                     }
-                    rk1.Close();
+                    clickToRunWow6432Key.Close();
                 }
-                if (rk2 != null)
+                if (clickToRunKey != null)
                 {
                     if (languageString == "" || languageString == "0")
                     {
-                        string[] microsoftOffice2 = rk2.GetSubKeyNames();
-                        for (int i = 0; i < microsoftOffice2.Length; i++)
+                        string[] officeVersions = clickToRunKey.GetSubKeyNames();
+                        for (int i = 0; i < officeVersions.Length; i++)
                         {
-                            RegistryKey mainKey2 = rk2.OpenSubKey(microsoftOffice2[i] + "\\Common\\InstalledPackages");
-                            if (mainKey2 != null)
+                            RegistryKey installedPackagesKey = clickToRunKey.OpenSubKey(officeVersions[i] + "\\Common\\InstalledPackages");
+                            if (installedPackagesKey != null)
                             {
-                                string[] name = mainKey2.GetSubKeyNames();
-                                for (int j = 0; j < name.Length; j++)
+                                string[] subKeyNames = installedPackagesKey.GetSubKeyNames();
+                                for (int j = 0; j < subKeyNames.Length; j++)
                                 {
-                                    RegistryKey key = mainKey2.OpenSubKey(name[j]);
-                                    object tempName = key?.GetValue("");
-                                    if (tempName != null)
+                                    RegistryKey key = installedPackagesKey.OpenSubKey(subKeyNames[j]);
+                                    object productName = key?.GetValue("");
+                                    if (productName != null)
                                     {
-                                        displayName = tempName.ToString();
+                                        displayName = productName.ToString();
                                         if (displayName.Length >= 28 && displayName.Substring(0, 28) == "Microsoft Skype for Business")
                                         {
                                             languageString = Convert.ToString(key.GetValue("ProductLanguage"));
@@ -139,7 +137,7 @@ namespace SFBInterface
                                     }
                                     key?.Close();
                                 }
-                                mainKey2.Close();
+                                installedPackagesKey.Close();
                             }
                             if (languageString != "" && languageString != "0")
                             {
@@ -147,7 +145,7 @@ namespace SFBInterface
                             }
                         }
                     }
-                    rk2.Close();
+                    clickToRunKey.Close();
                 }
                 language_name = language_translater.NAME_MAP[languageString] as string;
                 if (String.IsNullOrEmpty(language_name))

@@ -31,8 +31,7 @@ namespace SFB_BusyLightPOC
             Thread.Sleep(1000);
             try
             {
-                LyncClient f_LyncClient = null;
-                f_LyncClient = LyncClient.GetClient();
+                LyncClient f_LyncClient = LyncClient.GetClient();
                 if (f_LyncClient != null)
                 {
                     string strstate = f_LyncClient.State.ToString();
@@ -86,8 +85,8 @@ namespace SFB_BusyLightPOC
                             {
                                 if (!participant.IsSelf)
                                 {
-                                    InstantMessageModality instMsgMod2 = (InstantMessageModality)participant.Modalities[ModalityTypes.InstantMessage];
-                                    instMsgMod2.InstantMessageReceived += new EventHandler<MessageSentEventArgs>(InstantMessageReceived);
+                                    InstantMessageModality instMsgMod = (InstantMessageModality)participant.Modalities[ModalityTypes.InstantMessage];
+                                    instMsgMod.InstantMessageReceived += new EventHandler<MessageSentEventArgs>(InstantMessageReceived);
                                 }
                             }
                         }
@@ -183,8 +182,7 @@ namespace SFB_BusyLightPOC
         public static void Self_ContactInformationChanged(object sender, ContactInformationChangedEventArgs e)
         {
             string personalNote = "";
-            string deviceName = "";            
-            deviceName = _LyncClient.DeviceManager.ActiveAudioDevice?.Name.ToString() ?? "";
+            string deviceName = _LyncClient.DeviceManager.ActiveAudioDevice?.Name ?? "";
             
             if (_LyncClient.State == Microsoft.Lync.Model.ClientState.Uninitialized
                 || _LyncClient.State == Microsoft.Lync.Model.ClientState.Initialized
@@ -212,16 +210,16 @@ namespace SFB_BusyLightPOC
 
         public static void _LyncClient_StateChanged(object sender, ClientStateChangedEventArgs e)
         {
-            string cientState = e.NewState.ToString();
+            string clientState = e.NewState.ToString();
             switch (e.NewState)
             {
                 case ClientState.Uninitialized:
-                    bCallback(cientState);                   
+                    bCallback(clientState);                   
                     break;
                 case ClientState.Initialized:
                     break;
                 case ClientState.SignedIn:
-                    bCallback(cientState);
+                    bCallback(clientState);
                     break;
                 case ClientState.SignedOut:
                     break;
@@ -269,8 +267,7 @@ namespace SFB_BusyLightPOC
         // Handles the state change in the modalities.
         private static void ModalityStateChanged(object sender, ModalityStateChangedEventArgs e)
         {
-            string deviceName = "";            
-            deviceName = _LyncClient.DeviceManager.ActiveAudioDevice?.Name.ToString() ?? "";
+            string deviceName = _LyncClient.DeviceManager.ActiveAudioDevice?.Name ?? "";
 
             if (e.NewState == ModalityState.Disconnected)
             {
@@ -304,8 +301,8 @@ namespace SFB_BusyLightPOC
 
         public static void TransferConversation(IntPtr ptrCallBack)
         {            
-            Conversation m_Conversation = null;
-            bool isaActive = false;
+            Conversation activeConversation = null;
+            bool isActive = false;
             if (_LyncClient == null)
             _LyncClient = LyncClient.GetClient();
 
@@ -318,35 +315,35 @@ namespace SFB_BusyLightPOC
                     if (conversation.Modalities[ModalityTypes.AudioVideo].State == ModalityState.Connected
                         || conversation.Modalities[ModalityTypes.AudioVideo].State == ModalityState.OnHold)                    
                     {
-                        m_Conversation = conversation;
-                        isaActive = true;
+                        activeConversation = conversation;
+                        isActive = true;
                         Console.WriteLine("\n\n Transferring Call...");
                         break;
                     }                    
                 }
             }
-            if (!isaActive)
+            if (!isActive)
             {
                 aTransCallback("NO_ACTIVE_CALL");
                 return;
             }            
             try
             {
-                AVModality avModality = (AVModality)m_Conversation.Modalities[ModalityTypes.AudioVideo];
-                Phone avPhone = _LyncClient.Self.GetPhone(ContactEndpointType.MobilePhone);
-                Contact contact2 = _LyncClient.ContactManager.GetContactByUri(avPhone.Endpoint.Uri);
+                AVModality avModality = (AVModality)activeConversation.Modalities[ModalityTypes.AudioVideo];
+                Phone mobilePhone = _LyncClient.Self.GetPhone(ContactEndpointType.MobilePhone);
+                Contact mobileContact = _LyncClient.ContactManager.GetContactByUri(mobilePhone.Endpoint.Uri);
 
-                if (contact2 != null)
+                if (mobileContact != null)
                 {
                     List<string> reason = new List<string>();                    
                     object[] state = { ModalityState.Transferring, reason, avModality };
 
-                    if (((Modality)avModality).State == ModalityState.Connected
-                        || ((Modality)avModality).State == ModalityState.OnHold)
+                    if (avModality.State == ModalityState.Connected
+                        || avModality.State == ModalityState.OnHold)
                     {
                         ContactEndpoint mobileEndpoint = null;
 
-                        List<object> endpoints = (List<object>)contact2.GetContactInformation(ContactInformationType.AggregatedPhoneNumbers);
+                        List<object> endpoints = (List<object>)mobileContact.GetContactInformation(ContactInformationType.AggregatedPhoneNumbers);
 
                         foreach (ContactEndpoint endpoint in endpoints)
                         {
@@ -360,7 +357,7 @@ namespace SFB_BusyLightPOC
                             aTransCallback("MOBILE_NUMBER_NOT_FOUND");
                             return;
                         }
-                        ((Modality)avModality).BeginTransfer(mobileEndpoint, TransferOptions.None,
+                        avModality.BeginTransfer(mobileEndpoint, TransferOptions.None,
                                                             new AsyncCallback(TransferModalityCallback), state);
                     }                                
                 }
@@ -379,14 +376,14 @@ namespace SFB_BusyLightPOC
             bool iserr = false;
             if (ar.IsCompleted)
             {
-                object[] asynState = (object[])ar.AsyncState;
-                ModalityState transferState = (ModalityState)asynState[0];
-                IList<string> reason = (List<string>)asynState[1];
-                AVModality avModality = (AVModality)asynState[2];                    
+                object[] asyncState = (object[])ar.AsyncState;
+                ModalityState transferState = (ModalityState)asyncState[0];
+                IList<string> reason = (List<string>)asyncState[1];
+                AVModality avModality = (AVModality)asyncState[2];                    
                
                 try
                 {
-                    ((Modality)avModality).EndTransfer(out transferState, out reason, ar);
+                    avModality.EndTransfer(out transferState, out reason, ar);
                 }
                 catch (Exception)
                 {
