@@ -1,714 +1,341 @@
-using System;
-using System.Collections.Generic;
-using System.Threading;
-using System.Windows;
-using System.Windows.Forms;
+using HeadSetupProUI.Constants;
 using HeadSetupProUI.Model;
-using Newtonsoft.Json;
-using System.Diagnostics;
-using System.IO.Ports;
-using Newtonsoft.Json.Linq;
-using System.IO;
-using HeadSetupProUI.PopupWindows;
-using Microsoft.Win32;
-using HeadSetupProUI.Properties;
 using HeadSetupProUI.Model.Device;
+using HeadSetupProUI.Properties;
+using HeadSetupProUI.View;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System;
+using System.ComponentModel;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using System.Windows.Forms;
 
 namespace HeadSetupProUI.ViewModel
 {
     public partial class MainWindowViewModel : ViewModelBase
     {
+        private static NotifyIcon ni;
+        internal static Dictionary<string, string> languageMap;
+        private ContextMenuStrip menu;
+        public static List<DeviceInfo> connectedDevices = null;
+        public static List<DeviceInfo> previouslyConnectedDevices = null;
+        public static SoftPhoneSettings connectedSoftPhoneSettings = null;
+        public bool IsUpdateTabFocus = false;
+        public bool IsExitEventCalled = false;
+        public static CallbackDelegate callback;
+        public static NewCallbackDelegate callbackNew;
+        public static string CheckforUpdatemessage;
+        public static ToolStripMenuItem busyLight;
+        public static ToolStripMenuItem advancedBusyLight;
+        private static AgentEventMap.IconState selectedIconState;
+        private string defaultDeviceImagePath = pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Images\\UpdatesImages\\AldeZa_S.png";
+        public static AgentEventMap.IconState SelectedIconState
+        {
+            get { return selectedIconState; }
+            set { selectedIconState = value; }
+        }
 
-        #region DeviceConnection Events
+        [DllImport("WebToolAgent.dll", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void IInitializeAgentAsync();
 
-        /// <summary>
-        /// method to Display device disconnected ball popup 
-        /// </summary>
-        public void DisplayDisconnectedDevicesBallonPopup(DeviceInfo device)
+        [DllImport("WebToolAgent.dll", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void IStartAgentThread(NewCallbackDelegate fp);
+
+        [DllImport("WebToolAgent.dll", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void ISetUICallBack(CallbackDelegate fp);
+
+        [DllImport("WebToolAgent.dll", CallingConvention = CallingConvention.Cdecl)]
+        [return: MarshalAs(UnmanagedType.LPStr)]
+        public static extern string IExposeDatatoUI();
+
+        [DllImport("WebToolAgent.dll", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void IDeviceUpdateAsync(string filePath, string deviceId, string deviceAddress, string Mode, bool autoUpdate);
+
+        [DllImport("WebToolAgent.dll", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void IRecoverDeviceAsync(string filePath, string productname, string Mode);
+
+        [DllImport("WebToolAgent.dll", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Auto)]
+        public static extern void IGetDeviceUpdateStatus(int msg);
+
+        [DllImport("WebToolAgent.dll", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Auto)]
+        public static extern void IServiceIntfReleaseInstance();
+
+        [DllImport("WebToolAgent.dll", CallingConvention = CallingConvention.Cdecl)]
+        [return: MarshalAs(UnmanagedType.LPStr)]
+        public static extern string IExposeCCSettingstoUI();
+
+        [DllImport("WebToolAgent.dll", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void IExposeRedialDatatoUI(StringBuilder spName);
+
+        [DllImport("WebToolAgent.dll", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void IChangeState();
+
+        [DllImport("WebToolAgent.dll", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void IDiscardForceUpdate();
+
+        [DllImport("WebToolAgent.dll", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void IConfigVPupdate(string deviceid);
+
+        private List<DeviceRecovery> _recoveryDeviceList;
+        private DeviceRecoveryViewModel drvm = null;
+
+        public MainWindowViewModel()
+        {
+            ViewModelBase.MainWindowViewModel = this;
+        }
+
+        private void SetRequirements()
+        {
+            string currentCultureName = "en-US";
+
+            try
+            {
+                // Setting Culture According To Language
+                CultureResources.ChangeCulture(new System.Globalization.CultureInfo(currentCultureName));
+
+                // Logging OS Information 
+                System.Globalization.CultureInfo ci = System.Globalization.CultureInfo.InstalledUICulture;
+                CommonService.LogMsg("Language Information Of OS");
+                CommonService.LogMsg("Name: " + ci.Name);
+                CommonService.LogMsg("Display Name: " + ci.DisplayName);
+                CommonService.LogMsg("English Name: " + ci.EnglishName);
+                // Setting HeadSetupProUI Notify Icon
+                SetNotifyIcon();
+                // Making Valnevex Directory In C://Users//Current User//AppData//Local
+                // to store logs and configs of all the Valnevex Products
+                CreateValnevexPath();
+                // Map the languages
+                MapLanguages();
+                // Map Language To Options Menu 
+                ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).MapLanguages();
+                // Set Tray Menu Items
+                SetTray();
+
+                CommonService.LogMsg("HeadSetup Pro UI Loaded Succesfully");
+            }
+            catch (Exception ex)
+            {
+                CommonService.LogError("Home ReleaseNote_Click : " + ex.Message + ex.StackTrace);
+            }
+        }
+
+        private void SetNotifyIcon()
         {
             try
             {
-                CloseExistingPopupWindows(device);
-                UpdateInfo currentDevice = UpdatesViewModel.currentDevice;
-                if (currentDevice != null)
+                if (ni == null)
                 {
-                    if (currentDevice.DeviceId == device.deviceId || (!string.IsNullOrWhiteSpace(currentDevice.DeviceAddress) && currentDevice.DeviceAddress == device.deviceAddress && currentDevice.IsRecoveryDevice == device.isRecoveryDevice))
+                    ni = new NotifyIcon();
+                    ni.BalloonTipClicked += NotifyIcon_BalloonTipClicked;
+                    ni.Icon = GetIconFromEmbeddedResource("TrayIcon.ico", new System.Drawing.Size(16, 16));
+                  
+                    string productVersion = GetAgentCurrentVersion();
+                    CommonService.LogMsg("HeadSetup Pro Current Version: " + productVersion);
+                    CommonService commonService = new CommonService();
+                    ni.Text = Resources.PELLABEX_Connect;
+                    ni.BalloonTipTitle = Resources.BallonPopupTitle + " - " + productVersion;
+                    ni.Visible = true;
+                }
+            }
+            catch (Exception e)
+            {
+
+                CommonService.LogError("SetNotifyIcon : " + e.Message + e.StackTrace);
+            }
+        }
+
+        public string GetAgentCurrentVersion()
+        {
+            string currentVersion = string.Empty;
+            try
+            {
+                string configFileName = "PribeViaVersion.dat";  //fixed config name
+                string configFileLocation = pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Config\\";
+                string configFilePath = Path.Combine(configFileLocation, configFileName);
+                if (File.Exists(configFilePath))
+                {
+                    using (FileStream fileStream = File.Open(configFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    using (StreamReader reader = new StreamReader(fileStream))
                     {
-                        UpdatesViewModel.updatedevicedisconnected = true;
+                        string readFile = reader.ReadToEnd();
+                        JObject root = JObject.Parse(readFile);
+                        currentVersion = ((JToken)root).First.Last.ToString();
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+
+                CommonService.LogError("Get Agent CurrentVersion : " + ex.Message + ex.StackTrace);
+            }
+
+            return currentVersion;
+        }
+
+        private void MapLanguages()
+        {
+            try
+            {
+                languageMap = new Dictionary<string, string>();
+                languageMap.Add(Resources.Danish, "da-DK");
+                languageMap.Add(Resources.Dutch, "nl-NL");
+                languageMap.Add(Resources.English, "en-US");
+                languageMap.Add(Resources.French, "fr-FR");
+                languageMap.Add(Resources.German, "de-DE");
+                languageMap.Add(Resources.Italian, "it-IT");
+                languageMap.Add(Resources.Japanese, "ja-JP");
+                languageMap.Add(Resources.Korean, "ko-KR");
+                languageMap.Add(Resources.Portuguese, "pt-PT");
+                languageMap.Add(Resources.Russian, "ru-RU");
+                languageMap.Add(Resources.Spanish, "es-ES");
+                languageMap.Add(Resources.Turkish, "tr-TR");
+            }
+            catch (Exception ex)
+            {
+                CommonService.LogError("MapLanguages : " + ex.Message + ex.StackTrace);
+            }
+        }
+
+        private void CreateValnevexPath()
+        {
+            try
+            {
+                // path for PELLABEX 
+                string pellabexFolderPath = Path.Combine(localAppDataFolderPath, "PELLABEX");
+                //New Valnevex Folder Path in the Local AppData
+                string valnevexFolderPath = Path.Combine(localAppDataFolderPath, "PELLABEX", "PELLABEX Connect");
+                string valnevexConfigFolderPath = Path.Combine(localAppDataFolderPath, "PELLABEX", "PELLABEX Connect", "Config");
+
+                // old Valnevex Folder Path in the CurrentUser AppData
+                string oldConfigFolder = Path.Combine(pathTillNamespace, "PELLABEX", "PELLABEX Connect", "Config");
+                if (!Directory.Exists(pellabexFolderPath)) // If Directory don't exists, create the Directory 
+                {
+                    Directory.CreateDirectory(pellabexFolderPath);
+                    Directory.CreateDirectory(valnevexFolderPath);
+                    Directory.CreateDirectory(valnevexConfigFolderPath);
+                }
+                else if (!Directory.Exists(valnevexFolderPath))
+                {
+                    Directory.CreateDirectory(valnevexFolderPath);
+                    Directory.CreateDirectory(valnevexConfigFolderPath);
+                }
+                else if (!Directory.Exists(valnevexConfigFolderPath))
+                {
+                    Directory.CreateDirectory(valnevexConfigFolderPath);
+                }
+
+                string languageSelectedDuringInstallation = string.Empty;
+                string overRideValue = string.Empty;
+                string jsonStr = string.Empty;
+
+                string languagePrefDuringInstallPath = Path.Combine(pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Config\\", "LanguagePreferenceDuringInstallation.txt");
+                if (File.Exists(languagePrefDuringInstallPath))
+                {
+                    using (var fs = new FileStream(languagePrefDuringInstallPath, FileMode.Open, FileAccess.Read))
+                    {
+                        var loadFile = new StreamReader(fs);
+                        jsonStr = loadFile.ReadToEnd();
+                        loadFile.Close();
+                        CommonService.LogMsg("Parsing Language Selected During Installation Json File");
+
+                        var jsonData = JArray.Parse(jsonStr).Select(item => new
+                        {
+                            Language = item["Language Prefered"].ToString(),
+                            Override = item["Override"].ToString()
+                        }).ToList();
+
+                        languageSelectedDuringInstallation = (string)jsonData[0].Language;
+                        overRideValue = (string)jsonData[0].Override;
+
+                        CommonService.LogMsg("Language Selected During Installation: " + languageSelectedDuringInstallation + " Override Value: " + overRideValue);
+                    }
+                }
+                // if override option selected is No (or there is no installation language file), sets the language preference to English
+                var m_diskCacheTs = new
+                {
+                    Language = Resources.English
+
+                };
+                if (overRideValue == "No" || string.IsNullOrEmpty(overRideValue))
+                {
+                    CommonService.LogMsg("Serializing Json Data With Language Preference as English");
+                    string serializedjson = JsonConvert.SerializeObject(m_diskCacheTs);
+                    string pathuser = Path.Combine(valnevexConfigFolderPath, "UserPreference.config");
+
+                    // Check for file existence, and if the file is not present, write at Users/AppData/Local/PELLABEX/PELLABEX Connect/Config
+                    if (!File.Exists(pathuser))
+                    {
+                        using (var fs = new FileStream(pathuser, FileMode.OpenOrCreate, FileAccess.Write))
+                        {
+                            StreamWriter sw = new StreamWriter(fs);
+                            sw.WriteLine(serializedjson);
+                            sw.Close();
+                        }
+                    }
+                }
+                else
+                {
+                    object jsonDataValue;
+                    if (string.IsNullOrEmpty(languageSelectedDuringInstallation))
+                    {
+                        jsonDataValue = new
+                        {
+                            Language = Resources.English
+                        };
                     }
                     else
                     {
-                        if ((currentDevice.DeviceId == device.deviceId || (!string.IsNullOrWhiteSpace(currentDevice.DeviceAddress) && currentDevice.DeviceAddress == device.deviceAddress)) && !UpdatesViewModel.IsProgressBarEventRecieved)
+                        jsonDataValue = new
                         {
-                            if (!(((currentDevice.IfwAdapter == (int)EnumDeviceFramework.Wireless) || (currentDevice.IfwAdapter == (int)EnumDeviceFramework.WirelessDual) || (currentDevice.IfwAdapter == (int)EnumDeviceFramework.BTLEWireless))
-                                && (currentDevice.DevicePath.Contains("Paired@") || currentDevice.DevicePath.Contains("MasterHSPaired@"))))
-                            {
-                                if (currentDevice.IfwAdapter != (int)EnumDeviceFramework.BSPSeries)
-                                {
-                                    CommonService.LogMsg("Device selected for update disconnected before starting update");
-                                    ((UpdatesViewModel)UpdateViewModel).SetUpdatesPage();
-                                }
-                                return;
-                            }
-                        }
-                        if (currentDevice.DeviceId != device.deviceId)
-                        {
-                            if (string.IsNullOrWhiteSpace(currentDevice.DeviceAddress) || currentDevice.DeviceAddress != device.deviceAddress)
-                            {
-                                int deviceIndex = UpdatesViewModel.updateDevicesList.FindIndex(x => ((x.DeviceId == device.deviceId) || (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == device.deviceAddress)));
-                                if (deviceIndex != -1 && deviceIndex <= currentDevice.DeviceIndex)
-                                {
-                                    if (!(((currentDevice.IfwAdapter == (int)EnumDeviceFramework.Wireless) || (currentDevice.IfwAdapter == (int)EnumDeviceFramework.WirelessDual)) && (currentDevice.DevicePath.Contains("Paired@") || currentDevice.DevicePath.Contains("MasterHSPaired@")) && ((device.ifwAdapter == (int)EnumDeviceFramework.Wireless) || (device.ifwAdapter == (int)EnumDeviceFramework.WirelessDual)) && !device.devicePath.Contains("Paired@") && !device.devicePath.Contains("MasterHSPaired@")))
-                                    {
-                                        if (UpdatesViewModel.IsCloudUpdateStarted && UpdatesViewModel.currentDevice.DeviceIndex > 1)
-                                        {
-                                            UpdatesViewModel.currentDevice.DeviceIndex = (UpdatesViewModel.currentDevice.DeviceIndex - 1);
-                                        }
-                                        else if (UpdatesViewModel.IsLocalUpdateStarted && UpdatesViewModel.currentDevice.DeviceIndex > 0)
-                                        {
-                                            UpdatesViewModel.currentDevice.DeviceIndex = (UpdatesViewModel.currentDevice.DeviceIndex - 1);
-                                        }
-                                    }
-                                }
+                            Language = languageSelectedDuringInstallation
+                        };
+                    }
 
-                                List<UpdateInfo> localUpdateList = UpdatesViewModel.localUpdateDevicesList;
-                                List<UpdateInfo> cloudUpdateList = UpdatesViewModel.cloudUpdateDevicesList;
-
-                                if (localUpdateList != null && localUpdateList.Count > 0)
-                                {
-                                    if (!(((currentDevice.IfwAdapter == (int)EnumDeviceFramework.Wireless) || (currentDevice.IfwAdapter == (int)EnumDeviceFramework.WirelessDual)) && ((device.ifwAdapter == (int)EnumDeviceFramework.Wireless) || (device.ifwAdapter == (int)EnumDeviceFramework.WirelessDual)) && !(device.devicePath.Contains("USBPaired@") || device.devicePath.Contains("Paired@USBPaired@"))))
-                                    {
-                                        localUpdateList.RemoveAll(x => x.DeviceId == device.deviceId || (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == device.deviceAddress));
-                                        foreach (UpdateInfo updateinfo in localUpdateList)
-                                        {
-                                            if (deviceIndex != -1 && deviceIndex <= updateinfo.DeviceIndex)
-                                            {
-                                                updateinfo.DeviceIndex = updateinfo.DeviceIndex - 1;
-                                            }
-                                        }
-                                    }
-                                }
-                                if (cloudUpdateList != null && cloudUpdateList.Count > 0)
-                                {
-                                    if (!(((currentDevice.IfwAdapter == (int)EnumDeviceFramework.Wireless) || (currentDevice.IfwAdapter == (int)EnumDeviceFramework.WirelessDual)) && ((device.ifwAdapter == (int)EnumDeviceFramework.Wireless) || (device.ifwAdapter == (int)EnumDeviceFramework.WirelessDual)) && !(device.devicePath.Contains("USBPaired@") || device.devicePath.Contains("Paired@USBPaired@"))))
-                                    {
-                                        cloudUpdateList.RemoveAll(x => x.DeviceId == device.deviceId || (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == device.deviceAddress));
-                                        foreach (UpdateInfo updateinfo in cloudUpdateList)
-                                        {
-                                            if (deviceIndex != -1 && deviceIndex <= updateinfo.DeviceIndex)
-                                            {
-                                                updateinfo.DeviceIndex = updateinfo.DeviceIndex - 1;
-                                            }
-                                        }
-                                    }
-                                }
-                                List<UpdateInfo> successList = UpdatesViewModel.successfullUpdateDevicesList;
-                                List<UpdateInfo> failureList = UpdatesViewModel.failureUpdateDevicesList;
-
-                                if (successList != null && successList.Count > 0)
-                                {
-                                    if (!(((currentDevice.IfwAdapter == (int)EnumDeviceFramework.Wireless) || (currentDevice.IfwAdapter == (int)EnumDeviceFramework.WirelessDual)) && ((device.ifwAdapter == (int)EnumDeviceFramework.Wireless) || (device.ifwAdapter == (int)EnumDeviceFramework.WirelessDual)) && !(device.devicePath.Contains("USBPaired@") || device.devicePath.Contains("Paired@USBPaired@"))))
-                                    {
-                                        successList.RemoveAll(x => x.DeviceId == device.deviceId || (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == device.deviceAddress));
-                                        foreach (UpdateInfo updateinfo in successList)
-                                        {
-                                            if (deviceIndex != -1 && deviceIndex <= updateinfo.DeviceIndex)
-                                            {
-                                                updateinfo.DeviceIndex = updateinfo.DeviceIndex - 1;
-                                            }
-                                        }
-                                    }
-                                }
-                                if (failureList != null && failureList.Count > 0)
-                                {
-                                    if (!(((currentDevice.IfwAdapter == (int)EnumDeviceFramework.Wireless) || (currentDevice.IfwAdapter == (int)EnumDeviceFramework.WirelessDual)) && ((device.ifwAdapter == (int)EnumDeviceFramework.Wireless) || (device.ifwAdapter == (int)EnumDeviceFramework.WirelessDual)) && !device.devicePath.Contains("USBPaired@")))
-                                    {
-                                        failureList.RemoveAll(x => x.DeviceId == device.deviceId || (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == device.deviceAddress));
-                                        foreach (UpdateInfo updateinfo in failureList)
-                                        {
-                                            if (deviceIndex != -1 && deviceIndex <= updateinfo.DeviceIndex)
-                                            {
-                                                updateinfo.DeviceIndex = updateinfo.DeviceIndex - 1;
-                                            }
-                                        }
-                                    }
-                                }
-                            }
-                        }
+                    CommonService.LogMsg("Serializing Json Data With Language Preference selected by user for first time");
+                    string serializedjson = JsonConvert.SerializeObject(jsonDataValue);
+                    string pathuser = Path.Combine(valnevexConfigFolderPath, "UserPreference.config");
+                    using (var fs = new FileStream(pathuser, FileMode.Create, FileAccess.Write))
+                    {
+                        StreamWriter sw = new StreamWriter(fs);
+                        sw.WriteLine(serializedjson);
+                        sw.Close();
                     }
                 }
-            }
-            catch (Exception e)
-            {
-                CommonService.LogError("DisplayDisconnectedDevicesBallonPopup : " + e.Message + e.StackTrace);
-            }
-        }
 
-        public void DisplayConnectedDevicesBallonPopup(DeviceInfo device)
-        {
-            try
-            {
-                UpdateInfo currentDevice = UpdatesViewModel.currentDevice;
-
-                if (currentDevice != null)
+                var agentLaunchData = new
                 {
-                    if (currentDevice.DeviceId == device.deviceId || (!string.IsNullOrWhiteSpace(currentDevice.DeviceAddress) && currentDevice.DeviceAddress == device.deviceAddress))
+                    laststate = true
+
+                };
+
+                CommonService.LogMsg("Serializing Json Data For Agent Launch");
+                string agentLaunchjson = JsonConvert.SerializeObject(agentLaunchData);
+                string agentLauchpath = Path.Combine(valnevexConfigFolderPath, "AgentLaunch.txt");
+                // Check for file existence, and if the file is not present, write at Users/AppData/Local/PELLABEX/PELLABEX Connect/Config
+                if (!File.Exists(agentLauchpath))
+                {
+                    using (var fs = new FileStream(agentLauchpath, FileMode.OpenOrCreate, FileAccess.Write))
                     {
-                        UpdatesViewModel.currentDevice.IfwAdapter = device.ifwAdapter;
-                    }
-                    else if (currentDevice.DeviceId != device.deviceId)
-                    {
-                        if (string.IsNullOrWhiteSpace(currentDevice.DeviceAddress) || currentDevice.DeviceAddress != device.deviceAddress)
-                        {
-                            if (UpdatesViewModel.successfullUpdateDevicesList != null && UpdatesViewModel.successfullUpdateDevicesList.Any(x => x.DeviceId == device.deviceId))
-                            {
-                                return;
-                            }
-                        }
-                    }
-                }
-            }
-            catch (Exception e)
-            {
-                CommonService.LogError("DisplayDisconnectedDevicesBallonPopup : " + e.Message + e.StackTrace);
-            }
-        }
-
-        /// <summary>
-        /// Method to Close the existing open popup windows if open
-        /// </summary>
-        public void CloseExistingPopupWindows(DeviceInfo disconnectedDevice)
-        {
-            try
-            {
-                WindowCollection windows = System.Windows.Application.Current.Windows;
-                AlertWindow alertWindow = null;
-                ConnectDeviceWindow connectDeviceWindow = null;
-                DeviceUpdateFailedWindow deviceupdateFailedWindow = null;
-                RemoveDeviceWindow removeDeviceWindow = null;
-                foreach (Window window in windows)
-                {
-                    switch (window.Title)
-                    {
-                        case "AlertWindow":
-                            alertWindow = ((AlertWindow)window);
-                            break;
-                        case "ConnectDeviceWindow":
-                            connectDeviceWindow = (ConnectDeviceWindow)window;
-                            break;
-                        case "DeviceUpdateFailedWindow":
-                            deviceupdateFailedWindow = (DeviceUpdateFailedWindow)window;
-                            break;
-                        case "RemoveDeviceWindow":
-                            removeDeviceWindow = ((RemoveDeviceWindow)window);
-                            break;
-                    }
-                }
-                if (alertWindow != null)
-                {
-                    if (AlertWindow.devicesSelectedForUpdate != null && AlertWindow.devicesSelectedForUpdate.Count > 0)
-                    {
-                        // Removing the Device from the devices selected for update in a device is removed
-                        AlertWindow.devicesSelectedForUpdate.RemoveAll(x => x.DeviceId == disconnectedDevice.deviceId);
-                        if (AlertWindow.devicesSelectedForUpdate.Count <= 0)
-                        {
-                            AlertWindow.devicesSelectedForUpdate = null;
-                            CommonService.SetMainWindowNormalOpacity();
-                            alertWindow.Close();
-                        }
-                    }
-                    if (AlertWindow.SelectedDeviceName.Contains(disconnectedDevice.deviceName))
-                    {
-                        AlertWindow.SelectedDeviceName = string.Empty;
-                        CommonService.SetMainWindowNormalOpacity();
-                        alertWindow.Close();
-                    }
-                }
-                if (connectDeviceWindow != null)
-                {
-                    if (ConnectDeviceWindow.SelectedDeviceName.Contains(disconnectedDevice.deviceName) && ConnectDeviceWindow.SelectedDeviceId.Contains(disconnectedDevice.deviceId))
-                    {
-                        ConnectDeviceWindow.SelectedDeviceName = string.Empty;
-                        ConnectDeviceWindow.SelectedDeviceId = string.Empty;
-                        CommonService.SetMainWindowNormalOpacity();
-                        connectDeviceWindow.Close();
-                        if (disconnectedDevice.deviceName.Contains("BTD 800"))
-                        {
-                            UpdatesViewModel.isCancelClicked = true;
-                            IChangeState();
-                            ((UpdatesViewModel)UpdateViewModel).EnableOkButtonForProgressBar();
-                        }
-                    }
-                }
-                if (deviceupdateFailedWindow != null)
-                {
-                    if (UpdatesViewModel.currentDevice.DeviceId == disconnectedDevice.deviceId)
-                    {
-                        if ((disconnectedDevice.ifwAdapter == (int)EnumDeviceFramework.Wireless) || (disconnectedDevice.ifwAdapter == (int)EnumDeviceFramework.WirelessDual))
-                        {
-                            ((UpdatesViewModel)UpdateViewModel).RemoveDectHeadSetFromDeviceList(disconnectedDevice);
-                        }
-                        CommonService.SetMainWindowNormalOpacity();
-                        deviceupdateFailedWindow.Close();
-                        ((UpdatesViewModel)UpdateViewModel).SetUpdatesPage();
-                    }
-                }
-                if (removeDeviceWindow != null)
-                {
-                    if (RemoveDeviceWindow.SelectedDeviceId == disconnectedDevice.deviceId)
-                    {
-                        removeDeviceWindow.Close();
-                        RemoveDeviceWindow.SelectedDeviceId = string.Empty;
-                        CommonService.SetMainWindowNormalOpacity();
-                    }
-                }
-                CommonService.CloseReleaseNoteWindow(disconnectedDevice.deviceName);
-            }
-            catch (Exception e)
-            {
-                CommonService.LogError("CloseExistingPopupWindows : " + e.Message + e.StackTrace);
-            }
-        }
-        /// <summary>
-        /// Method to get the details of Connected Devices interacting with HsLibrary
-        /// </summary>
-        /// <returns>the list of Connected Devices</returns>
-        public List<DeviceInfo> GetConnectedDevices()
-        {
-            CommonService.LogMsg("GetConnectedDevices");
-            List<DeviceInfo> deviceList = null;
-            try
-            {
-                string result = string.Empty;
-                if (!IsApplicationExit)
-                {
-                    CommonService.LogMsg("Calling IExposeDatatoUI");
-                    result = IExposeDatatoUI();
-                }
-                if (!string.IsNullOrWhiteSpace(result))
-                {
-                    deviceList = JsonConvert.DeserializeObject(result, typeof(List<DeviceInfo>)) as List<DeviceInfo>;
-
-                    if (deviceList == null)
-                    {
-                        return null;
-                    }
-                    CommonService.LogMsg("Got data from IExposeDatatoUI Number of Devices: " + deviceList.Count);
-                    foreach (DeviceInfo device in deviceList)
-                    {
-                        CommonService.LogMsg("DeviceInfo - DeviceName: " + device.deviceName + " Display Name: " + device.displayName
-                            + " DeviceId: " + device.deviceId + " Current Version: " + device.firmwareVersion + " New Version: " + device.deviceNewFwVersion + " IsDefault: " + device.isDefault
-                            + " UpdateAvailable: " + device.updateAvailable + " IsUsb: " + device.iIsUsb + " DevicePath: " + device.devicePath + " IfwAdapter: " + device.ifwAdapter
-                            + " ReleaseNotesPath: " + device.releaseNotesPath + " Configs : " + device.configs + " DeviceAddress: " + device.deviceAddress + " ShowInCCSettings: " + device.showInCCSettings +
-                            " DualSoftphoneSupport: " + device.dualSoftphoneSupport + " BaseDeviceId: " + device.baseDeviceId + "Currentmode:" + device.currentmode);
-                    }
-                }
-            }
-            catch (Exception e)
-            {
-                CommonService.LogError("GetConnectedDevices : " + e.Message + e.StackTrace);
-            }
-            return deviceList;
-        }
-
-
-        /// <summary>
-        /// Method to get the details of Connected SoftPhone devices interacting with HsLibrary
-        /// </summary>
-        /// <param></param>
-        /// <returns>List of softphone applications</returns>
-        public SoftPhoneSettings GetConnectedSoftPhones()
-        {
-            SoftPhoneSettings spsettings = null;
-
-            try
-            {
-                string result = string.Empty;
-                if (!IsApplicationExit)
-                {
-                    CommonService.LogMsg("Calling IExposeSPDatatoUI");
-                    result = IExposeCCSettingstoUI();
-                }
-
-                if (!string.IsNullOrWhiteSpace(result))
-                {
-                    spsettings = JsonConvert.DeserializeObject(result, typeof(SoftPhoneSettings)) as SoftPhoneSettings;
-                }
-                if (spsettings == null)
-                {
-                    return null;
-                }
-
-                CommonService.LogMsg("Got data from IExposeSPDatatoUI");
-
-                CommonService.LogMsg("SoftPhoneSettingInfo - Default SP: " + spsettings.CCConfigs.Where(s => s.FeatureName == SP_FeatureName.Default_Softphone_HSUP.ToString()).Select(s => s.FeatureValue).FirstOrDefault() +
-                    " Disable CC: " + spsettings.CCConfigs.Where(s1 => s1.FeatureName == SP_FeatureName.Disable_Call_Control_HSUP.ToString()).Select(s1 => s1.FeatureValue.Equals(SP_DisableCC.Disable_Call_Control_Enabled_HSUP.ToString())).FirstOrDefault().ToString() +
-                    " PauseMedia: " + spsettings.CCConfigs.Where(s2 => s2.FeatureName == SP_FeatureName.Pause_Media_HSUP.ToString()).Select(s2 => s2.FeatureValue.Equals(SP_PauseMedia.Pause_Media_Enabled_HSUP.ToString())).FirstOrDefault().ToString());
-                if (spsettings.SPDetails != null)
-                {
-                    CommonService.LogMsg("SoftPhoneList Count: " + spsettings.SPDetails.Count);
-                    foreach (SoftPhone softphone in spsettings.SPDetails)
-                    {
-                        CommonService.LogMsg("SoftPhoneInfo - SoftPhone Name: " + softphone.SPName);
-                    }
-                }
-            }
-
-            catch (Exception e)
-            {
-                CommonService.LogError("GetConnectedSoftPhones : " + e.Message + e.StackTrace);
-            }
-
-            return spsettings;
-        }
-
-        #endregion
-
-        #region Initialize the Application
-
-        /// <summary>
-        /// Method to set the callback for the Agent Thread
-        /// </summary>
-        public void SetWndProc()
-        {
-            try
-            {
-                if (callback == null)
-                {
-                    callback = CallbackUI;
-                }
-                if (callbackNew == null)
-                {
-                    callbackNew = NewCallbackUI;
-                }
-
-                #region Methods to be execute only once
-
-                if (!IsApplicationExit)
-                {
-                    //Sets call back from hsLibrary to Process callbacks on UI. This method must be invoked to ensure get callback events.
-                    ISetUICallBack(callback);
-                    IStartAgentThread(callbackNew);
-                    CommonService.LogMsg("SetRequirements Started");
-                    SetRequirements();
-                    CheckConnectedDevices();
-                    CommonService.LogMsg("InitializeAgent Started");
-                    //Initialize the SDK
-                    IInitializeAgentAsync();
-                    CommonService.LogMsg("SetRequirements Ended");
-                }
-                #endregion
-
-                #region CodeToFindWhetherTheAppShouldLaunchInMaximizedMode
-                if (FirstTimeLaunch())
-                {
-                    MainWindow.Show();
-                    SetAgentLaunchFile();
-                    TrayIconDoubleClickEvent();
-                }
-                else
-                {
-                    MainWindow.Visibility = System.Windows.Visibility.Hidden;
-                    MainWindow.ShowInTaskbar = false;
-                    TrayIconDoubleClickEvent();
-                }
-                #endregion
-            }
-            catch (Exception e)
-            {
-                CommonService.LogError("SetWndProc : " + e.Message + e.StackTrace);
-            }
-        }
-
-        private void SetAgentLaunchFile()
-        {
-            try
-            {
-                string AgentLaunchFilename = Path.Combine(localAppDataFolderPath + "\\PELLABEX\\PELLABEX Connect\\Config\\", "AgentLaunch.txt");
-                StreamReader sr = new StreamReader(AgentLaunchFilename);
-                var text = sr.ReadToEnd();
-                var lowerCaseText = text.ToLower();
-                sr.Close();
-
-                var json = JObject.Parse(lowerCaseText);
-                var jsonproperty = json.First.Last;
-                var val = jsonproperty.ToString().ToLower();
-                text = text.ToLower().Replace(val, "false");
-                File.WriteAllText(AgentLaunchFilename, text);
-            }
-            catch (Exception e)
-            {
-                CommonService.LogError("SetAgentLaunchFile : " + e.Message + e.StackTrace);
-            }
-        }
-
-        private bool FirstTimeLaunch()
-        {
-            bool flag = false;
-            try
-            {
-                string AgentLaunchModeFile = Path.Combine(pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Config\\", "AgentLaunchMode.txt");
-                string AgentLaunchFile = Path.Combine(localAppDataFolderPath + "\\PELLABEX\\PELLABEX Connect\\Config\\", "AgentLaunch.txt");
-                if (File.Exists(AgentLaunchModeFile))
-                {
-                    StreamReader srMode = new StreamReader(AgentLaunchModeFile);
-                    var readContentMode = srMode.ReadToEnd();
-                    if (readContentMode.ToLower().Contains("silent"))
-                    {
-                        flag = false;
-                    }
-                    else if (File.Exists(AgentLaunchFile))
-                    {
-                        StreamReader sr = new StreamReader(AgentLaunchFile);
-                        var readContent = sr.ReadToEnd();
-                        var lowerCaseText = readContent.ToLower();
-                        var jsonLaunch = JObject.Parse(lowerCaseText);
-                        var jsonpropertylaunch = jsonLaunch.First.Last;
-                        bool result = Convert.ToBoolean((jsonpropertylaunch.ToString()));
-                        if (result)
-                        {
-                            flag = true;
-                        }
-                        else
-                        {
-                            flag = false;
-                        }
-                        sr.Close();
-                    }
-                    else
-                    {
-                        CommonService.IUILog("AgentLaunch File Not Found");
-                    }
-                    srMode.Close();
-                }
-                else
-                {
-                    CommonService.IUILog("Launch Mode File Not Found --- hence setting Launch mode as Silent");
-                    flag = false;
-                }
-            }
-            catch (Exception e)
-            {
-                CommonService.LogError("FirstTimeLaunch : " + e.Message + e.StackTrace);
-            }
-            return flag;
-        }
-
-        #endregion
-
-
-        #region UpdatePage Option events to update Device
-
-        /// <summary>
-        /// Method to Update the selected Device through cloud
-        /// </summary>
-        /// <param name="deviceId">DeviceId of the updating device</param>
-        /// <param name="upgradeMode">Determines either Normal[1] or Force[0] update</param>
-        public void StartCloudUpdate(string deviceId, string deviceAddress, string upgradeMode)
-        {
-            try
-            {
-                if (!IsApplicationExit)
-                {
-                    CommonService.LogMsg("CloudUpdate Started for DeviceId: " + deviceId + " Mode: " + upgradeMode);
-                    UpdatesViewModel.currentDevice.IsButtonEnabled = false;
-                    UpdatesViewModel.IsCloudUpdateStarted = true;
-                    ((UpdatesViewModel)UpdateViewModel).DisableUpdateButtonOfAllDevices();
-                    ((UpdatesViewModel)UpdateViewModel).DisableOtherControlDuringUpdate();
-                    ((UpdatesViewModel)UpdateViewModel).IsCloudUpdateAllButtonEnabled = false;
-                    if (UpdatesViewModel.isAutoUpdate == true)
-                    {
-                        IDeviceUpdateAsync(string.Empty, deviceId, deviceAddress, upgradeMode, true);
-                        UpdatesViewModel.isAutoUpdate = false;
-                    }
-                    else
-                    {
-                        IDeviceUpdateAsync(string.Empty, deviceId, deviceAddress, upgradeMode, false);
+                        StreamWriter sw = new StreamWriter(fs);
+                        sw.WriteLine(agentLaunchjson);
+                        sw.Close();
                     }
                 }
             }
             catch (Exception ex)
             {
-                CommonService.LogError("StartCloudUpdate : " + ex.Message + ex.StackTrace);
+                CommonService.LogError("CreateFenlanixPath : " + ex.Message + ex.StackTrace);
             }
-        }
-        /// <summary>
-		/// Method to Update the Device Recovery through cloud
-		/// </summary>
-		/// <param name="deviceUpdateFilePath">the recovery file path</param>
-		/// <param name="deviceName">Name of the updating device</param>
-		/// <param name="upgradeMode">Determines either Normal[1] or Force[0] update</param>
-		public void StartCloudRecoveryForDevice(string deviceUpdateFilePath, string deviceName, string upgradeMode)
-        {
-            try
-            {
-                if (!IsApplicationExit)
-                {
-                    CommonService.LogMsg("CloudRecovery Started for Device: " + deviceName + " Mode: " + upgradeMode);
-                    UpdatesViewModel.currentDevice.IsButtonEnabled = false;
-                    UpdatesViewModel.IsCloudUpdateStarted = true;
-                    ((UpdatesViewModel)UpdateViewModel).DisableUpdateButtonOfAllDevices();
-                    ((UpdatesViewModel)UpdateViewModel).DisableOtherControlDuringUpdate();
-                    ((UpdatesViewModel)UpdateViewModel).IsCloudUpdateAllButtonEnabled = false;
-                    IRecoverDeviceAsync(deviceUpdateFilePath, deviceName, upgradeMode);
-                }
-            }
-            catch (Exception ex)
-            {
-                CommonService.LogError("StartCloudRecoveryForDevice : " + ex.Message + ex.StackTrace);
-            }
-        }
-        /// <summary>
-        /// Method to Update the selected Device from Local Path
-        /// </summary>
-        /// <param name="filePath">the local file path.</param>
-        /// <param name="deviceId">DeviceId of the updating device</param>
-        /// <param name="upgradeMode">Determines either Normal[1] or Force[0] update</param>
-        public void StartLocalUpdate(string filePath, string deviceId, string deviceAddress, string upgradeMode)
-        {
-            try
-            {
-                if (!IsApplicationExit)
-                {
-                    CommonService.LogMsg("LocalUpdate Started for DeviceId: " + deviceId + " Mode: " + upgradeMode);
-                    UpdatesViewModel.IsLocalUpdateStarted = true;
-                    ((UpdatesViewModel)UpdateViewModel).DisableBrowseButtonForAllDevices();
-                    ((UpdatesViewModel)UpdateViewModel).DisableRemoveButtonForDevicesInUpdate();
-                    ((UpdatesViewModel)UpdateViewModel).DisableOtherControlDuringUpdate();
-                    ((UpdatesViewModel)UpdateViewModel).IsLocalUpdateAllButtonEnabled = false;
-                    IDeviceUpdateAsync(filePath, deviceId, deviceAddress, upgradeMode, false);
-                }
-            }
-            catch (Exception ex)
-            {
-                CommonService.LogError("StartLocalUpdate : " + ex.Message + ex.StackTrace);
-            }
-        }
-        /// <summary>
-        /// Method to Update the Device Recovery from Local Path
-        /// </summary>
-        /// <param name="deviceUpdateFilePath">the recovery file path</param>
-		/// <param name="deviceName">Name of the updating device</param>
-		/// <param name="upgradeMode">Determines either Normal[1] or Force[0] update</param>
-		public void StartLocalDeviceRecovery(string deviceUpdateFilePath, string deviceName, string upgradeMode)
-        {
-            try
-            {
-                if (!IsApplicationExit)
-                {
-                    CommonService.LogMsg("LocalDeviceRecovery Started for Device: " + deviceName + " Mode: " + upgradeMode);
-                    UpdatesViewModel.IsLocalUpdateStarted = true;
-                    ((UpdatesViewModel)UpdateViewModel).DisableBrowseButtonForAllDevices();
-                    ((UpdatesViewModel)UpdateViewModel).DisableRemoveButtonForDevicesInUpdate();
-                    ((UpdatesViewModel)UpdateViewModel).DisableOtherControlDuringUpdate();
-                    ((UpdatesViewModel)UpdateViewModel).IsLocalUpdateAllButtonEnabled = false;
-                    IRecoverDeviceAsync(deviceUpdateFilePath, deviceName, upgradeMode);
-                }
-            }
-            catch (Exception ex)
-            {
-                CommonService.LogError("StartLocalUpdate : " + ex.Message + ex.StackTrace);
-            }
-        }
 
-        #endregion
-
-        #region TrayIcon methods
-
-        /// <summary>
-        /// Method to Show Ball Pop up
-        /// </summary>
-        /// <param name="ballonPopupText">Text that has to be displayed in Ball Pop up</param>
-        public void ShowBallonPopUp(string ballonPopupText)
-        {
-            try
-            {
-                ni.BalloonTipText = ballonPopupText;
-                if (CommonService.IsWindows10())
-                {
-                    ni.ShowBalloonTip(1, ni.BalloonTipTitle, ni.BalloonTipText, ToolTipIcon.Info);
-                }
-                else
-                {
-                    ni.ShowBalloonTip(1);
-                }
-                Thread.Sleep(1000);
-            }
-            catch (Exception e)
-            {
-                CommonService.LogError("ShowBallonPopUp : " + e.Message + e.StackTrace);
-            }
         }
-
-        /// <summary>
-        /// Method to display a Ball pop up
-        /// </summary>
-        /// <param name="ballonPopupMsg">Text that has to be displayed in Ball Pop up</param>
-        public void DisplayBallonPopup(string ballonPopupMsg)
-        {
-            try
-            {
-                ni.BalloonTipText = ballonPopupMsg;
-                if (CommonService.IsWindows10())
-                {
-                    ni.ShowBalloonTip(1, ni.BalloonTipTitle, ni.BalloonTipText, ToolTipIcon.Info);
-                }
-                else
-                {
-                    ni.ShowBalloonTip(1);
-                }
-            }
-            catch (Exception e)
-            {
-                CommonService.LogError("DisplayBallonPopup : " + e.Message + e.StackTrace);
-            }
-        }
-
-        /// <summary>
-        /// Method to close all the popup windows if the exit Application event is received
-        /// </summary>       
-        private void HandleExitApplication()
-        {
-            try
-            {
-                IsApplicationExit = true;
-                ni.Icon = null;
-                ni.Dispose();
-                callback = null;
-                callbackNew = null;
-                ((OptionsMenuViewModel)OptionsMenuViewModel).CloseLogFile();
-                ((OptionsMenuViewModel)OptionsMenuViewModel).CloseGuideFile();
-                CloseBackgroundWindow();
-                System.Windows.Application.Current.Shutdown();
-            }
-            catch (Exception e)
-            {
-                CommonService.LogError("HandleExitApplication : " + e.Message + e.StackTrace);
-                DisplayBallonPopup(Properties.Resources.ApplicationCrashed);
-            }
-        }
-        /// <summary>
-        /// Method to Close the BackGround Window opened 
-        /// </summary>
-        private void CloseBackgroundWindow()
-        {
-            try
-            {
-                Process[] pName = Process.GetProcesses();
-                foreach (Process p in pName)
-                {
-                    if (p.MainWindowTitle.Contains("BackgroundWindow"))
-                    {
-                        p.Kill();
-                    }
-                }
-            }
-            catch (Exception e)
-            {
-                CommonService.LogError("CloseBackgroundWindow : " + e.Message + e.StackTrace);
-            }
-        }
-        #endregion
     }
 }

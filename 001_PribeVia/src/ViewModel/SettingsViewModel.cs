@@ -1,388 +1,743 @@
-using HeadSetupProUI.Constants;
-using HeadSetupProUI.Model;
-using HeadSetupProUI.Model.Device;
-using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text;
+using System.Runtime.InteropServices;
+using System.Windows.Input;
+using HeadSetupProUI.Common;
+using HeadSetupProUI.Model;
+using HeadSetupProUI.Model.Device;
+using Microsoft.Win32;
+using Newtonsoft.Json;
+using System.IO;
+using System.Reflection;
+using System.ComponentModel;
 using System.Windows;
-using System.Windows.Media.Imaging;
+using System.Collections.ObjectModel;
+using System.Xaml;
+using System.Windows.Threading;
+
 
 namespace HeadSetupProUI.ViewModel
 {
     public partial class SettingsViewModel : ViewModelBase
     {
-        #region Settings Definitions
+        /// <summary>
+        /// Path till the Namespace.
+        /// </summary>
+        private string pathTillNamespace = System.Environment.GetFolderPath
+                (System.Environment.SpecialFolder.CommonApplicationData);
 
         /// <summary>
-        /// Reads the settings definitions of the products from DeviceSettingsConfig.txt in the program's configuration folder.
+        /// Local folder path
         /// </summary>
-        /// <returns>the definitions, or null when the file is missing</returns>
-        public List<DeviceConfiguration> ReadDeviceConfigFromFile()
+        private string localFolderPath =
+            Directory.GetParent(Assembly.GetExecutingAssembly().Location).ToString();
+
+        #region Properties
+        #region public variables
+        private static bool isCallTransferEnabled = false;
+        public DeviceConfigurationSettings deviceSelected;
+        public List<DeviceConfigurationSettings> deviceConfigurationSettingsList;
+
+        #endregion public variables
+
+        #region private variables
+
+        private DeviceConfigurationSettings generalConfigurationSettings;
+
+        private bool isRingtoneUploadStarted = false;
+
+        private Visibility noDeviceConnectedLabel;
+
+        private Visibility stackPanelVisibilityForSettings;
+
+        private bool _datagridHitTestVisibility = true;
+
+        private string tabHeight = "391";
+        private bool lockstatus = true;
+
+        #endregion private variables
+       
+        private DeviceConfigurationSettings selectedDevice;
+
+        private static DeviceConfigurationSettings deltaSelectedDevice;
+        
+        public string TabHeight
         {
-            List<DeviceConfiguration> deviceConfigs = null;
-            try
+            get
             {
-                string configFilePath = Path.Combine(pathTillNamespace, "PELLABEX", "PELLABEX Connect", "Config", "DeviceSettingsConfig.txt");
-                if (File.Exists(configFilePath))
+                return tabHeight;
+            }
+            set
+            {
+                tabHeight = value;
+                OnPropertyChanged("TabHeight");
+            }
+        }
+        public bool LockStatus
+        {
+            get
+            {
+                return lockstatus;
+            }
+            set
+            {
+                lockstatus = value;
+
+                OnPropertyChanged("LockStatus");
+            }
+        }
+
+        public bool DatagridHitTestVisibility
+        {
+            get
+            {
+                return _datagridHitTestVisibility;
+            }
+            set
+            {
+                _datagridHitTestVisibility = value;
+                OnPropertyChanged("DatagridHitTestVisibility");
+            }
+        }
+
+        public bool IsRingtoneUploadStarted
+        {
+            get
+            {
+                return this.isRingtoneUploadStarted;
+            }
+            set
+            {
+                this.isRingtoneUploadStarted = value;
+            }
+        }
+
+        
+        public Visibility NoDeviceConnectedLabel
+        {
+            get { return noDeviceConnectedLabel; }
+            set
+            {
+                noDeviceConnectedLabel = value;
+                OnPropertyChanged("NoDeviceConnectedLabel");
+            }
+        }
+
+        public Visibility StackPanelVisibilityForSettings
+        {
+            get { return stackPanelVisibilityForSettings; }
+            set
+            {
+                stackPanelVisibilityForSettings = value;
+                OnPropertyChanged("StackPanelVisibilityForSettings");
+            }
+        }
+
+        private ObservableCollection<DeviceConfigurationSettings> configurationSettings = new ObservableCollection<DeviceConfigurationSettings>();
+        public ObservableCollection<DeviceConfigurationSettings> ConfigurationSettings
+        {
+            get
+            {
+                return configurationSettings;
+            }
+            set
+            {
+                configurationSettings = value;
+                OnPropertyChanged("ConfigurationSettings");
+            }
+        }
+
+        public DeviceConfigurationSettings SelectedDevice
+        {
+            get
+            {
+                return selectedDevice;
+            }
+            set
+            {
+                selectedDevice = value;
+                OnPropertyChanged("SelectedDevice");
+                if (selectedDevice == null)
                 {
-                    using (StreamReader reader = new StreamReader(configFilePath, Encoding.UTF8))
-                    {
-                        deviceConfigs = JsonConvert.DeserializeObject<List<DeviceConfiguration>>(reader.ReadToEnd());
-                    }
+                    IsRebootMessageVisible = Visibility.Collapsed;
+                    IsSaveButtonEnabled = false;
                 }
                 else
                 {
-                    CommonService.LogMsg("ReadDeviceConfigFromFile: DeviceSettingsConfig file not found");
+                    UpdateSaveRestoreButton(isCallBackRecieved);
                 }
             }
-            catch (Exception ex)
-            {
-                CommonService.LogError("ReadDeviceConfigFromFile: " + ex.Message + ex.StackTrace);
-            }
-            return deviceConfigs;
         }
 
-        /// <summary>
-        /// Gets the settings definition (groups and features) of the product of the device.
-        /// </summary>
-        /// <param name="deviceConfigs">the definitions of all products</param>
-        /// <param name="device">the device</param>
-        /// <returns>the definition; without groups when the product has none</returns>
-        public DeviceConfigurationSettings GetDeviceConfiguration(List<DeviceConfiguration> deviceConfigs, DeviceInfo device)
+        private bool isCallBackRecieved = false;
+        public bool IsCallBackRecieved
         {
-            DeviceConfigurationSettings deviceConfiguration = new DeviceConfigurationSettings();
-            deviceConfiguration.GroupConfigurationSettings = new List<GroupConfigurationSettings>();
+            set
+            {
+                isCallBackRecieved = value;
+                OnPropertyChanged("IsCallBackRecieved");
+            }
+            get
+            {
+                return isCallBackRecieved;
+            }
+        }
+        private bool isSaveButtonEnabled = false;
+        public bool IsSaveButtonEnabled
+        {
+            set
+            {
+                isSaveButtonEnabled = value;
+                OnPropertyChanged("IsSaveButtonEnabled");
+            }
+            get
+            {
+                return isSaveButtonEnabled;
+            }
+        }
+        private bool isRestoreButtonEnabled = true;
+        public bool IsRestoreButtonEnabled
+        {
+            set
+            {
+                isRestoreButtonEnabled = value;
+                OnPropertyChanged("IsRestoreButtonEnabled");
+            }
+            get
+            {
+                return isRestoreButtonEnabled;
+            }
+        }
+        private bool isTabControlEnabled = true;
+        public bool IsTabControlEnabled
+        {
+            set
+            {
+                isTabControlEnabled = value;
+                OnPropertyChanged("IsTabControlEnabled");
+            }
+
+            get
+            {
+                return isTabControlEnabled;
+            }
+        }
+        private Visibility isDisableCCVisible = Visibility.Collapsed;
+        public Visibility IsDisableCCVisible
+        {
+            set
+            {
+                isDisableCCVisible = value;
+                OnPropertyChanged("IsDisableCCVisible");
+            }
+
+            get
+            {
+                return isDisableCCVisible;
+            }
+        }
+
+        private Visibility isDisableCCMessageVisible = Visibility.Collapsed;
+        public Visibility IsDisableCCMessageVisible
+        {
+            set
+            {
+                isDisableCCMessageVisible = value;
+                OnPropertyChanged("IsDisableCCMessageVisible");
+            }
+
+            get
+            {
+                return isDisableCCMessageVisible;
+            }
+        }
+
+        private Visibility isPauseMediaVisible = Visibility.Collapsed;
+        public Visibility IsPauseMediaVisible
+        {
+            set
+            {
+                isPauseMediaVisible = value;
+                OnPropertyChanged("IsPauseMediaVisible");
+            }
+
+            get
+            {
+                return isPauseMediaVisible;
+            }
+        }
+        private Visibility isAlwaysAudioVisible = Visibility.Collapsed;
+        public Visibility IsAlwaysAudioVisible
+        {
+            set
+            {
+                isAlwaysAudioVisible = value;
+                OnPropertyChanged("IsAlwaysAudioVisible");
+            }
+
+            get
+            {
+                return isAlwaysAudioVisible;
+            }
+        }
+
+        private bool isDisableCCChecked = false;
+        public bool IsDisableCCChecked
+        {
+            set
+            {
+                isDisableCCChecked = value;
+                OnPropertyChanged("IsDisableCCChecked");
+            }
+            get
+            {
+                return isDisableCCChecked;
+            }
+        }
+
+        private bool isPauseMediaChecked = false;
+        public bool IsPauseMediaChecked
+        {
+            set
+            {
+                isPauseMediaChecked = value;
+                OnPropertyChanged("IsPauseMediaChecked");
+            }
+            get
+            {
+                return isPauseMediaChecked;
+            }
+        }
+        private bool isAlwaysAudioChecked = false;
+        public bool IsAlwaysAudioChecked
+        {
+            set
+            {
+                isAlwaysAudioChecked = value;
+                OnPropertyChanged("IsAlwaysAudioChecked");
+            }
+            get
+            {
+                return isAlwaysAudioChecked;
+            }
+        }
+
+        private Visibility isRebootMessageVisible = Visibility.Collapsed;
+        public Visibility IsRebootMessageVisible
+        {
+            set
+            {
+                isRebootMessageVisible = value;
+                OnPropertyChanged("IsRebootMessageVisible");
+            }
+
+            get
+            {
+                return isRebootMessageVisible;
+            }
+        }
+
+        private string rebootWarningMsg;
+        public string RebootWarningMsg
+        {
+            get
+            {
+                return rebootWarningMsg;
+            }
+            set
+            {
+                rebootWarningMsg = value;
+                OnPropertyChanged("RebootWarningMsg");
+            }
+        }
+
+        private bool isPauseMediaEnabled = false;
+        public bool IsPauseMediaEnabled
+        {
+            get
+            {
+                return isPauseMediaEnabled;
+            }
+            set
+            {
+                isPauseMediaEnabled = value;
+                OnPropertyChanged("IsPauseMediaEnabled");
+            }
+        }
+
+        private bool isAlwaysAudioEnabled = true;
+        public bool IsAlwaysAudioEnabled
+        {
+            get
+            {
+                return isAlwaysAudioEnabled;
+            } 
+            set
+            {
+                isAlwaysAudioEnabled = value;
+                OnPropertyChanged("IsAlwaysAudioEnabled");  
+            }
+        }
+
+        private bool isDisableCCEnabled = false;
+        public bool IsDisableCCEnabled
+        {
+            get
+            {
+                return isDisableCCEnabled;
+            }
+            set
+            {
+                isDisableCCEnabled = value;
+                OnPropertyChanged("IsDisableCCEnabled");
+            }
+        }
+        private bool isDisableCCLocked = false;
+        public bool IsDisableCCLocked
+        {
+            get
+            {
+                return isDisableCCLocked;
+            }
+            set
+            {
+                isDisableCCLocked = value;
+                OnPropertyChanged("IsDisableCCLocked");
+            }
+        }
+        private bool isPauseMediaLocked = false;
+        public bool IsPauseMediaLocked
+        {
+            get
+            {
+                return isPauseMediaLocked;
+            }
+            set
+            {
+                isPauseMediaLocked = value;
+                OnPropertyChanged("IsPauseMediaLocked");
+            }
+        }
+
+        private int configTabSelectedIndex;
+        public int ConfigTabSelectedIndex
+        {
+            get
+            {
+                return configTabSelectedIndex;
+            }
+            set
+            {
+                configTabSelectedIndex = value;
+                OnPropertyChanged("ConfigTabSelectedIndex");
+            }
+        }
+        private bool enableSettingsTabControl = false;
+        public bool EnableSettingsTabControl
+        {
+            get
+            {
+                return enableSettingsTabControl;
+            }
+            set
+            {
+                enableSettingsTabControl = value;
+            }
+        }
+        #endregion Properties
+
+        #region ICommands
+        #region private variables
+
+        private ICommand SaveKeyCmd;
+        private ICommand RestoreKeyCmd;
+        private ICommand ConfigureKeyCmd;
+        private ICommand DisableCallControlKeyCmd;
+
+
+
+        #endregion private variables
+
+        #region public methods
+
+        public ICommand SaveCmd
+        {
+            get
+            {
+                return SaveKeyCmd;
+            }
+        }
+        public ICommand RestoreCmd
+        {
+            get
+            {
+                return RestoreKeyCmd;
+            }
+        }
+        public ICommand ConfigureCmd
+        {
+            get
+            {
+                return ConfigureKeyCmd;
+            }
+        }
+        public ICommand DisableCallControlCmd
+        {
+            get
+            {
+                return DisableCallControlKeyCmd;
+            }
+        }
+        #endregion public methods
+        #endregion ICommands
+
+        #region dll imports
+
+        [DllImport("WebToolAgent.dll", EntryPoint = "ISetChangedConfigs", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void ISetChangedConfigs(string deviceId, string newConfig);
+
+        [DllImport("WebToolAgent.dll", EntryPoint = "IResetUserConfig", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void IResetUserConfig(string deviceId, string featureName);
+
+        [DllImport("WebToolAgent.dll", EntryPoint = "ISetCCConfigSettings", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void ISetCCConfigSettings(string softphoneSettingsData, string softPhoneId);
+
+        [DllImport("WebToolAgent.dll", EntryPoint = "IResetCCUserConfig", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void IResetCCUserConfig();
+
+        [DllImport("WebToolAgent.dll", EntryPoint = "IServiceIntfApplyConfig", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void IServiceIntfApplyConfig(string deviceid, string configName, string payload);
+
+        [DllImport("WebToolAgent.dll", EntryPoint = "IDeviceUpdateAsync", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void IDeviceUpdateAsync(string filePath, string deviceId, string deviceAddress, string Mode, bool autoUpdate);
+
+        [DllImport("WebToolAgent.dll", EntryPoint = "IConfigVPupdate", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void IConfigVPupdate(string deviceid);
+
+        #endregion
+        #region Constructor
+        public SettingsViewModel()
+        {
             try
             {
-                if (deviceConfigs != null)
+                ViewModelBase.SettingsViewModel = this;
+
+                //Command for save button
+                this.SaveKeyCmd = new RelayCommand(
+                   new Action<object>(SaveButton_Click),
+                   new Predicate<object>(CanSaveExecute));
+
+                //Command for Restore button
+                this.RestoreKeyCmd = new RelayCommand(
+                   new Action<object>(RestoreButton_Click),
+                   new Predicate<object>(CanRestoreExecute));
+
+                this.ConfigureKeyCmd = new RelayCommand(
+                    new Action<object>(ConfigureButton_Click),
+                    new Predicate<object>(CanConfigureExecute));
+
+                this.DisableCallControlKeyCmd = new RelayCommand(
+                   new Action<object>(DisableCallControl_Click),
+                   new Predicate<object>(CanDisableCCExecute));
+            }
+            catch (Exception e)
+            {
+                CommonService.LogError("SettingsViewModel : " + e.Message + e.StackTrace);
+            }
+        }
+        #endregion Constructor
+
+        #region public methods
+
+        public void UpdateSettingsPage(List<DeviceInfo> connectedDevices)
+        {
+            try
+            {
+
+                CommonService.LogMsg("Updating Settings Page");
+
+                List<DeviceInfo> connectedSettingDevices = new List<DeviceInfo>();
+                connectedSettingDevices = connectedDevices;
+
+                if (deviceConfigurationSettingsList == null)
                 {
-                    DeviceConfiguration productConfiguration = deviceConfigs.FirstOrDefault(x => x.DeviceNames.Any(name => device.deviceName.Contains(name)));
-                    if (productConfiguration != null)
+                    deviceConfigurationSettingsList = new List<DeviceConfigurationSettings>();
+                }
+
+                if (connectedSettingDevices == null)
+                {
+                    IsSaveButtonEnabled = false;
+                    if (!CommonService.IsCallControlAvailable)
                     {
-                        deviceConfiguration.GroupConfigurationSettings = productConfiguration.GroupConfigurationSettings;
+                        // SKM_570
+                        ((MainWindow)ViewModelBase.MainWindow).ShowHomeTab();
                     }
+                    NoDeviceConnectedLabel = Visibility.Collapsed;
+                    StackPanelVisibilityForSettings = Visibility.Collapsed;
+                    SelectedDevice = null;
+                    ConfigurationSettings = null;
                 }
-            }
-            catch (Exception ex)
-            {
-                CommonService.LogError("GetDeviceConfiguration: " + ex.Message + ex.StackTrace);
-            }
-            return deviceConfiguration;
-        }
-
-        /// <summary>
-        /// Reads the device's configuration values that the agent sends as JSON.
-        /// </summary>
-        /// <param name="configs">the device's configs</param>
-        /// <returns>the values; empty when there are none</returns>
-        public List<Configuration> DeserializeConfigValues(string configs)
-        {
-            List<Configuration> configValues = null;
-            try
-            {
-                configValues = JsonConvert.DeserializeObject<List<Configuration>>(configs);
-            }
-            catch (Exception ex)
-            {
-                CommonService.LogError("DeserializeConfigValues: " + ex.Message + ex.StackTrace);
-            }
-            return configValues ?? new List<Configuration>();
-        }
-
-        /// <summary>
-        /// Fills the groups of the device's settings definition with the rows the settings page shows:
-        /// the localised names and descriptions, the control of each feature and the device's current values.
-        /// Features the device does not report (or reports as NA) and groups left empty are not shown.
-        /// </summary>
-        /// <param name="model">the device's settings definition</param>
-        /// <param name="configs">the device's configuration values</param>
-        /// <returns>the device's settings</returns>
-        public DeviceConfigurationSettings PopulateLocalizedFeatureNameValuesAndGroup(DeviceConfigurationSettings model, List<Configuration> configs)
-        {
-            List<GroupConfigurationSettings> groupConfigurationSettingsList = new List<GroupConfigurationSettings>();
-            try
-            {
-                string languagePreference = ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).GetLanguageCode();
-                foreach (GroupConfigurationSettings groupSetting in model.GroupConfigurationSettings)
+                else if (connectedSettingDevices != null && connectedSettingDevices.Where(x => !string.IsNullOrWhiteSpace(x.configs)).Count() <= 0)
                 {
-                    GroupConfigurationSettings devGroupSettings = new GroupConfigurationSettings();
-                    devGroupSettings.FeatureGroupName = GetResourceValue(groupSetting.FeatureGroupName, languagePreference);
-                    devGroupSettings.FeatureGroupOrder = groupSetting.FeatureGroupOrder;
-                    devGroupSettings.DeviceSettings = new List<DeviceSetting>();
-                    foreach (DeviceSetting feature in groupSetting.DeviceSettings)
+                    IsSaveButtonEnabled = false;
+                    if (!CommonService.IsCallControlAvailable)
                     {
-                        Configuration config = configs.FirstOrDefault(x => x.FeatureName == feature.FeatureName);
-                        if (config == null || config.FeatureValue == "NA")
-                        {
-                            continue;
-                        }
+                        // SKM_570
+                        ((MainWindow)ViewModelBase.MainWindow).ShowHomeTab();
+                    }
 
-                        DeviceSetting deviceSetting = new DeviceSetting();
-                        deviceSetting.FeatureGroupName = GetResourceValue(feature.FeatureGroupName, languagePreference);
-                        deviceSetting.FeatureGroupOrder = feature.FeatureGroupOrder;
-                        deviceSetting.FeatureName = feature.FeatureName;
-                        deviceSetting.FeatureNameLocalized = GetResourceValue(feature.FeatureName, languagePreference);
-                        deviceSetting.FeatureOrder = feature.FeatureOrder;
-                        deviceSetting.FeatureDescription = GetResourceValue(feature.FeatureDescription, languagePreference);
-                        deviceSetting.ControlType = feature.ControlType;
-                        deviceSetting.IsRebootRequired = feature.IsRebootRequired;
-                        deviceSetting.IsWarningRequired = feature.IsWarningRequired;
-                        deviceSetting.IsLocked = config.IsLocked;
-                        deviceSetting.Preference = config.Preference;
-                        deviceSetting.IsFeatureDisabled = deviceSetting.Preference == ConfigurationPreference.Tenant ? true : false;
+                    NoDeviceConnectedLabel = Visibility.Collapsed;
+                    StackPanelVisibilityForSettings = Visibility.Collapsed;
+                    SelectedDevice = null;
+                    ConfigurationSettings = null;
+                }
+                else if (connectedSettingDevices != null && connectedSettingDevices.Where(x => !string.IsNullOrWhiteSpace(x.configs)).Count() > 0)
+                {
 
-                        if (feature.FeatureValues != null)
+                    ((MainWindow)ViewModelBase.MainWindow).EnableSettingsTab(true);
+
+                    NoDeviceConnectedLabel = Visibility.Collapsed;
+                    StackPanelVisibilityForSettings = Visibility.Visible;
+
+                    #region load configuartions from File
+                    List<DeviceConfiguration> deviceConfigs = null;
+                    DEVICE_SETTINGS_CONFIGS = ReadDeviceConfigFromFile();
+                    deviceConfigs = DEVICE_SETTINGS_CONFIGS;
+                    #endregion
+
+                    if (deviceConfigs != null && deviceConfigs.Count > 0)
+                    {
+                        foreach (var device in connectedSettingDevices)
                         {
-                            // A custom colour value carries the device's colour ("..._Manual_Custom_ABL_r,g,b"); it shows as its custom entry.
-                            List<string> featureValues = feature.FeatureValues.Select(value => value.Contains("_Manual_Custom_ABL_") && config.FeatureValue.Contains("_Manual_Custom_ABL_") ? config.FeatureValue : value).ToList();
-                            deviceSetting.FeatureKeyValues = GetSoftphoneIntegrationFeatureKeyValues(featureValues, languagePreference);
-                            foreach (string customColorValue in featureValues.Where(value => value.Contains("_Manual_Custom_ABL_")))
+                            DeviceConfigurationSettings model = new DeviceConfigurationSettings();
+                            model = GetDeviceConfiguration(deviceConfigs, device);
+                            if (model.GroupConfigurationSettings != null && model.GroupConfigurationSettings.Count > 0)
                             {
-                                deviceSetting.FeatureKeyValues[customColorValue] = GetResourceValue(customColorValue.Substring(0, customColorValue.LastIndexOf('_')), languagePreference);
-                            }
-                            deviceSetting.FeatureValues = featureValues;
-                            if (feature.FeatureName.Contains("Voice_Prompt_Language"))
-                            {
-                                foreach (string language in featureValues)
+                                model.DeviceName = device.deviceName.Replace("Fenlanix", "").TrimStart(' ');
+                                model.DisplayName = device.displayName;
+                                model.DeviceId = device.deviceId;
+                                model.IfwAdapter = device.ifwAdapter;
+                                model.IsUSB = device.iIsUsb;
+                                model.IsModeHeaderVisible = Visibility.Visible;
+                                var configs = DeserializeConfigValues(device.configs);
+
+                                DeviceConfigurationSettings deviceConfigurationsettings = PopulateLocalizedFeatureNameValuesAndGroup(model, configs);
+                                if (configs.Where(x => x.FeatureValue != "NA").ToList().Count <= 0)
                                 {
-                                    VpLanguageChangeMsg[language] = string.Format(Properties.Resources.VP_LanguageChange_Success_Msg, deviceSetting.FeatureKeyValues[language]);
+                                    deviceConfigurationsettings = null;
+                                }
+
+                                deviceConfigurationSettingsList.RemoveAll(item => item == null);
+                                if (deviceConfigurationsettings != null && deviceConfigurationsettings.GroupConfigurationSettings.Count <= 0)
+                                {
+                                    deviceConfigurationSettingsList.RemoveAll(x => x.DeviceId == deviceConfigurationsettings.DeviceId);
+                                }
+
+                                else if (deviceConfigurationSettingsList != null && deviceConfigurationSettingsList.Count == 0 && deviceConfigurationsettings != null)
+                                {
+                                    deviceConfigurationSettingsList.Add(deviceConfigurationsettings);
+                                }
+                                else
+                                {
+                                    if (deviceConfigurationsettings != null && deviceConfigurationSettingsList.Find(x => x.DeviceId == deviceConfigurationsettings.DeviceId) == null)
+                                    {
+                                        deviceConfigurationSettingsList.Add(deviceConfigurationsettings);
+                                    }
+                                    else
+                                    {
+                                        var exisitngConfigurationSettings =
+											deviceConfigurationSettingsList.FirstOrDefault(x => x.DeviceId == device.deviceId);
+                                        if (exisitngConfigurationSettings != null && deviceConfigurationsettings != null)
+                                        {
+                                            exisitngConfigurationSettings.DeviceId = deviceConfigurationsettings.DeviceId;
+                                            exisitngConfigurationSettings.DeviceName = deviceConfigurationsettings.DeviceName;
+                                            exisitngConfigurationSettings.DisplayName = deviceConfigurationsettings.DisplayName; ;
+                                            exisitngConfigurationSettings.IfwAdapter = deviceConfigurationsettings.IfwAdapter;
+                                            exisitngConfigurationSettings.IsUSB = deviceConfigurationsettings.IsUSB;
+                                            exisitngConfigurationSettings.IsModeHeaderVisible = deviceConfigurationsettings.IsModeHeaderVisible;
+                                            exisitngConfigurationSettings.GroupConfigurationSettings =
+                                                deviceConfigurationsettings.GroupConfigurationSettings;
+                                        }
+                                    }
                                 }
                             }
                         }
-
-                        if (feature.ControlType == DeviceSettingControlType.DropDown.ToString())
-                        {
-                            deviceSetting.SelectedFeatureItem = config.FeatureValue;
-                        }
-                        else if (feature.ControlType == DeviceSettingControlType.CheckBox.ToString())
-                        {
-                            deviceSetting.DropDownVisible = Visibility.Collapsed;
-                            deviceSetting.CheckBoxVisible = Visibility.Visible;
-                            deviceSetting.IsFeatureChecked = config.FeatureValue == deviceSetting.FeatureValues.Last();
-                            deviceSetting.SelectedFeatureItem = config.FeatureValue;
-                        }
-                        else if (feature.ControlType == DeviceSettingControlType.Slider.ToString())
-                        {
-                            // Sidetone: "level", or "level_1" (on) / "level_0" (muted) for Sidetone_Modi.
-                            string[] sidetoneValues = config.FeatureValue.Split('_');
-                            deviceSetting.DropDownVisible = Visibility.Collapsed;
-                            deviceSetting.IsIntegerUpDownVisible = Visibility.Visible;
-                            deviceSetting.MaxwidthForSidetoneSlider = 120;
-                            deviceSetting.IntegerUpDownValue = Convert.ToInt32(sidetoneValues[0]);
-                            deviceSetting.IntegerUpDownSelectedValue = deviceSetting.IntegerUpDownValue;
-                            if (feature.FeatureName == SelectedFeatureName.Sidetone_Modi.ToString())
-                            {
-                                deviceSetting.DeleteButtonVisible = Visibility.Visible;
-                                deviceSetting.ButtonImage = new BitmapImage(new Uri(this.localFolderPath + (sidetoneValues.Last() == "0" ? "\\Logos\\sidetone_mute.png" : "\\Logos\\sidetone_unmute.png")));
-                            }
-                        }
-                        else if (feature.ControlType == DeviceSettingControlType.TextBox.ToString())
-                        {
-                            deviceSetting.DropDownVisible = Visibility.Collapsed;
-                            deviceSetting.UploadTextBoxVisible = Visibility.Visible;
-                            deviceSetting.CustomRingtoneTextboxIsReadOnly = false;
-                            deviceSetting.RingtoneFileName = CommonService.ConvertHexToString(config.FeatureValue, Encoding.UTF8);
-                            deviceSetting.SelectedFeatureItem = config.FeatureValue;
-                        }
-                        else if (feature.ControlType == DeviceSettingControlType.Upload.ToString())
-                        {
-                            deviceSetting.DropDownVisible = Visibility.Collapsed;
-                            deviceSetting.UploadTextBoxVisible = Visibility.Visible;
-                            deviceSetting.CustomRingtoneTextboxIsReadOnly = true;
-                            deviceSetting.RingtoneFileName = Properties.Resources.SelectRingtone;
-                        }
-                        else if (feature.ControlType == DeviceSettingControlType.PairingList.ToString())
-                        {
-                            deviceSetting.DropDownVisible = Visibility.Collapsed;
-                            deviceSetting.IsPairedDevicesListVisible = Visibility.Visible;
-                            deviceSetting.PairedDeviceData = JsonConvert.DeserializeObject<List<PairedDeviceData>>(config.FeatureValue);
-                        }
-
-                        devGroupSettings.DeviceSettings.Add(deviceSetting);
-                    }
-                    if (devGroupSettings.DeviceSettings.Count > 0)
-                    {
-                        groupConfigurationSettingsList.Add(devGroupSettings);
                     }
                 }
-            }
-            catch (Exception ex)
-            {
-                CommonService.LogError("PopulateLocalizedFeatureNameValuesAndGroup: " + ex.Message + ex.StackTrace);
-            }
-            model.GroupConfigurationSettings = groupConfigurationSettingsList;
-            return model;
-        }
 
-        /// <summary>
-        /// Gets the text of a resource key in the language of the user interface, which is the language the callers pass.
-        /// </summary>
-        /// <param name="key">the resource key</param>
-        /// <param name="languagePreference">the language code of the user interface</param>
-        /// <returns>the text, or null when the key has none</returns>
-        public string GetResourceValue(string key, string languagePreference)
-        {
-            return CommonService.GetResourceValue(key);
-        }
-
-        #endregion Settings Definitions
-
-        #region Softphone Settings
-
-        /// <summary>
-        /// Whether call control is disabled in the softphone settings.
-        /// </summary>
-        public bool GetDisableCCSetting()
-        {
-            return IsSoftPhoneSettingValue(SP_FeatureName.Disable_Call_Control_HSUP, SP_DisableCC.Disable_Call_Control_Enabled_HSUP.ToString());
-        }
-
-        /// <summary>
-        /// Whether media pauses during calls, in the softphone settings.
-        /// </summary>
-        public bool GetPauseMediaSetting()
-        {
-            return IsSoftPhoneSettingValue(SP_FeatureName.Pause_Media_HSUP, SP_PauseMedia.Pause_Media_Enabled_HSUP.ToString());
-        }
-
-        /// <summary>
-        /// Whether always audio is on, in the softphone settings.
-        /// </summary>
-        public bool GetAlwaysAudioSetting()
-        {
-            return IsSoftPhoneSettingValue(SP_FeatureName.Always_Audio_HSUP, SP_AlwaysAudio.Always_Audio_ON_HSUP.ToString());
-        }
-
-        private bool IsSoftPhoneSettingValue(SP_FeatureName featureName, string featureValue)
-        {
-            bool isSettingValue = false;
-            try
-            {
-                Configuration softPhoneConfig = GetSoftPhoneConfigurationForFeature(MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs, featureName.ToString());
-                isSettingValue = softPhoneConfig != null && softPhoneConfig.FeatureValue == featureValue;
-            }
-            catch (Exception ex)
-            {
-                CommonService.LogError("IsSoftPhoneSettingValue: " + ex.Message + ex.StackTrace);
-            }
-            return isSettingValue;
-        }
-
-        #endregion Softphone Settings
-
-        #region Save And Restore
-
-        private bool CanSaveExecute(object obj)
-        {
-            return true;
-        }
-
-        private bool CanRestoreExecute(object obj)
-        {
-            return true;
-        }
-
-        /// <summary>
-        /// Resets the user's settings of the selected device (the softphone settings for the softphone tab) and shows the result.
-        /// </summary>
-        /// <param name="obj">the command parameter</param>
-        private void RestoreButton_Click(object obj)
-        {
-            try
-            {
-                CommonService.LogMsg("Clicked on Restore Button In Settings Page");
-                deviceSelected = SelectedDevice;
-                if (deviceSelected != null)
+                if (connectedSettingDevices != null)
                 {
-                    if (deviceSelected.DeviceId == "WebToolWindows")
+                    if (connectedSettingDevices.Where(x => string.IsNullOrWhiteSpace(x.configs)).ToList().Count > 0)
                     {
-                        IResetCCUserConfig();
+                        deviceConfigurationSettingsList.RemoveAll(x => connectedSettingDevices.Any(y => string.IsNullOrWhiteSpace(y.configs) && y.deviceId == x.DeviceId));
                     }
-                    else
-                    {
-                        foreach (DeviceSetting deviceSetting in deviceSelected.GroupConfigurationSettings.SelectMany(x => x.DeviceSettings).Where(x => x.Preference == ConfigurationPreference.User))
-                        {
-                            IResetUserConfig(deviceSelected.DeviceId, deviceSetting.FeatureName);
-                        }
-                    }
-                    GetResetConfigurationStatus(true);
+
+                    deviceConfigurationSettingsList.RemoveAll(x => !connectedSettingDevices.Any(y => y.deviceId == x.DeviceId));
                 }
-            }
-            catch (Exception ex)
-            {
-                CommonService.LogError("RestoreButton_Click: " + ex.Message + ex.StackTrace);
-            }
-        }
-
-        #endregion Save And Restore
-
-        #region Device Feature Commands
-
-        /// <summary>
-        /// Applies a feature of the selected device at once: the sidetone level (and its mute for Sidetone_Modi),
-        /// the paired-device lock and delete, the call transfer (the query is the command's payload).
-        /// A check box feature takes its checked value, which Save then sends.
-        /// </summary>
-        /// <param name="setting">the feature</param>
-        /// <param name="query">the payload of the command</param>
-        public void ExecuteDeviceFeaturesCommand(DeviceSetting setting, string query)
-        {
-            try
-            {
-                if (setting.ControlType == DeviceSettingControlType.CheckBox.ToString())
+                else if (connectedSettingDevices == null)
                 {
-                    setting.SelectedFeatureItem = setting.IsFeatureChecked ? setting.FeatureValues.Last() : setting.FeatureValues.First();
+                    deviceConfigurationSettingsList.Clear();
+                }
+
+                if (CommonService.IsCallControlAvailable)
+                {
+                    ((MainWindow)ViewModelBase.MainWindow).EnableSettingsTab(true);
+
+                    NoDeviceConnectedLabel = Visibility.Collapsed;
+                    StackPanelVisibilityForSettings = Visibility.Visible;
+
+                    DeviceConfigurationSettings generalConfiguration = AddGeneralConfiguration(connectedDevices);
+
+                    deviceConfigurationSettingsList.Insert(0, generalConfiguration);
+
+                }
+
+                deviceConfigurationSettingsList = deviceConfigurationSettingsList.GroupBy(x => x.DeviceId)
+                    .Select(g => g.OrderBy(y => y.DeviceId).First()).ToList();
+
+
+
+                if (deviceConfigurationSettingsList != null && deviceConfigurationSettingsList.Count > 0)
+                {
+                    ConfigurationSettings = new ObservableCollection<DeviceConfigurationSettings>(deviceConfigurationSettingsList);
+
+                    if (SelectedDevice != null && ConfigurationSettings.Count > 0)
+                    {
+                        SelectedDevice = ConfigurationSettings.FirstOrDefault(x => x.DeviceId == SelectedDevice.DeviceId);
+                    }
                 }
                 else
                 {
-                    string payload = query;
-                    if (setting.FeatureName == SelectedFeatureName.Sidetone_Modi.ToString())
+                    ((MainWindow)ViewModelBase.MainWindow).EnableSettingsTab(false);
+
+                    IsSaveButtonEnabled = false;
+                    if (!CommonService.IsCallControlAvailable)
                     {
-                        bool isSidetoneOn = setting.ButtonImage.UriSource.AbsolutePath.Contains("sidetone_unmute.png");
-                        if (setting.IsSidetoneToggled)
-                        {
-                            isSidetoneOn = !isSidetoneOn;
-                            setting.IsSidetoneToggled = false;
-                        }
-                        payload = setting.IntegerUpDownValue.ToString() + (isSidetoneOn ? "_1" : "_0");
+                        // SKM_570
+                        ((MainWindow)ViewModelBase.MainWindow).ShowHomeTab();
                     }
-                    else if (setting.FeatureName == SelectedFeatureName.Sidetone_Scorpio.ToString() || setting.FeatureName == SelectedFeatureName.Sidetone_Capricon.ToString())
-                    {
-                        payload = setting.IntegerUpDownValue.ToString();
-                    }
-                    CommonService.LogMsg("Calling Agent Method to Apply " + setting.FeatureName);
-                    IServiceIntfApplyConfig(SelectedDevice.DeviceId, setting.FeatureName, payload);
+
+                    NoDeviceConnectedLabel = Visibility.Collapsed;
+                    StackPanelVisibilityForSettings = Visibility.Collapsed;
+                    SelectedDevice = null;
+                    ConfigurationSettings = null;
                 }
+
+
             }
-            catch (Exception ex)
+            catch (Exception e)
             {
-                CommonService.LogError("ExecuteDeviceFeaturesCommand: " + ex.Message + ex.StackTrace);
+                CommonService.LogError("UpdateSettingsPage: " + e.Message + e.StackTrace);
             }
+
+
         }
 
-        /// <summary>
-        /// Called on each change of a row's file name text: for the Bluetooth name it keeps the value to save
-        /// (the name as hex) in step with the text, so that Save is enabled when it differs from the device's.
-        /// </summary>
-        /// <param name="setting">the feature</param>
-        public void CheckRingtoneFileNameForSettings(DeviceSetting setting)
+        public void GetModifiedSelectedDevice()
         {
-            try
-            {
-                if (setting.FeatureName == SelectedFeatureName.Bluetooth_Name_Duplex_BT.ToString())
-                {
-                    setting.SelectedFeatureItem = CommonService.ConvertStringToHex(setting.RingtoneFileName, Encoding.UTF8);
-                }
-            }
-            catch (Exception ex)
-            {
-                CommonService.LogError("CheckRingtoneFileNameForSettings: " + ex.Message + ex.StackTrace);
-            }
+            deltaSelectedDevice = this.SelectedDevice;
         }
-
-        #endregion Device Feature Commands
+        #endregion
     }
 }
