@@ -303,7 +303,7 @@ namespace HeadSetupProUI.ViewModel
             List<UpdateInfo> updatesList = new List<UpdateInfo>();
             try
             {
-                if (((UpdatesViewModel)ViewModelBase.UpdateViewModel).IsNormalModeVisible == Visibility.Visible)
+                if (ViewModelBase.UpdateViewModel.IsNormalModeVisible == Visibility.Visible)
                 {
                     updatesList.Add(SetAgentUpdates());
                 }
@@ -647,8 +647,8 @@ namespace HeadSetupProUI.ViewModel
             {
                 if (PopUpWindow != null)
                 {
-                    ((Window)ViewModelBase.MainWindow).Show();
-                    ((MainWindow)ViewModelBase.MainWindow).ShowInTaskbar = true;
+                    ViewModelBase.MainWindow.Show();
+                    ViewModelBase.MainWindow.ShowInTaskbar = true;
                     PopUpWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
                     PopUpWindow.ShowInTaskbar = false;
                     if (PopUpWindow.IsVisible)
@@ -657,7 +657,7 @@ namespace HeadSetupProUI.ViewModel
                     }
                     else
                     {
-                        PopUpWindow.Owner = (Window)ViewModelBase.MainWindow;
+                        PopUpWindow.Owner = ViewModelBase.MainWindow;
                         PopUpWindow.ShowDialog();
                     }
                     PopUpWindow.Focus();
@@ -786,7 +786,7 @@ namespace HeadSetupProUI.ViewModel
         /// </summary>
         public static void SetMainWindowNormalOpacity()
         {
-            ((Window)ViewModelBase.MainWindow).Opacity = 1;
+            ViewModelBase.MainWindow.Opacity = 1;
         }
 
         /// <summary>
@@ -794,7 +794,7 @@ namespace HeadSetupProUI.ViewModel
         /// </summary>
         public static void SetMainWindowGrayOpacity()
         {
-            ((Window)ViewModelBase.MainWindow).Opacity = 0.6;
+            ViewModelBase.MainWindow.Opacity = 0.6;
         }
 
         /// <summary>
@@ -887,7 +887,7 @@ namespace HeadSetupProUI.ViewModel
             try
             {
                 popupWindow.Close();
-                Window mainWindow = ((Window)ViewModelBase.MainWindow);
+                Window mainWindow = ViewModelBase.MainWindow;
                 Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() =>
                 {
                     mainWindow.WindowState = WindowState.Normal;
@@ -924,8 +924,8 @@ namespace HeadSetupProUI.ViewModel
                 {
                     CommonService.PopUpWindow(aboutWindow);
                 }
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).ShowPostPoneWindow();
-                ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).ShowCheckForUpdatesWindow();
+                ViewModelBase.UpdateViewModel.ShowPostPoneWindow();
+                ViewModelBase.OptionsMenuViewModel.ShowCheckForUpdatesWindow();
             }
             catch (Exception ex)
             {
@@ -1018,7 +1018,7 @@ namespace HeadSetupProUI.ViewModel
             catch (Exception ex)
             {
                 CommonService.LogError("GetConfigObject: " + ex.Message + ex.StackTrace);
-                ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).CreateUserPreferenceLanguageConfig("English");
+                ViewModelBase.MainWindowViewModel.CreateUserPreferenceLanguageConfig("English");
             }
             return configObject;
         }
@@ -1054,7 +1054,7 @@ namespace HeadSetupProUI.ViewModel
         {
             try
             {
-                Window mainWindow = (Window)ViewModelBase.MainWindow;
+                Window mainWindow = ViewModelBase.MainWindow;
                 if (mainWindow != null)
                 {
                     mainWindow.Show();
@@ -1073,7 +1073,7 @@ namespace HeadSetupProUI.ViewModel
         {
             try
             {
-                ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).ShowAllOpenedWindows();
+                ViewModelBase.MainWindowViewModel.ShowAllOpenedWindows();
             }
             catch (Exception ex)
             {
@@ -1090,7 +1090,7 @@ namespace HeadSetupProUI.ViewModel
             try
             {
                 List<Configuration> configSettings = new List<Configuration>() { new Configuration() { FeatureName = SP_FeatureName.Busy_Light_Integration_Level_HSUP.ToString(), FeatureValue = busylightState.ToString() } };
-                ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).UpdateTrayIconBusyLightValue(configSettings);
+                ViewModelBase.MainWindowViewModel.UpdateTrayIconBusyLightValue(configSettings);
             }
             catch (Exception ex)
             {
@@ -1107,7 +1107,7 @@ namespace HeadSetupProUI.ViewModel
             try
             {
                 List<Configuration> configSettings = new List<Configuration>() { new Configuration() { FeatureName = SP_FeatureName.LED_Color_ABL.ToString(), FeatureValue = ((AdvancedBusylightState)(int)advancedBusylightState).ToString() } };
-                ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).UpdateTrayIconAdvancedBusyLightValue(configSettings);
+                ViewModelBase.MainWindowViewModel.UpdateTrayIconAdvancedBusyLightValue(configSettings);
             }
             catch (Exception ex)
             {
@@ -1191,7 +1191,7 @@ namespace HeadSetupProUI.ViewModel
             string resourceValue = String.Empty;
             try
             {
-                String languageCode = ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).GetLanguageCode();
+                String languageCode = ViewModelBase.OptionsMenuViewModel.GetLanguageCode();
                 resourceValue = Properties.Resources.ResourceManager.GetString(resourceKey, new CultureInfo(languageCode));
             }
             catch (Exception ex)

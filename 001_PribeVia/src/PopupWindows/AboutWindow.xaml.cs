@@ -88,13 +88,13 @@ namespace HeadSetupProUI.PopupWindows
                 }
                 else
                 {
-                    ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).DisplayBallonPopup(Properties.Resources.OpenSourceLicenceNotFound);
+                    ViewModelBase.MainWindowViewModel.DisplayBallonPopup(Properties.Resources.OpenSourceLicenceNotFound);
                 }
                 e.Handled = true;
             }
             catch (Exception ex)
             {
-                ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).DisplayBallonPopup(Properties.Resources.OpenSourceLicenceNotFound);
+                ViewModelBase.MainWindowViewModel.DisplayBallonPopup(Properties.Resources.OpenSourceLicenceNotFound);
                 CommonService.LogError("hyperlinkCompliance_RequestNavigate: " + ex.Message + ex.StackTrace);
             }
         }
@@ -256,12 +256,12 @@ namespace HeadSetupProUI.PopupWindows
                 }
                 else
                 {
-                    ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).DisplayBallonPopup(Properties.Resources.EndUserLicenseNotFound);
+                    ViewModelBase.MainWindowViewModel.DisplayBallonPopup(Properties.Resources.EndUserLicenseNotFound);
                 }
             }
             catch (Exception ex)
             {
-                ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).DisplayBallonPopup(Properties.Resources.EndUserLicenseNotFound);
+                ViewModelBase.MainWindowViewModel.DisplayBallonPopup(Properties.Resources.EndUserLicenseNotFound);
                 CommonService.LogError("hyperlinkEndUserLicense_RequestNavigate: " + ex.Message + ex.StackTrace);
             }
         }
@@ -306,7 +306,7 @@ namespace HeadSetupProUI.PopupWindows
             string countryCode = string.Empty;
             try
             {
-                var options = (OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel;
+                var options = ViewModelBase.OptionsMenuViewModel;
                 languageCode = options.GetLanguageCode(); // Will be in the format like "en-US"
                 var substrings = languageCode.ToUpper().Split('-').ToArray();
                 languageCode = substrings[0];

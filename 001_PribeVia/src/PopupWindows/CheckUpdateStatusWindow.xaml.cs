@@ -180,7 +180,7 @@ namespace HeadSetupProUI.PopupWindows
                 CommonService.SetMainWindowNormalOpacity();
                 Close();
 
-                ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).UpdateDevicesFromCheckforUpdates();
+                ViewModelBase.OptionsMenuViewModel.UpdateDevicesFromCheckforUpdates();
             }
             catch (Exception ex)
             {
@@ -216,8 +216,8 @@ namespace HeadSetupProUI.PopupWindows
         {
             try
             {
-                ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).dectHeadSet = null;
-                ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).modiHeadSetDevice = null;
+                ViewModelBase.OptionsMenuViewModel.dectHeadSet = null;
+                ViewModelBase.OptionsMenuViewModel.modiHeadSetDevice = null;
                 CommonService.PopupWindowClose((Window)sender);//close updatewindow
                 CommonService.ResetMainWindowOpacity();
             }

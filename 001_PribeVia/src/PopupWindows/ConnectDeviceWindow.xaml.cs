@@ -91,8 +91,8 @@ namespace HeadSetupProUI.PopupWindows
 
                 IChangeState();
 
-                if (((ViewModel.UpdatesViewModel)Model.ViewModelBase.UpdateViewModel).IsNormalModeVisible != Visibility.Visible)
-                    ((ViewModel.UpdatesViewModel)Model.ViewModelBase.UpdateViewModel).IsCloudUpdateAllButtonEnabled = true;
+                if (Model.ViewModelBase.UpdateViewModel.IsNormalModeVisible != Visibility.Visible)
+                    Model.ViewModelBase.UpdateViewModel.IsCloudUpdateAllButtonEnabled = true;
 
                 this.Close();
                 ViewModel.UpdatesViewModel.isCancelClicked = true;
@@ -125,7 +125,7 @@ namespace HeadSetupProUI.PopupWindows
                         }
                     }
                 }
-                ((ViewModel.UpdatesViewModel)Model.ViewModelBase.UpdateViewModel).EnableOkButtonForProgressBar();
+                Model.ViewModelBase.UpdateViewModel.EnableOkButtonForProgressBar();
             }
             catch (Exception ex)
             {
@@ -155,11 +155,11 @@ namespace HeadSetupProUI.PopupWindows
             {
                 HeadSetupProUI.ViewModel.CommonService.PopupWindowClose((Window)sender);
                 IChangeState();
-                if (((ViewModel.UpdatesViewModel)Model.ViewModelBase.UpdateViewModel).IsNormalModeVisible != Visibility.Visible)
-                    ((ViewModel.UpdatesViewModel)Model.ViewModelBase.UpdateViewModel).IsCloudUpdateAllButtonEnabled = true;
+                if (Model.ViewModelBase.UpdateViewModel.IsNormalModeVisible != Visibility.Visible)
+                    Model.ViewModelBase.UpdateViewModel.IsCloudUpdateAllButtonEnabled = true;
 
                 e.Handled = true;
-                ((ViewModel.UpdatesViewModel)Model.ViewModelBase.UpdateViewModel).EnableOkButtonForProgressBar();
+                Model.ViewModelBase.UpdateViewModel.EnableOkButtonForProgressBar();
             }
             catch (Exception ex)
             {

@@ -131,7 +131,7 @@ namespace HeadSetupProUI.PopupWindows
         private void OKButton_Click(object sender, RoutedEventArgs e)
         {
             this.CloseAllPopups();
-            ((ViewModel.SettingsViewModel)Model.ViewModelBase.SettingsViewModel).EnableOtherControlDuringConfiguration(true);
+            Model.ViewModelBase.SettingsViewModel.EnableOtherControlDuringConfiguration(true);
         }
     }
 }

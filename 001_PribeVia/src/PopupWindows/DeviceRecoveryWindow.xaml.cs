@@ -86,7 +86,7 @@ namespace HeadSetupProUI.PopupWindows
                 else
                 {
                     IsNewFirmwareVersionFound = false;
-                    ((ViewModel.MainWindowViewModel)Model.ViewModelBase.MainWindowViewModel).ShowDeviceRecoveryMessageWindow(true, 2369);
+                    Model.ViewModelBase.MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, 2369);
                 }
             }
             catch (Exception ex)

@@ -67,7 +67,7 @@ namespace HeadSetupProUI.PopupWindows {
             {
                 CommonService.PopupWindowClose((Window)sender);
                 e.Handled = true;
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).SetUpdatesPage();
+                ViewModelBase.UpdateViewModel.SetUpdatesPage();
             }
             catch (Exception ex)
             {
@@ -83,7 +83,7 @@ namespace HeadSetupProUI.PopupWindows {
             {
                 CommonService.SetMainWindowNormalOpacity();
                 this.Close();
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).SetUpdatesPage();
+                ViewModelBase.UpdateViewModel.SetUpdatesPage();
             }
             catch (Exception ex)
             {
@@ -100,7 +100,7 @@ namespace HeadSetupProUI.PopupWindows {
                 CommonService.LogMsg("Clicked on Try Again Button");                
                 this.Close();
                 CommonService.SetMainWindowNormalOpacity();
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).CallAgentMethodUpdateFailed();
+                ViewModelBase.UpdateViewModel.CallAgentMethodUpdateFailed();
             }
             catch (Exception ex)
             {

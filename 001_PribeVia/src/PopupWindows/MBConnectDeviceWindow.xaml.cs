@@ -48,12 +48,12 @@ namespace HeadSetupProUI.PopupWindows
            
             CommonService.SetMainWindowNormalOpacity();
             IChangeState();
-            if (((UpdatesViewModel)ViewModelBase.UpdateViewModel).IsNormalModeVisible == System.Windows.Visibility.Visible)
+            if (ViewModelBase.UpdateViewModel.IsNormalModeVisible == System.Windows.Visibility.Visible)
             {
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).IsCloudUpdateAllButtonEnabled = true;
+                ViewModelBase.UpdateViewModel.IsCloudUpdateAllButtonEnabled = true;
             }
             this.Close();
-            ((UpdatesViewModel)ViewModelBase.UpdateViewModel).EnableOkButtonForProgressBar();
+            ViewModelBase.UpdateViewModel.EnableOkButtonForProgressBar();
         }
 
         private void ConnectDeviceWindowClose_CanExecute(object sender, CanExecuteRoutedEventArgs e)
@@ -67,12 +67,12 @@ namespace HeadSetupProUI.PopupWindows
             {
                 CommonService.PopupWindowClose((Window)sender);
                 IChangeState();
-                if (((UpdatesViewModel)ViewModelBase.UpdateViewModel).IsNormalModeVisible == System.Windows.Visibility.Visible)
+                if (ViewModelBase.UpdateViewModel.IsNormalModeVisible == System.Windows.Visibility.Visible)
                 {
-                    ((UpdatesViewModel)ViewModelBase.UpdateViewModel).IsCloudUpdateAllButtonEnabled = true;
+                    ViewModelBase.UpdateViewModel.IsCloudUpdateAllButtonEnabled = true;
                 }
                 e.Handled = true;
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).EnableOkButtonForProgressBar();
+                ViewModelBase.UpdateViewModel.EnableOkButtonForProgressBar();
             }
             catch (Exception ex)
             {

@@ -23,7 +23,7 @@ namespace HeadSetupProUI.PopupWindows
         {
             InitializeComponent();
             this.objType = obj.GetType();
-            deviceSelectedInSettings = ((SettingsViewModel)ViewModelBase.SettingsViewModel).GetSelectedDeviceInSettings();
+            deviceSelectedInSettings = ViewModelBase.SettingsViewModel.GetSelectedDeviceInSettings();
             if (objType == typeof(Model.PairedDevices))
             {
                 PairedDevices pairedDeviceTemp = (PairedDevices)obj;
@@ -136,7 +136,7 @@ namespace HeadSetupProUI.PopupWindows
                     PairedDevices pairedDeviceTemp = (PairedDevices)configObject;
                     string query = string.Empty;
                     query = JsonConvert.SerializeObject(new { index = pairedDeviceTemp.DeviceIndex, action = "Delete" });
-                    ((SettingsViewModel)ViewModelBase.SettingsViewModel).ExecuteDeviceFeaturesCommand(pairedDeviceTemp.CurrentDeviceSetting, query);
+                    ViewModelBase.SettingsViewModel.ExecuteDeviceFeaturesCommand(pairedDeviceTemp.CurrentDeviceSetting, query);
                 }
                 else if (configObject.GetType() == typeof(Model.DeviceSetting))
                 {

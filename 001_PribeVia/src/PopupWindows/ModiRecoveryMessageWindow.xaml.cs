@@ -65,7 +65,7 @@ namespace HeadSetupProUI.PopupWindows
         {
             IsRecoveryCancelButtonClicked = true;
 
-            ((MainWindowViewModel)Model.ViewModelBase.MainWindowViewModel).DisplayBallonPopup(Properties.Resources.RecoveryCancelled);
+            Model.ViewModelBase.MainWindowViewModel.DisplayBallonPopup(Properties.Resources.RecoveryCancelled);
             CloseAllPopups();
         }
 
@@ -76,7 +76,7 @@ namespace HeadSetupProUI.PopupWindows
             CloseAllPopups();
 
             System.Collections.Generic.List<DeviceInfo> list = (MainWindowViewModel.connectedDevices.Where(x => x.currentmode == (int)DeviceModeType.Recovery).ToList());
-            ((UpdatesViewModel)Model.ViewModelBase.UpdateViewModel).UpdateDevice_Click(commonService.ConvertDeviceInfoListToUpdateInfoList(list).Where(x => x.Currentmode == (int)DeviceModeType.Recovery).FirstOrDefault());
+            Model.ViewModelBase.UpdateViewModel.UpdateDevice_Click(commonService.ConvertDeviceInfoListToUpdateInfoList(list).Where(x => x.Currentmode == (int)DeviceModeType.Recovery).FirstOrDefault());
         }
 
         private void ModiRecoveryMessageWindowClose_CanExecute(object sender, CanExecuteRoutedEventArgs e)
@@ -114,7 +114,7 @@ namespace HeadSetupProUI.PopupWindows
         private void OKBtn_Click(object sender, RoutedEventArgs e)
         {
             CloseAllPopups();
-            ((SettingsViewModel)Model.ViewModelBase.SettingsViewModel).EnableOtherControlDuringConfiguration(true);
+            Model.ViewModelBase.SettingsViewModel.EnableOtherControlDuringConfiguration(true);
         }
 
         

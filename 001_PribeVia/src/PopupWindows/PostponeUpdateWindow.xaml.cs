@@ -18,7 +18,7 @@ namespace HeadSetupProUI.PopupWindows
     public partial class PostponeUpdateWindow : Window
     {
         #region Variables
-        UpdatesViewModel updatesViewModel = (UpdatesViewModel)Model.ViewModelBase.UpdateViewModel;
+        UpdatesViewModel updatesViewModel = Model.ViewModelBase.UpdateViewModel;
         private static List<Model.UpdateInfo> postPoneforceUpdatesList;
         private static System.DateTime oneMinuteTime;
         public static DispatcherTimer oneMintimer;
@@ -158,7 +158,7 @@ namespace HeadSetupProUI.PopupWindows
                 Close();
                 CommonService.ResetMainWindowOpacity();
                 updatesViewModel.ShowMainWindow();
-                ((UpdatesViewModel)Model.ViewModelBase.UpdateViewModel).ClosePostPoneWindow();
+                Model.ViewModelBase.UpdateViewModel.ClosePostPoneWindow();
                 if (postPoneforceUpdatesList != null)
                 {
                     var firmwareWithModi = postPoneforceUpdatesList.FirstOrDefault(x => x.IfwAdapter == (int)UpdateMode.BootIfwUpdate && !x.DevicePath.Contains("MasterHSPaired@") && !x.DevicePath.Contains("USBPaired@") && !x.DevicePath.Contains("Paired@USBPaired@"));
@@ -191,7 +191,7 @@ namespace HeadSetupProUI.PopupWindows
             try
             {
                 this.Hide();
-                ((Window)Model.ViewModelBase.MainWindow).Hide();
+                Model.ViewModelBase.MainWindow.Hide();
                 if (btnPostpone.IsEnabled)
                 {
                     CommonService.LogMsg("Postpone Button Clicked at : " + System.DateTime.Now.ToString());

@@ -306,21 +306,21 @@ namespace HeadSetupProUI.ViewModel
                         case CPCallBack.Voice_Prompt_Activation:
                             {
                                 CommonService.LogMsg("Event: " + CPCallBack.Voice_Prompt_Activation + " - Recieved from Agent.");
-                                SettingsViewModel settingsVM = (SettingsViewModel)ViewModelBase.SettingsViewModel;
+                                SettingsViewModel settingsVM = ViewModelBase.SettingsViewModel;
                                 settingsVM.VoicePromptLanguageChangeCallback();
                             }
                             break;
                         case CPCallBack.Voice_Prompt_Change_Success:
                             CommonService.LogMsg("Event: " + CPCallBack.Voice_Prompt_Change_Success + " - Recieved from Agent.");
                             HeadSetupProUI.ViewModel.SettingsViewModel.IsVPLangChangeCallbackOccured = false;
-                            ((SettingsViewModel)ViewModelBase.SettingsViewModel).UpdateSettingsPage(connectedDevices);
+                            ViewModelBase.SettingsViewModel.UpdateSettingsPage(connectedDevices);
                             DisplayBallonPopup(HeadSetupProUI.ViewModel.SettingsViewModel.VP_LanguageChange_Success_Msg);
                             break;
                         case CPCallBack.Voice_Prompt_Change_Failed:
                             CommonService.LogMsg("Event: " + CPCallBack.Voice_Prompt_Change_Failed + " - Recieved from Agent.");
                             DisplayBallonPopup(Properties.Resources.VP_ChangeFailed_Msg);
                             HeadSetupProUI.ViewModel.SettingsViewModel.IsVPLangChangeCallbackOccured = false;
-                            ((SettingsViewModel)ViewModelBase.SettingsViewModel).UpdateSettingsPage(connectedDevices);
+                            ViewModelBase.SettingsViewModel.UpdateSettingsPage(connectedDevices);
                             break;
                         case CPCallBack.No_Update_Available_For_Incompatible_Device:
                             CommonService.LogMsg("Event: " + CPCallBack.No_Update_Available_For_Incompatible_Device + " - Recieved from Agent.");
@@ -333,7 +333,7 @@ namespace HeadSetupProUI.ViewModel
                                     return;
                                 }
                             }
-                            if (((UpdatesViewModel)ViewModelBase.UpdateViewModel).IsSilentUpdate || UpdatesViewModel.IsCloudUpdateStarted)
+                            if (ViewModelBase.UpdateViewModel.IsSilentUpdate || UpdatesViewModel.IsCloudUpdateStarted)
                                 break;
                             ShowDeviceRecoveryMessageWindow(true, (int)MsgConstants.NO_UPDATE_AVAILABLE_IN_SAFE_MODE);
                             break;
@@ -348,7 +348,7 @@ namespace HeadSetupProUI.ViewModel
                                     return;
                                 }
                             }
-                            if (((UpdatesViewModel)ViewModelBase.UpdateViewModel).IsSilentUpdate || UpdatesViewModel.IsCloudUpdateStarted)
+                            if (ViewModelBase.UpdateViewModel.IsSilentUpdate || UpdatesViewModel.IsCloudUpdateStarted)
                                 break;
                             ShowDeviceRecoveryMessageWindow(true, (int)MsgConstants.UPDATE_AVAILABLE_IN_SAFE_MODE);
                             break;
@@ -356,7 +356,7 @@ namespace HeadSetupProUI.ViewModel
                             CommonService.LogMsg("Event: " + CPCallBack.SilentUpdate + " - Recieved from Agent.");
                             SilentUpdateStart(payloadDetails);
                             CommonService.LogMsg("Event " + AgentEventMap.EventMap.SHOW_PROGRESS_BAR.ToString() + " - Show Progress Bar  value1 0  value2 0");
-                            ((UpdatesViewModel)ViewModelBase.UpdateViewModel).StartProgressBar();
+                            ViewModelBase.UpdateViewModel.StartProgressBar();
                             break;
                         default:
                             CommonService.LogMsg("Event: " + genericEvent.EventSubType + " - Recieved from Agent.");
@@ -422,9 +422,9 @@ namespace HeadSetupProUI.ViewModel
 
                         #region UPDATE_PROGRESS
                         case AgentEventMap.EventMap.UPDATE_PROGRESS:
-                            ((UpdatesViewModel)ViewModelBase.UpdateViewModel).WarningMessageForUpdate = Visibility.Visible;
+                            ViewModelBase.UpdateViewModel.WarningMessageForUpdate = Visibility.Visible;
                             CommonService.LogMsg("Event " + AgentEventMap.EventMap.UPDATE_PROGRESS + " - Call Back for UpdateForce. Display DataBridge_Update_Popup");
-                            UpdatesViewModel updatesVM = (UpdatesViewModel)ViewModelBase.UpdateViewModel;
+                            UpdatesViewModel updatesVM = ViewModelBase.UpdateViewModel;
                             updatesVM.WarningMessage = Properties.Resources.UpdateStatus_Progress + " " + value1.ToString() + "%";
                             if ((int)value1 > 0)
                                 UpdatesViewModel.IsProgressBarEventRecieved = true;
@@ -610,7 +610,7 @@ namespace HeadSetupProUI.ViewModel
             {
                 CommonService.LogMsg("CheckConnectedDevices");
                 currentConnectedDevices = GetConnectedDevices();
-                ((MainWindow)ViewModelBase.MainWindow).EnableSettingsTab(false);
+                ViewModelBase.MainWindow.EnableSettingsTab(false);
                 if (IsRefreshUIcalled)
                 {
                     CommonService.GetAgentNewVersion();
@@ -622,7 +622,7 @@ namespace HeadSetupProUI.ViewModel
                     {
                         CommonService.SetMainWindowNormalOpacity();
                         UpdatesViewModel.deviceUpdateFailedWindow.Close();
-                        ((UpdatesViewModel)ViewModelBase.UpdateViewModel).SetUpdatesPage();
+                        ViewModelBase.UpdateViewModel.SetUpdatesPage();
                         UpdatesViewModel.updatedevicedisconnected = false;
                     }
                 }
@@ -646,20 +646,20 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 if (!UpdatesViewModel.IsProgressBarEventRecieved && UpdatesViewModel.currentDevice?.IfwAdapter != 10)
                                 {
-                                    ((UpdatesViewModel)ViewModelBase.UpdateViewModel).SetUpdatesPage();
+                                    ViewModelBase.UpdateViewModel.SetUpdatesPage();
                                 }
                             }
                         }
                     }
                     ChangeBusyLightVisibility(false);
                     ChangeAdvancedBusyLightVisibility(false);
-                    ((HomeViewModel)ViewModelBase.HomeViewModel).SetHomePage(connectedDevices);
-                    ((DetailsViewModel)ViewModelBase.DetailsViewModel).SetDetailsPage(connectedDevices);
-                    ((UpdatesViewModel)ViewModelBase.UpdateViewModel).UpdateDeviceList(connectedDevices);
-                    ((SettingsViewModel)ViewModelBase.SettingsViewModel).UpdateSettingsPage(connectedDevices);
+                    ViewModelBase.HomeViewModel.SetHomePage(connectedDevices);
+                    ViewModelBase.DetailsViewModel.SetDetailsPage(connectedDevices);
+                    ViewModelBase.UpdateViewModel.UpdateDeviceList(connectedDevices);
+                    ViewModelBase.SettingsViewModel.UpdateSettingsPage(connectedDevices);
                     if (UpdatesViewModel.agentForceUpdate == null)
                     {
-                        ((UpdatesViewModel)ViewModelBase.UpdateViewModel).ClosePostPoneWindow();
+                        ViewModelBase.UpdateViewModel.ClosePostPoneWindow();
                         CommonService.SetMainWindowNormalOpacity();
                         // Close the popup windows if open.
                         foreach (Window window in System.Windows.Application.Current.Windows)
@@ -706,10 +706,10 @@ namespace HeadSetupProUI.ViewModel
                     {
                         ChangeAdvancedBusyLightVisibility(true);
                     }
-                    ((HomeViewModel)ViewModelBase.HomeViewModel).SetHomePage(connectedDevices);
-                    ((DetailsViewModel)ViewModelBase.DetailsViewModel).SetDetailsPage(connectedDevices);
-                    ((UpdatesViewModel)ViewModelBase.UpdateViewModel).UpdateDeviceList(connectedDevices);
-                    ((SettingsViewModel)ViewModelBase.SettingsViewModel).UpdateSettingsPage(connectedDevices);
+                    ViewModelBase.HomeViewModel.SetHomePage(connectedDevices);
+                    ViewModelBase.DetailsViewModel.SetDetailsPage(connectedDevices);
+                    ViewModelBase.UpdateViewModel.UpdateDeviceList(connectedDevices);
+                    ViewModelBase.SettingsViewModel.UpdateSettingsPage(connectedDevices);
                     return IntPtr.Zero;
                 }
 
@@ -763,11 +763,11 @@ namespace HeadSetupProUI.ViewModel
                         // {0} Device Disconnected
                         CommonService.LogMsg("DecideBalloonPopUp - " + disconnectedDevice.deviceName + " " + Properties.Resources.DeviceDisconnectedMessage);
                         DisplayDisconnectedDevicesBallonPopup(disconnectedDevice);
-                        if (((DetailsViewModel)ViewModelBase.DetailsViewModel).DeviceDetails.ProductName != null)
+                        if (ViewModelBase.DetailsViewModel.DeviceDetails.ProductName != null)
                         {
-                            if (((DetailsViewModel)ViewModelBase.DetailsViewModel).DeviceDetails.ProductName == disconnectedDevice.deviceName)
+                            if (ViewModelBase.DetailsViewModel.DeviceDetails.ProductName == disconnectedDevice.deviceName)
                             {
-                                ((DetailsViewModel)ViewModelBase.DetailsViewModel).SetDetailsPage(connectedDevices);
+                                ViewModelBase.DetailsViewModel.SetDetailsPage(connectedDevices);
                             }
                         }
                     }

@@ -116,7 +116,7 @@ namespace HeadSetupProUI.ViewModel
                 // Map the languages
                 MapLanguages();
                 // Map Language To Options Menu 
-                ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).MapLanguages();
+                ViewModelBase.OptionsMenuViewModel.MapLanguages();
                 // Set Tray Menu Items
                 SetTray();
 

@@ -34,7 +34,7 @@ namespace HeadSetupProUI.ViewModel
                 List<GroupConfigurationSettings> groupConfigurationSettingsList = new List<GroupConfigurationSettings>();
                 List<DeviceSetting> deviceSettings = new List<DeviceSetting>();
                 Dictionary<string, string> featureKeyValues = new Dictionary<string, string>();
-                string languagePreference = ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).GetLanguageCode();
+                string languagePreference = ViewModelBase.OptionsMenuViewModel.GetLanguageCode();
 
                 SoftPhoneSettings softphoneSettings = MainWindowViewModel.connectedSoftPhoneSettings;
                 List<DeviceConfiguration> deviceSettingsConfig = null;

@@ -105,7 +105,7 @@ namespace HeadSetupProUI.ViewModel
             List<GroupConfigurationSettings> groupConfigurationSettingsList = new List<GroupConfigurationSettings>();
             try
             {
-                string languagePreference = ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).GetLanguageCode();
+                string languagePreference = ViewModelBase.OptionsMenuViewModel.GetLanguageCode();
                 foreach (GroupConfigurationSettings groupSetting in model.GroupConfigurationSettings)
                 {
                     GroupConfigurationSettings devGroupSettings = new GroupConfigurationSettings();

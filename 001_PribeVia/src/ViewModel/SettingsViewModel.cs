@@ -571,7 +571,7 @@ namespace HeadSetupProUI.ViewModel
                     if (!CommonService.IsCallControlAvailable)
                     {
                         // SKM_570
-                        ((MainWindow)ViewModelBase.MainWindow).ShowHomeTab();
+                        ViewModelBase.MainWindow.ShowHomeTab();
                     }
                     NoDeviceConnectedLabel = Visibility.Collapsed;
                     StackPanelVisibilityForSettings = Visibility.Collapsed;
@@ -584,7 +584,7 @@ namespace HeadSetupProUI.ViewModel
                     if (!CommonService.IsCallControlAvailable)
                     {
                         // SKM_570
-                        ((MainWindow)ViewModelBase.MainWindow).ShowHomeTab();
+                        ViewModelBase.MainWindow.ShowHomeTab();
                     }
 
                     NoDeviceConnectedLabel = Visibility.Collapsed;
@@ -595,7 +595,7 @@ namespace HeadSetupProUI.ViewModel
                 else if (connectedSettingDevices != null && connectedSettingDevices.Where(x => !string.IsNullOrWhiteSpace(x.configs)).Count() > 0)
                 {
 
-                    ((MainWindow)ViewModelBase.MainWindow).EnableSettingsTab(true);
+                    ViewModelBase.MainWindow.EnableSettingsTab(true);
 
                     NoDeviceConnectedLabel = Visibility.Collapsed;
                     StackPanelVisibilityForSettings = Visibility.Visible;
@@ -682,7 +682,7 @@ namespace HeadSetupProUI.ViewModel
 
                 if (CommonService.IsCallControlAvailable)
                 {
-                    ((MainWindow)ViewModelBase.MainWindow).EnableSettingsTab(true);
+                    ViewModelBase.MainWindow.EnableSettingsTab(true);
 
                     NoDeviceConnectedLabel = Visibility.Collapsed;
                     StackPanelVisibilityForSettings = Visibility.Visible;
@@ -709,13 +709,13 @@ namespace HeadSetupProUI.ViewModel
                 }
                 else
                 {
-                    ((MainWindow)ViewModelBase.MainWindow).EnableSettingsTab(false);
+                    ViewModelBase.MainWindow.EnableSettingsTab(false);
 
                     IsSaveButtonEnabled = false;
                     if (!CommonService.IsCallControlAvailable)
                     {
                         // SKM_570
-                        ((MainWindow)ViewModelBase.MainWindow).ShowHomeTab();
+                        ViewModelBase.MainWindow.ShowHomeTab();
                     }
 
                     NoDeviceConnectedLabel = Visibility.Collapsed;

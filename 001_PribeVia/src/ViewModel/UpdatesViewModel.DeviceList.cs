@@ -458,7 +458,7 @@ namespace HeadSetupProUI.ViewModel
                 if (deviceSorted != null && !PostponeUpdateWindow.IsForceUpdateStarted)
                 {
                     CheckForPostponeUpdate(deviceSorted);
-                    ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).UpdateCheckUpdatesStatusWindow(deviceSorted);
+                    ViewModelBase.OptionsMenuViewModel.UpdateCheckUpdatesStatusWindow(deviceSorted);
                 }
 
                 CommonService.LogMsg("Updates Page Loaded Successfully");

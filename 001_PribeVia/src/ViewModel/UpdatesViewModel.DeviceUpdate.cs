@@ -118,13 +118,13 @@ namespace HeadSetupProUI.ViewModel
             {
                 if (UpdateDevices.ToList().Where(x => x.IsRecoveryDevice).ToList().Count > 1)
                 {
-                    ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).ShowDeviceRecoveryMessageWindow(true, 2367);
+                    ViewModelBase.MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, 2367);
                     return;
                 }
 
                 if (UpdateDevices.ToList().Where(x => x.Currentmode == 3).ToList().Count > 1)
                 { 
-                    ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).ShowModiRecoveryMessageWindow(true, 2537);
+                    ViewModelBase.MainWindowViewModel.ShowModiRecoveryMessageWindow(true, 2537);
                     return;
                 }
 
@@ -303,7 +303,7 @@ namespace HeadSetupProUI.ViewModel
                 if (IsNormalModeVisible == Visibility.Collapsed)
                 {
                     object param = new object();
-                    ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).Normal_Click(param);
+                    ViewModelBase.OptionsMenuViewModel.Normal_Click(param);
                 }
 
                 if (updateDevice == null)

@@ -345,7 +345,7 @@ namespace HeadSetupProUI.ViewModel
                     {
                         forceUpdatesList.RemoveAll(x => x.ProductName.Contains("HeadSetup"));
                     } 
-                    ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).CheckConnectedDevices();
+                    ViewModelBase.MainWindowViewModel.CheckConnectedDevices();
 
                 }
             }

@@ -59,16 +59,16 @@ namespace HeadSetupProUI.ViewModel
 
                 #region Ringtone-Upload
 
-                else if (((SettingsViewModel)Model.ViewModelBase.SettingsViewModel).IsRingtoneUploadStarted == true)
+                else if (Model.ViewModelBase.SettingsViewModel.IsRingtoneUploadStarted == true)
                 {
-                    var configSettings = ((SettingsViewModel)Model.ViewModelBase.SettingsViewModel).ConfigurationSettings.ToList();
+                    var configSettings = Model.ViewModelBase.SettingsViewModel.ConfigurationSettings.ToList();
 
-                    var setting = ((SettingsViewModel)Model.ViewModelBase.SettingsViewModel).ConfigurationSettings.ToList().FirstOrDefault(x => x.DeviceName.Equals(((SettingsViewModel)Model.ViewModelBase.SettingsViewModel).SelectedDevice.DeviceName)).GroupConfigurationSettings.FirstOrDefault(y => y.FeatureGroupName.Equals(Properties.Resources.Ringtone)).DeviceSettings.FirstOrDefault(c => c.ControlType.Equals("Upload"));
+                    var setting = Model.ViewModelBase.SettingsViewModel.ConfigurationSettings.ToList().FirstOrDefault(x => x.DeviceName.Equals(Model.ViewModelBase.SettingsViewModel.SelectedDevice.DeviceName)).GroupConfigurationSettings.FirstOrDefault(y => y.FeatureGroupName.Equals(Properties.Resources.Ringtone)).DeviceSettings.FirstOrDefault(c => c.ControlType.Equals("Upload"));
                     setting.UploadProgressBarVisible = Visibility.Visible;
                     setting.UploadProgressBarStatusVisible = Visibility.Visible;
                     setting.RingtoneUploadStatusChanged = Visibility.Visible;
 
-                    ((SettingsViewModel)Model.ViewModelBase.SettingsViewModel).ConfigurationSettings = new System.Collections.ObjectModel.ObservableCollection<Model.DeviceConfigurationSettings>(configSettings);
+                    Model.ViewModelBase.SettingsViewModel.ConfigurationSettings = new System.Collections.ObjectModel.ObservableCollection<Model.DeviceConfigurationSettings>(configSettings);
                 }
 
                 #endregion
@@ -198,9 +198,9 @@ namespace HeadSetupProUI.ViewModel
             WarningMessageForUpdate = Visibility.Visible;
             WarningMessage = Properties.Resources.Warning;
             ShowUpdatesTab();
-            ((OptionsMenuViewModel)Model.ViewModelBase.OptionsMenuViewModel).IsOptionsMenuEnabled = false;
+            Model.ViewModelBase.OptionsMenuViewModel.IsOptionsMenuEnabled = false;
 
-            ((MainWindow)Model.ViewModelBase.MainWindow).SetTabAccessibilty(false, true);
+            Model.ViewModelBase.MainWindow.SetTabAccessibilty(false, true);
 
             BackButtonEnabled = false;
         }
@@ -348,10 +348,10 @@ namespace HeadSetupProUI.ViewModel
 
                     }
                 }
-                else if (((SettingsViewModel)Model.ViewModelBase.SettingsViewModel).IsRingtoneUploadStarted == true)
+                else if (Model.ViewModelBase.SettingsViewModel.IsRingtoneUploadStarted == true)
                 {
-                    var configSettings = ((SettingsViewModel)Model.ViewModelBase.SettingsViewModel).ConfigurationSettings.ToList();
-                    var setting = ((SettingsViewModel)Model.ViewModelBase.SettingsViewModel).ConfigurationSettings.ToList().FirstOrDefault(x => x.DeviceName.Equals(((SettingsViewModel)Model.ViewModelBase.SettingsViewModel).SelectedDevice.DeviceName)).GroupConfigurationSettings.FirstOrDefault(y => y.FeatureGroupName.Equals(Properties.Resources.Ringtone)).DeviceSettings.FirstOrDefault(c => c.ControlType.Equals("Upload"));
+                    var configSettings = Model.ViewModelBase.SettingsViewModel.ConfigurationSettings.ToList();
+                    var setting = Model.ViewModelBase.SettingsViewModel.ConfigurationSettings.ToList().FirstOrDefault(x => x.DeviceName.Equals(Model.ViewModelBase.SettingsViewModel.SelectedDevice.DeviceName)).GroupConfigurationSettings.FirstOrDefault(y => y.FeatureGroupName.Equals(Properties.Resources.Ringtone)).DeviceSettings.FirstOrDefault(c => c.ControlType.Equals("Upload"));
 
                     setting.RingtoneUploadProgress = (int)lParam;
                     setting.UploadProgressBarStatus = Properties.Resources.UploadProgressBarStatusText;
@@ -365,7 +365,7 @@ namespace HeadSetupProUI.ViewModel
                         setting.IsProgressBarIndeterminate = false;
                     }
 
-                    ((SettingsViewModel)Model.ViewModelBase.SettingsViewModel).ConfigurationSettings = new System.Collections.ObjectModel.ObservableCollection<Model.DeviceConfigurationSettings>(configSettings);
+                    Model.ViewModelBase.SettingsViewModel.ConfigurationSettings = new System.Collections.ObjectModel.ObservableCollection<Model.DeviceConfigurationSettings>(configSettings);
                 }
             }
             catch (Exception ex)
@@ -511,7 +511,7 @@ namespace HeadSetupProUI.ViewModel
                 }
 
                 UpdatesViewModel.forceUpdates = forcedDevicesDetail.Split('/').ToList();
-                ((MainWindowViewModel)Model.ViewModelBase.MainWindowViewModel).CheckConnectedDevices();
+                Model.ViewModelBase.MainWindowViewModel.CheckConnectedDevices();
             }
             catch (Exception ex)
             {

@@ -31,14 +31,14 @@ namespace HeadSetupProUI.ViewModel
 
                 if (recoveryList.Count > 1)
                 {
-                    ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).ShowDeviceRecoveryMessageWindow(true, 2367);
+                    ViewModelBase.MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, 2367);
                 }
                 else
                 {
                     var modiList = allUSBDevices.Where(x => x.Currentmode == (int)DeviceMode.Modi).ToList();
                     if (modiList.Count > 1)
                     {
-                        ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).ShowModiRecoveryMessageWindow(true, 2537);
+                        ViewModelBase.MainWindowViewModel.ShowModiRecoveryMessageWindow(true, 2537);
                     }
                     else
                     {
@@ -66,7 +66,7 @@ namespace HeadSetupProUI.ViewModel
                 {
                     // this line is to convert back to normal mode if safe mode is clicked before update all
                     object text =  new object();
-                    ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).Normal_Click(text);
+                    ViewModelBase.OptionsMenuViewModel.Normal_Click(text);
                 }
                 List<UpdateInfo> allUSBDevices = this.UpdateDevices.ToList();
                 cloudUpdateDevicesList = new List<UpdateInfo>();
@@ -206,7 +206,7 @@ namespace HeadSetupProUI.ViewModel
                         }
                         else 
                         {
-                            ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).ShowDeviceRecoveryMessageWindow(true, 2369);
+                            ViewModelBase.MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, 2369);
                         }
                     }
 

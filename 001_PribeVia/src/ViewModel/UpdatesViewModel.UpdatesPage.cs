@@ -339,8 +339,8 @@ namespace HeadSetupProUI.ViewModel
                 IsBaseStarted = false;
                 IsCloudUpdateStarted = false;
                 IsLocalUpdateStarted = false;
-                ((OptionsMenuViewModel)(object)ViewModelBase.OptionsMenuViewModel).IsOptionsMenuEnabled = true;
-                ((MainWindow)ViewModelBase.MainWindow).SetTabAccessibilty(true, true);
+                ViewModelBase.OptionsMenuViewModel.IsOptionsMenuEnabled = true;
+                ViewModelBase.MainWindow.SetTabAccessibilty(true, true);
                 BackButtonEnabled = true;
                 if (updateSuccessfulList != null && updateSuccessfulList.Count > 0)
                 {
@@ -380,8 +380,8 @@ namespace HeadSetupProUI.ViewModel
                 cloudUpdateDevicesList = null;
                 forceUpdatesList = null;
                 IsDeviceNotInList = false;
-                ((OptionsMenuViewModel)(object)ViewModelBase.OptionsMenuViewModel).dectHeadSet = null;
-                ((OptionsMenuViewModel)(object)ViewModelBase.OptionsMenuViewModel).modiHeadSetDevice = null;
+                ViewModelBase.OptionsMenuViewModel.dectHeadSet = null;
+                ViewModelBase.OptionsMenuViewModel.modiHeadSetDevice = null;
                 mainWindowViewModel.CheckConnectedDevices();
             }
             catch(Exception exc)

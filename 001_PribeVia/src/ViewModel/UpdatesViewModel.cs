@@ -382,13 +382,13 @@ namespace HeadSetupProUI.ViewModel
                 int devicesCount = localDevices.Where(x => x.IsRecoveryDevice == true).ToList().Count;
                 if (devicesCount > 1)
                 {
-                    ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).ShowDeviceRecoveryMessageWindow(true, 2367);
+                    ViewModelBase.MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, 2367);
                     return;
                 }
                 int tableStatusCount = localDevices.Where(x => x.Currentmode == 3).ToList().Count;
                 if (tableStatusCount > 1)
                 {
-                    ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).ShowModiRecoveryMessageWindow(true, 2537);
+                    ViewModelBase.MainWindowViewModel.ShowModiRecoveryMessageWindow(true, 2537);
                     return;
                 }
 
