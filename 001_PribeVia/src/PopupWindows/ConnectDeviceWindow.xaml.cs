@@ -96,7 +96,7 @@ namespace HeadSetupProUI.PopupWindows
 
                 this.Close();
                 ViewModel.UpdatesViewModel.isCancelClicked = true;
-                if (ViewModel.UpdatesViewModel.currentDevice != null && ViewModel.UpdatesViewModel.currentDevice.IfwAdapter == 5)
+                if (ViewModel.UpdatesViewModel.currentDevice != null && ViewModel.UpdatesViewModel.currentDevice.IfwAdapter == IfwAdapters.CONEXANT)
                 {
                     if (ViewModel.UpdatesViewModel.cloudUpdateDevicesList != null && ViewModel.UpdatesViewModel.cloudUpdateDevicesList.Count > 0)
                     {
@@ -172,7 +172,7 @@ namespace HeadSetupProUI.PopupWindows
         {
             if (ViewModel.UpdatesViewModel.isCancelClicked && cloudUpdateDevicesList.Contains(ViewModel.UpdatesViewModel.currentDevice))
             {
-                cloudUpdateDevicesList.RemoveAll(x => x.IfwAdapter == 5 && x.DeviceId == ViewModel.UpdatesViewModel.currentDevice.DeviceId);
+                cloudUpdateDevicesList.RemoveAll(x => x.IfwAdapter == IfwAdapters.CONEXANT && x.DeviceId == ViewModel.UpdatesViewModel.currentDevice.DeviceId);
                 return cloudUpdateDevicesList;
             }
             return cloudUpdateDevicesList;

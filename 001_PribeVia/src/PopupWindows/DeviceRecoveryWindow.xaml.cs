@@ -86,7 +86,7 @@ namespace HeadSetupProUI.PopupWindows
                 else
                 {
                     IsNewFirmwareVersionFound = false;
-                    Model.ViewModelBase.MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, 2369);
+                    Model.ViewModelBase.MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, (int)Model.MsgConstants.FILENOTFOUND);
                 }
             }
             catch (Exception ex)

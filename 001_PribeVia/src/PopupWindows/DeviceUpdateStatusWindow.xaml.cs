@@ -120,7 +120,7 @@ namespace HeadSetupProUI.PopupWindows
             }
             if (UpdatesViewModel.IsModibaseSMupdatecompleted && UpdatesViewModel.modiBaseService != null)
             {
-                if (UpdatesViewModel.updateDevicesList.Where(x => x.DeviceId == UpdatesViewModel.modiBaseService.DeviceId && x.Currentmode == 3 && string.IsNullOrEmpty(x.CurrentVersion)).Count() > 0)
+                if (UpdatesViewModel.updateDevicesList.Where(x => x.DeviceId == UpdatesViewModel.modiBaseService.DeviceId && x.Currentmode == (int)DeviceMode.Modi && string.IsNullOrEmpty(x.CurrentVersion)).Count() > 0)
                 {
                     CommonService.PopUpWindow(new RemoveDeviceWindow(HeadSetupProUI.Properties.Resources.RemoveModiDeviceMessage));
                 }

@@ -31,8 +31,8 @@ namespace HeadSetupProUI.PopupWindows
                     DeviceInfo? newBTDonlge = null;
                     if (MainWindowViewModel.connectedDevices != null)
                     {
-                        previousDetails = MainWindowViewModel.connectedDevices.FirstOrDefault(x => x.ifwAdapter == 5 && string.IsNullOrWhiteSpace(x.baseDeviceId));
-                        newBTDonlge = MainWindowViewModel.connectedDevices.FirstOrDefault(x => x.ifwAdapter == 5 && x.devicePath.Contains("USBPaired@"));
+                        previousDetails = MainWindowViewModel.connectedDevices.FirstOrDefault(x => x.ifwAdapter == Model.IfwAdapters.CONEXANT && string.IsNullOrWhiteSpace(x.baseDeviceId));
+                        newBTDonlge = MainWindowViewModel.connectedDevices.FirstOrDefault(x => x.ifwAdapter == Model.IfwAdapters.CONEXANT && x.devicePath.Contains("USBPaired@"));
                     }
                     if (previousDetails != null)
                     {

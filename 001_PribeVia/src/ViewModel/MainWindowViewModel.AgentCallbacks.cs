@@ -644,7 +644,7 @@ namespace HeadSetupProUI.ViewModel
                         {
                             if (UpdatesViewModel.currentDevice?.IfwAdapter != (int)CPDeviceInterface.EM_OMNI)
                             {
-                                if (!UpdatesViewModel.IsProgressBarEventRecieved && UpdatesViewModel.currentDevice?.IfwAdapter != 10)
+                                if (!UpdatesViewModel.IsProgressBarEventRecieved && UpdatesViewModel.currentDevice?.IfwAdapter != (int)CPDeviceInterface.EM_OMNI)
                                 {
                                     ViewModelBase.UpdateViewModel.SetUpdatesPage();
                                 }

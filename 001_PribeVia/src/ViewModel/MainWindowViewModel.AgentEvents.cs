@@ -44,7 +44,7 @@ namespace HeadSetupProUI.ViewModel
                                 }
 
                                 if(UpdatesViewModel.deviceUpdateFailedWindow == null)
-                                   ShowDeviceRecoveryMessageWindow(false, 2368);
+                                   ShowDeviceRecoveryMessageWindow(false, (int)MsgConstants.DEVICERECOVERYMESSAGE);
 
                                 break;
                             }
@@ -62,7 +62,7 @@ namespace HeadSetupProUI.ViewModel
                                     CommonService.ResetMainWindowOpacity();
                                 }
 
-                                ShowDeviceRecoveryMessageWindow(true, 2367);
+                                ShowDeviceRecoveryMessageWindow(true, (int)MsgConstants.BATTERYLOW_MULTIPLEDEVCONNECTED);
 
                                 break;
                             }
@@ -77,7 +77,7 @@ namespace HeadSetupProUI.ViewModel
                             CommonService.ResetMainWindowOpacity();
                         }
                         if (UpdatesViewModel.postponeUpdateWindow == null)
-                            ShowModiRecoveryMessageWindow(false, 2536);
+                            ShowModiRecoveryMessageWindow(false, (int)MsgConstants.MODIRECOVERYMESSAGE);
 
                         break;
                     }
@@ -94,7 +94,7 @@ namespace HeadSetupProUI.ViewModel
                             CommonService.ResetMainWindowOpacity();
                         }
 
-                        ShowModiRecoveryMessageWindow(true, 2537);
+                        ShowModiRecoveryMessageWindow(true, (int)MsgConstants.MODIMULTIPLEDEVCONNECTED);
 
                         break;
                     }
@@ -120,7 +120,7 @@ namespace HeadSetupProUI.ViewModel
                     {
                         CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)agentEvent) +
                                              " - Recieved FileNotFound_CONTACT_ADMIN ");
-                        ShowDeviceRecoveryMessageWindow(true, 2369);
+                        ShowDeviceRecoveryMessageWindow(true, (int)MsgConstants.FILENOTFOUND);
                         UpdateViewModel.SetUpdatesPage();
                         break;
                     }
@@ -589,7 +589,7 @@ namespace HeadSetupProUI.ViewModel
                         UpdateViewModel.ShowUpdateFailedWindow(true, false);
                         if (SettingsViewModel.IsRingtoneUploadStarted)
                         {
-                            ShowDeviceRecoveryMessageWindow(true, 2362);
+                            ShowDeviceRecoveryMessageWindow(true, (int)MsgConstants.VP_INCORRECT_FILENAME);
                             SettingsViewModel.IsRingtoneUploadStarted = false;
                             SettingsViewModel.DatagridHitTestVisibility = true;
                             SettingsViewModel.RefreshSettingsPage();
@@ -689,20 +689,20 @@ namespace HeadSetupProUI.ViewModel
                         CommonService.LogMsg("Event " + DateTime.Now + " : CALLBACK_DEVICEBUSY_POPUP" + " Event " +
                                          (int)AgentEventMap.EventMap.CALLBACK_DEVICEBUSY_POPUP + " " +
                                          " value1 " + ((int)value1) + " value2 " + ((int)value2));
-                        ShowDeviceRecoveryMessageWindow(true, 2372);
+                        ShowDeviceRecoveryMessageWindow(true, (int)MsgConstants.MINIMUMFIRMWARE_NOTAVAILABLE);
                         SettingsViewModel.IsSaveButtonEnabled = true;
                         break;
                     case (int)AgentEventMap.EventMap.CALLBACK_SP30VPUPDATE_FAILURE:
                         CommonService.LogMsg("Event " + DateTime.Now + " : CALLBACK_SP30VPUPDATE_FAILURE" + " Event " +
                                          (int)AgentEventMap.EventMap.CALLBACK_SP30VPUPDATE_FAILURE + " " +
                                          " value1 " + ((int)value1) + " value2 " + ((int)value2));
-                        ShowDeviceRecoveryMessageWindow(true, 2373);
+                        ShowDeviceRecoveryMessageWindow(true, (int)MsgConstants.SP30VP_UPDATE_FAILURE);
                         break;
                     case (int)AgentEventMap.EventMap.CALLBACK_DEVICEBUSYFORUPDATE_POPUP:
                         CommonService.LogMsg("Event " + DateTime.Now + " : CALLBACK_DEVICEBUSYFORUPDATE_POPUP" + " Event " +
                                          (int)AgentEventMap.EventMap.CALLBACK_DEVICEBUSYFORUPDATE_POPUP + " " +
                                          " value1 " + ((int)value1) + " value2 " + ((int)value2));
-                        ShowDeviceRecoveryMessageWindow(true, 2374);
+                        ShowDeviceRecoveryMessageWindow(true, (int)MsgConstants.DEVICEBUSYFORUPDATE);
                         break;
                     case (int) AgentEventMap.EventMap.CALLBACK_VPNOTAVAILABLE_POPUP:
                         CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.CALLBACK_VPNOTAVAILABLE_POPUP) +

@@ -221,7 +221,7 @@ namespace HeadSetupProUI.ViewModel
                                 }
                                 if (connectedDevicesList != null)
                                 {
-                                    isDualSPSupported = connectedDevicesList.Where(x => x.ifwAdapter == 5).FirstOrDefault().deviceId == null ? true : false;
+                                    isDualSPSupported = connectedDevicesList.Where(x => x.ifwAdapter == IfwAdapters.CONEXANT).FirstOrDefault().deviceId == null ? true : false;
                                 }
                                 IsDisableCCVisible = isDualSPSupported ? Visibility.Collapsed : Visibility.Visible;
                                 IsDisableCCChecked = GetDisableCCSetting();

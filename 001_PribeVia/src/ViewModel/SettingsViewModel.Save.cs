@@ -115,8 +115,7 @@ private void SaveButton_Click(object obj)
                                 config.FeatureValue = CommonService.ConvertStringToHex(deviceSetting.RingtoneFileName, System.Text.Encoding.UTF8);
                                 if (string.IsNullOrEmpty(config.FeatureValue) || CommonService.ConvertHexToString(config.FeatureValue, System.Text.Encoding.ASCII).Length > 32)
                                 {
-                                    int rsp = 21453;
-                                    MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, rsp);
+                                    MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, (int)MsgConstants.BT_NAME_SPL_CHAR);
                                     return;
                                 }
 

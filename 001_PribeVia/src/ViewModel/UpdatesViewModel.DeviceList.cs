@@ -77,7 +77,7 @@ namespace HeadSetupProUI.ViewModel
 
                 foreach (UpdateInfo device in updateInfosList)
                 {
-                    if (isSilentUpdate == true && device.Currentmode == 3 && IsModibaseSMupdatecompleted == true && string.IsNullOrEmpty(device.CurrentVersion))
+                    if (isSilentUpdate == true && device.Currentmode == (int)DeviceMode.Modi && IsModibaseSMupdatecompleted == true && string.IsNullOrEmpty(device.CurrentVersion))
                     {
                         device.IsButtonEnabled = true;
                     }
@@ -178,7 +178,7 @@ namespace HeadSetupProUI.ViewModel
                             }
                         }
 
-                        if (device.IfwAdapter == 3 && IsSCDeviceUpdateCompleted == true)
+                        if (device.IfwAdapter == IfwAdapters.HSU21 && IsSCDeviceUpdateCompleted == true)
                         {
                             device.CloudUpdateCurrentVersionVisibilty = Visibility.Visible;
                             device.CloudUpdateProgressBarVisibilty = Visibility.Collapsed;
@@ -199,7 +199,7 @@ namespace HeadSetupProUI.ViewModel
                             if (device.DeviceId == successdevice.DeviceId || (!string.IsNullOrWhiteSpace(device.DeviceAddress) && device.DeviceAddress == successdevice.DeviceAddress))
                             {
                                 duplicateUpdateInfoList.RemoveAll(x => x.DeviceId == device.DeviceId || (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == device.DeviceAddress));
-                                if (device.IfwAdapter != 3)
+                                if (device.IfwAdapter != IfwAdapters.HSU21)
                                 {
                                     successdevice.NewVersion = Properties.Resources.UpToDate;
                                     successdevice.NewVersionImage = new BitmapImage(new Uri(localFolderPath + "\\Logos\\UpdatedVersionImage.png"));
@@ -289,7 +289,7 @@ namespace HeadSetupProUI.ViewModel
                     CommonService.LogMsg("Add the device which is in update to sortedlist to display in UI");
                     if (duplicateUpdateInfoList != null && currentDevice != null)
                     {
-                        if (currentDevice.IfwAdapter == 1 && currentDevice.DevicePath.Contains("Paired@") && dectBaseDevice != null)
+                        if (currentDevice.IfwAdapter == IfwAdapters.DECT && currentDevice.DevicePath.Contains("Paired@") && dectBaseDevice != null)
                         {
                             UpdateInfo baseDevice = duplicateUpdateInfoList.FirstOrDefault(x => x.DeviceId == dectBaseDevice.DeviceId || (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == dectBaseDevice.DeviceAddress));
                             if (baseDevice != null)
@@ -302,7 +302,7 @@ namespace HeadSetupProUI.ViewModel
                         }
 
                         //Modibase
-                        if (currentDevice.IfwAdapter == 5 && currentDevice.DevicePath.Contains("MasterHSPaired@") && modiBaseDevice != null)
+                        if (currentDevice.IfwAdapter == IfwAdapters.CONEXANT && currentDevice.DevicePath.Contains("MasterHSPaired@") && modiBaseDevice != null)
                         {
                             UpdateInfo modiBase = duplicateUpdateInfoList.FirstOrDefault(x => x.DeviceId == modiBaseDevice.DeviceId || (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == modiBaseDevice.DeviceAddress));
                             if (modiBase != null)
@@ -314,9 +314,9 @@ namespace HeadSetupProUI.ViewModel
                             duplicateUpdateInfoList.Insert(modiBaseDevice.DeviceIndex, modiBaseDevice);
                         }
 
-                        if (currentDevice.IfwAdapter == 1)
+                        if (currentDevice.IfwAdapter == IfwAdapters.DECT)
                         {
-                            duplicateUpdateInfoList.RemoveAll(x => x.IfwAdapter == 1 && x.DeviceId == "0-0-0-0");
+                            duplicateUpdateInfoList.RemoveAll(x => x.IfwAdapter == IfwAdapters.DECT && x.DeviceId == "0-0-0-0");
                         }
 
                         duplicateUpdateInfoList.RemoveAll(x => x.DeviceId == currentDevice.DeviceId || (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == currentDevice.DeviceAddress));
@@ -332,7 +332,7 @@ namespace HeadSetupProUI.ViewModel
 
                         }
 
-                        if (currentDevice.IfwAdapter == 1 && !currentDevice.DevicePath.Contains("Paired@") && dectHeadSetDevice != null)
+                        if (currentDevice.IfwAdapter == IfwAdapters.DECT && !currentDevice.DevicePath.Contains("Paired@") && dectHeadSetDevice != null)
                         {
                             duplicateUpdateInfoList.RemoveAll(x => x.DeviceId == dectHeadSetDevice.DeviceId || (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == dectHeadSetDevice.DeviceAddress));
                             dectHeadSetDevice.DeviceIndex = Math.Min(currentDevice.DeviceIndex + 1, duplicateUpdateInfoList.Count);
@@ -340,7 +340,7 @@ namespace HeadSetupProUI.ViewModel
                         }
 
                         //Modibase Headset
-                        if (currentDevice.IfwAdapter == 5 && !currentDevice.DevicePath.Contains("MasterHSPaired@") && modiHeadsetDevice != null)
+                        if (currentDevice.IfwAdapter == IfwAdapters.CONEXANT && !currentDevice.DevicePath.Contains("MasterHSPaired@") && modiHeadsetDevice != null)
                         {
                             duplicateUpdateInfoList.RemoveAll(x => x.DeviceId == modiHeadsetDevice.DeviceId || (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == modiHeadsetDevice.DeviceAddress));
                             modiHeadsetDevice.DeviceIndex = Math.Min(currentDevice.DeviceIndex + 1, duplicateUpdateInfoList.Count);

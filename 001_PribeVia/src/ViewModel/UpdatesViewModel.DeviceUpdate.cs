@@ -118,13 +118,13 @@ namespace HeadSetupProUI.ViewModel
             {
                 if (UpdateDevices.ToList().Where(x => x.IsRecoveryDevice).ToList().Count > 1)
                 {
-                    ViewModelBase.MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, 2367);
+                    ViewModelBase.MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, (int)MsgConstants.BATTERYLOW_MULTIPLEDEVCONNECTED);
                     return;
                 }
 
-                if (UpdateDevices.ToList().Where(x => x.Currentmode == 3).ToList().Count > 1)
+                if (UpdateDevices.ToList().Where(x => x.Currentmode == (int)DeviceMode.Modi).ToList().Count > 1)
                 { 
-                    ViewModelBase.MainWindowViewModel.ShowModiRecoveryMessageWindow(true, 2537);
+                    ViewModelBase.MainWindowViewModel.ShowModiRecoveryMessageWindow(true, (int)MsgConstants.MODIMULTIPLEDEVCONNECTED);
                     return;
                 }
 
@@ -372,7 +372,7 @@ namespace HeadSetupProUI.ViewModel
                 }
 
                 // Cloud Update
-                else if (IsCloudUpdateButtonSelected && !updateDevice.IsRecoveryDevice && updateDevice.Currentmode != 3)
+                else if (IsCloudUpdateButtonSelected && !updateDevice.IsRecoveryDevice && updateDevice.Currentmode != (int)DeviceMode.Modi)
                 {
                     cloudUpdateDevicesList.RemoveAll(w => w.DeviceId == updateDevice.DeviceId);
                     IsCloudUpdateAllButtonEnabled = false;
@@ -388,7 +388,7 @@ namespace HeadSetupProUI.ViewModel
 
                 }
 
-                if (updateDevice.Currentmode == 3 && updateDevice.IsModiRecoveryTriggered)
+                if (updateDevice.Currentmode == (int)DeviceMode.Modi && updateDevice.IsModiRecoveryTriggered)
                 {
                     cloudUpdateDevicesList.RemoveAll(w => w.DeviceId == updateDevice.DeviceId);
                     IsCloudUpdateAllButtonEnabled = false;

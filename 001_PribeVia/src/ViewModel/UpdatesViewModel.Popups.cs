@@ -97,7 +97,7 @@ namespace HeadSetupProUI.ViewModel
                     {
                         CommonService.LogMsg("Postpone Started automatically after third attempt over");
                         ShowMainWindow();
-                        UpdateInfo conxDevice = forceUpdatesList.FirstOrDefault(x => x.IfwAdapter == 5 && !x.DevicePath.Contains("MasterHSPaired@"));
+                        UpdateInfo conxDevice = forceUpdatesList.FirstOrDefault(x => x.IfwAdapter == IfwAdapters.CONEXANT && !x.DevicePath.Contains("MasterHSPaired@"));
                         if (conxDevice != null)
                         {
                             string modiHeadsetDevicePath = "MasterHSPaired@" + conxDevice.DevicePath;
@@ -731,7 +731,7 @@ namespace HeadSetupProUI.ViewModel
             {
                 if (currentDevice != null)
                 {
-                    if (currentDevice.IfwAdapter == 3)
+                    if (currentDevice.IfwAdapter == IfwAdapters.HSU21)
                     {
                         IsSCDeviceUpdateCompleted = true;
                         connexantDevice = currentDevice;

@@ -45,7 +45,7 @@ namespace HeadSetupProUI.ViewModel
                 {
                     mainWindowViewModel.DisplayBallonPopup(Properties.Resources.UpdateStarted);
 
-                    if (currentDevice.IfwAdapter == 1 || currentDevice.IfwAdapter == 5)
+                    if (currentDevice.IfwAdapter == Model.IfwAdapters.DECT || currentDevice.IfwAdapter == Model.IfwAdapters.CONEXANT)
                     {
                         DisplayProgressBarForDectDevice();
                     }
@@ -136,7 +136,7 @@ namespace HeadSetupProUI.ViewModel
 
             if (IsForceUpdate && (UpdatesViewModel.forceUpdatesList != null && UpdatesViewModel.forceUpdatesList.Count > 0))
             {
-                if (UpdatesViewModel.forceUpdatesList.FirstOrDefault().IfwAdapter == 1 || UpdatesViewModel.forceUpdatesList.FirstOrDefault().IfwAdapter == 5)
+                if (UpdatesViewModel.forceUpdatesList.FirstOrDefault().IfwAdapter == Model.IfwAdapters.DECT || UpdatesViewModel.forceUpdatesList.FirstOrDefault().IfwAdapter == Model.IfwAdapters.CONEXANT)
                 {
                   if (!UpdatesViewModel.forceUpdatesList.FirstOrDefault().DevicePath.Contains("USBPaired@") && !UpdatesViewModel.forceUpdatesList.FirstOrDefault().DevicePath.Contains("Paired@USBPaired@"))
                     {
@@ -156,13 +156,13 @@ namespace HeadSetupProUI.ViewModel
             {
                 foreach (var device in UpdatesViewModel.updateDevicesList)
                 {
-                    if (device.IfwAdapter == 1)
+                    if (device.IfwAdapter == Model.IfwAdapters.DECT)
                     {
                         device.CloudUpdateCurrentVersionVisibilty = System.Windows.Visibility.Collapsed;
                         device.CloudUpdateProgressBarVisibilty = System.Windows.Visibility.Visible;
                     }
 
-                    if (device.IfwAdapter == 5 && !device.DevicePath.Contains("USBPaired@") && !device.DevicePath.Contains("Paired@USBPaired@"))
+                    if (device.IfwAdapter == Model.IfwAdapters.CONEXANT && !device.DevicePath.Contains("USBPaired@") && !device.DevicePath.Contains("Paired@USBPaired@"))
                     {
                         if (UpdatesViewModel.currentDevice.Equals(device) || UpdatesViewModel.currentDevice.BaseDeviceId.Equals(device.DeviceId))
                         {
@@ -171,13 +171,13 @@ namespace HeadSetupProUI.ViewModel
                         }
                     }
 
-                    if(device.IfwAdapter == 5 && !device.DevicePath.Contains("USBPaired@") && !device.DevicePath.Contains("Paired@USBPaired@") && !this.isSilentUpdate)
+                    if(device.IfwAdapter == Model.IfwAdapters.CONEXANT && !device.DevicePath.Contains("USBPaired@") && !device.DevicePath.Contains("Paired@USBPaired@") && !this.isSilentUpdate)
                     {
                         device.CloudUpdateCurrentVersionVisibilty = System.Windows.Visibility.Collapsed;
                         device.CloudUpdateProgressBarVisibilty = System.Windows.Visibility.Visible;
                     }
 
-                    if ((device.IfwAdapter == 1 && device.DevicePath.Contains("Paired@")) || (device.IfwAdapter == 5 && !device.DevicePath.Contains("MasterHSPaired@")))
+                    if ((device.IfwAdapter == Model.IfwAdapters.DECT && device.DevicePath.Contains("Paired@")) || (device.IfwAdapter == Model.IfwAdapters.CONEXANT && !device.DevicePath.Contains("MasterHSPaired@")))
                     {
                         if(isSilentUpdate)
                         {
@@ -261,15 +261,15 @@ namespace HeadSetupProUI.ViewModel
 
                 #region Scenario Checking
 
-                var scDeviceCount = forceUpdatesDeviceList != null && forceUpdatesDeviceList.Count > 0 ? forceUpdatesDeviceList.Where(x => x.IfwAdapter == 3).Count() : 0;
-                var connectedUsbDECTCount = connectedDevicesList != null && connectedDevicesList.Count > 0 ? connectedDevicesList.Where(x => x.ifwAdapter == 5 && x.iIsUsb == true).Count() : 0;
-                var connectedUsbDevicesCount = connectedDevicesList != null && connectedDevicesList.Count > 0 ? connectedDevicesList.Where(x => x.ifwAdapter == 1 && x.iIsUsb == true).Count() : 0;
-                var connectedPairedDevicesCount = connectedDevicesList != null && connectedDevicesList.Count > 0 ? connectedDevicesList.Where(x => x.ifwAdapter == 9 && x.devicePath.Contains("Paired@")).Count() : 0;
+                var scDeviceCount = forceUpdatesDeviceList != null && forceUpdatesDeviceList.Count > 0 ? forceUpdatesDeviceList.Where(x => x.IfwAdapter == Model.IfwAdapters.HSU21).Count() : 0;
+                var connectedUsbDECTCount = connectedDevicesList != null && connectedDevicesList.Count > 0 ? connectedDevicesList.Where(x => x.ifwAdapter == Model.IfwAdapters.CONEXANT && x.iIsUsb == true).Count() : 0;
+                var connectedUsbDevicesCount = connectedDevicesList != null && connectedDevicesList.Count > 0 ? connectedDevicesList.Where(x => x.ifwAdapter == Model.IfwAdapters.DECT && x.iIsUsb == true).Count() : 0;
+                var connectedPairedDevicesCount = connectedDevicesList != null && connectedDevicesList.Count > 0 ? connectedDevicesList.Where(x => x.ifwAdapter == Model.IfwAdapters.LibUSB && x.devicePath.Contains("Paired@")).Count() : 0;
                 var scDevices = 0;
 
                 if (connectedDevicesList != null && connectedDevicesList.Count() > 0)
                 {
-                    scDevices = connectedDevicesList.Where(x => x.ifwAdapter == 3).Count();
+                    scDevices = connectedDevicesList.Where(x => x.ifwAdapter == Model.IfwAdapters.HSU21).Count();
                 }
 
                 if (scDeviceCount > 0 && (scDevices > 1))
@@ -302,11 +302,11 @@ namespace HeadSetupProUI.ViewModel
                     forceUpdatesDeviceList = null;
                 }
 
-                if (updateList.Where(x => x.IfwAdapter == 5).Count() > 1)
+                if (updateList.Where(x => x.IfwAdapter == Model.IfwAdapters.CONEXANT).Count() > 1)
                 {
-                    var ls = updateList.FirstOrDefault(x => x.IfwAdapter == 5 && !x.DevicePath.Contains("MasterHSPaired@"));
+                    var ls = updateList.FirstOrDefault(x => x.IfwAdapter == Model.IfwAdapters.CONEXANT && !x.DevicePath.Contains("MasterHSPaired@"));
 
-                    var index = updateList.FindIndex(x => x.IfwAdapter == 5 && !x.DevicePath.Contains("MasterHSPaired@"));
+                    var index = updateList.FindIndex(x => x.IfwAdapter == Model.IfwAdapters.CONEXANT && !x.DevicePath.Contains("MasterHSPaired@"));
                     if (index != -1 && index < updateList.Count - 1)
                     {
                         updateList.RemoveAt(index);

@@ -31,14 +31,14 @@ namespace HeadSetupProUI.ViewModel
 
                 if (recoveryList.Count > 1)
                 {
-                    ViewModelBase.MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, 2367);
+                    ViewModelBase.MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, (int)MsgConstants.BATTERYLOW_MULTIPLEDEVCONNECTED);
                 }
                 else
                 {
                     var modiList = allUSBDevices.Where(x => x.Currentmode == (int)DeviceMode.Modi).ToList();
                     if (modiList.Count > 1)
                     {
-                        ViewModelBase.MainWindowViewModel.ShowModiRecoveryMessageWindow(true, 2537);
+                        ViewModelBase.MainWindowViewModel.ShowModiRecoveryMessageWindow(true, (int)MsgConstants.MODIMULTIPLEDEVCONNECTED);
                     }
                     else
                     {
@@ -84,12 +84,12 @@ namespace HeadSetupProUI.ViewModel
 
                 if (cloudUpdateDevicesList != null && cloudUpdateDevicesList.Count > 0 )
                 {
-                    var dectDeviecs = cloudUpdateDevicesList.Where(x => x.IfwAdapter == 3).Count(); // dect devices in upadte queue
-                    var usbDevices = allUSBDevices.Where(x => x.IfwAdapter == 1 && (!x.DevicePath.Contains("Paired@") && !x.DevicePath.Contains("MasterHSPaired@"))).Count(); //usb devices in update queue
+                    var dectDeviecs = cloudUpdateDevicesList.Where(x => x.IfwAdapter == IfwAdapters.HSU21).Count(); // dect devices in upadte queue
+                    var usbDevices = allUSBDevices.Where(x => x.IfwAdapter == IfwAdapters.DECT && (!x.DevicePath.Contains("Paired@") && !x.DevicePath.Contains("MasterHSPaired@"))).Count(); //usb devices in update queue
                    
-                    var btDevices = allUSBDevices.Where(x => x.IfwAdapter == 3).Count(); // total BT_dect_devices in UI
-                    var masterHS_Pair = allUSBDevices.Where(x => x.IfwAdapter == 5 && (!x.DevicePath.Contains("Paired@") && !x.DevicePath.Contains("MasterHSPaired@"))).Count(); //MasterHS_pair devices in UI
-                    var scModeDevices = allUSBDevices.Where(x=> x.IfwAdapter == 9 && !x.DevicePath.Contains("Paired@")).Count();//total SC_Mode devices in UI
+                    var btDevices = allUSBDevices.Where(x => x.IfwAdapter == IfwAdapters.HSU21).Count(); // total BT_dect_devices in UI
+                    var masterHS_Pair = allUSBDevices.Where(x => x.IfwAdapter == IfwAdapters.CONEXANT && (!x.DevicePath.Contains("Paired@") && !x.DevicePath.Contains("MasterHSPaired@"))).Count(); //MasterHS_pair devices in UI
+                    var scModeDevices = allUSBDevices.Where(x=> x.IfwAdapter == IfwAdapters.LibUSB && !x.DevicePath.Contains("Paired@")).Count();//total SC_Mode devices in UI
                     if (dectDeviecs > 0 && btDevices > 1)
                     { 
                         ShowRemoveDeviceMessage(Resources.RemoveSCDeviceMessage);
@@ -113,26 +113,26 @@ namespace HeadSetupProUI.ViewModel
                         return;
                     }
 
-                    else if (cloudUpdateDevicesList.Where(x => x.IfwAdapter == 1).Count() > 1)
+                    else if (cloudUpdateDevicesList.Where(x => x.IfwAdapter == IfwAdapters.DECT).Count() > 1)
                     {
-                        var pairedDevice = cloudUpdateDevicesList.FirstOrDefault(x => x.IfwAdapter == 1 && x.DevicePath.Contains("Paired@"));
-                        var firstNonPaired = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == 1 && x.DevicePath.Contains("Paired@"));
+                        var pairedDevice = cloudUpdateDevicesList.FirstOrDefault(x => x.IfwAdapter == IfwAdapters.DECT && x.DevicePath.Contains("Paired@"));
+                        var firstNonPaired = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == IfwAdapters.DECT && x.DevicePath.Contains("Paired@"));
                         if (firstNonPaired != -1)
                         {
-                            var firstPaired = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == 1 && x.IsUsb);
+                            var firstPaired = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == IfwAdapters.DECT && x.IsUsb);
                             cloudUpdateDevicesList.RemoveAt(firstNonPaired);
                             cloudUpdateDevicesList.Insert(firstPaired, pairedDevice);
                         }
                     }
-                    if (cloudUpdateDevicesList.Where(x => x.IfwAdapter == 5).Count() > 1)
+                    if (cloudUpdateDevicesList.Where(x => x.IfwAdapter == IfwAdapters.CONEXANT).Count() > 1)
                     {
 
-                        var MasterHS = cloudUpdateDevicesList.FirstOrDefault(x => x.IfwAdapter == 5 && x.DevicePath.Contains("MasterHSPaired@"));
-                        var firstNonPairedMHS = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter== 5 && x.DevicePath.Contains("MasterHSPaired@"));
+                        var MasterHS = cloudUpdateDevicesList.FirstOrDefault(x => x.IfwAdapter == IfwAdapters.CONEXANT && x.DevicePath.Contains("MasterHSPaired@"));
+                        var firstNonPairedMHS = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == IfwAdapters.CONEXANT && x.DevicePath.Contains("MasterHSPaired@"));
                         if (firstNonPairedMHS != -1)
                         {
                             cloudUpdateDevicesList.RemoveAt(firstNonPairedMHS);
-                            var firstPairedMHS = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == 5 && x.IsUsb && MasterHS.BaseDeviceId == x.DeviceId);
+                            var firstPairedMHS = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == IfwAdapters.CONEXANT && x.IsUsb && MasterHS.BaseDeviceId == x.DeviceId);
                             cloudUpdateDevicesList.Insert(firstPairedMHS + 1, MasterHS);
                         }
                     }
@@ -206,7 +206,7 @@ namespace HeadSetupProUI.ViewModel
                         }
                         else 
                         {
-                            ViewModelBase.MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, 2369);
+                            ViewModelBase.MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, (int)MsgConstants.FILENOTFOUND);
                         }
                     }
 

@@ -88,7 +88,7 @@ namespace HeadSetupProUI.ViewModel
 
                     if (cloudUpdateDevicesList != null && cloudUpdateDevicesList.Count > 0)
                     {
-                        if (cloudUpdateDevicesList.FirstOrDefault().DevicePath.Contains("Paired@") && cloudUpdateDevicesList.FirstOrDefault().IfwAdapter == 1)
+                        if (cloudUpdateDevicesList.FirstOrDefault().DevicePath.Contains("Paired@") && cloudUpdateDevicesList.FirstOrDefault().IfwAdapter == IfwAdapters.DECT)
                         {
                             cloudUpdateDevicesList.RemoveAt(0);
                         }
@@ -120,7 +120,7 @@ namespace HeadSetupProUI.ViewModel
             {
                 if (IsNormalModeVisible == Visibility.Visible)
                 {
-                    if (currentDevice.IfwAdapter == 1 && currentDevice.DevicePath.Contains("Paired@"))
+                    if (currentDevice.IfwAdapter == IfwAdapters.DECT && currentDevice.DevicePath.Contains("Paired@"))
                     {
                         mainWindowViewModel.StartCloudUpdate(dectBaseDevice.DeviceId, dectBaseDevice.DeviceAddress, "Cloud");
                     }
@@ -135,7 +135,7 @@ namespace HeadSetupProUI.ViewModel
                 }
                 else
                 {
-                    if (currentDevice.IfwAdapter == 1 && currentDevice.DevicePath.Contains("Paired@"))
+                    if (currentDevice.IfwAdapter == IfwAdapters.DECT && currentDevice.DevicePath.Contains("Paired@"))
                     {
                         mainWindowViewModel.StartLocalUpdate(currentDevice.UpdateFilePath, dectBaseDevice.DeviceId, dectBaseDevice.DeviceAddress, "local");
                     }
@@ -218,7 +218,7 @@ namespace HeadSetupProUI.ViewModel
                     currentDevice.UpdateProgress = 100;
                     CommonService.LogMsg("SetUpdatesPage : Update completed successfully/failure event received for : " + currentDevice.ProductName);
                     currentDevice.UpdateFileName = Resources.SelectFirmware;
-                    if (currentDevice.IfwAdapter == 3)
+                    if (currentDevice.IfwAdapter == IfwAdapters.HSU21)
                     {
                         currentDevice.CloudUpdateCurrentVersionVisibilty = Visibility.Visible;
                         currentDevice.CloudUpdateProgressBarVisibilty = Visibility.Collapsed;
@@ -230,7 +230,7 @@ namespace HeadSetupProUI.ViewModel
                         currentDevice.CloudUpdateProgressBarVisibilty = Visibility.Collapsed;
                         currentDevice.CloudUpdateCurrentVersionVisibilty = Visibility.Visible;                        
                     }
-                    if (currentDevice.IfwAdapter == 5 && currentDevice.DevicePath.Contains("MasterHSPaired@"))
+                    if (currentDevice.IfwAdapter == IfwAdapters.CONEXANT && currentDevice.DevicePath.Contains("MasterHSPaired@"))
                     {
                         AddModiBaseDevice();
 						if(isSilentUpdate)
@@ -277,7 +277,7 @@ namespace HeadSetupProUI.ViewModel
                         IsDeviceNotInList = false;
                     }
 
-					if (cloudUpdateDevicesList.Count > 0 && cloudUpdateDevicesList.FirstOrDefault().DevicePath.Contains("Paired@") && cloudUpdateDevicesList.FirstOrDefault().IfwAdapter == 1)
+					if (cloudUpdateDevicesList.Count > 0 && cloudUpdateDevicesList.FirstOrDefault().DevicePath.Contains("Paired@") && cloudUpdateDevicesList.FirstOrDefault().IfwAdapter == IfwAdapters.DECT)
                     {
                         cloudUpdateDevicesList.RemoveAt(0);
                     }
@@ -303,7 +303,7 @@ namespace HeadSetupProUI.ViewModel
                         SetUpdatesPage();
                         return;
                     }
-                    if (localUpdateDevicesList.FirstOrDefault().DevicePath.Contains("Paired@") && localUpdateDevicesList.FirstOrDefault().IfwAdapter == 1)
+                    if (localUpdateDevicesList.FirstOrDefault().DevicePath.Contains("Paired@") && localUpdateDevicesList.FirstOrDefault().IfwAdapter == IfwAdapters.DECT)
                     {
                         if (localUpdateDevicesList.Where(x => x.DevicePath.Contains("Paired@")).ToList().Count > 1)
                         {
@@ -348,7 +348,7 @@ namespace HeadSetupProUI.ViewModel
                     {
                         if (cloudUpdateDevicesList != null && cloudUpdateDevicesList.Count > 0)
                         {
-                            updateSuccessfulList.RemoveAll(x => (x.IfwAdapter == 1) || (x.IfwAdapter == 5 && x.DevicePath.Contains("Paired@")) || x.DevicePath.Contains("MasterHSPaired@"));
+                            updateSuccessfulList.RemoveAll(x => (x.IfwAdapter == IfwAdapters.DECT) || (x.IfwAdapter == IfwAdapters.CONEXANT && x.DevicePath.Contains("Paired@")) || x.DevicePath.Contains("MasterHSPaired@"));
                         }
 
                     }
@@ -491,7 +491,7 @@ namespace HeadSetupProUI.ViewModel
         {
             try
             {
-                if (device.ifwAdapter == 1)
+                if (device.ifwAdapter == IfwAdapters.DECT)
                 {
                     if(dectHeadSetDevice != null)
                     {

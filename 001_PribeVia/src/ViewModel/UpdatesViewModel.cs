@@ -382,13 +382,13 @@ namespace HeadSetupProUI.ViewModel
                 int devicesCount = localDevices.Where(x => x.IsRecoveryDevice == true).ToList().Count;
                 if (devicesCount > 1)
                 {
-                    ViewModelBase.MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, 2367);
+                    ViewModelBase.MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, (int)MsgConstants.BATTERYLOW_MULTIPLEDEVCONNECTED);
                     return;
                 }
-                int tableStatusCount = localDevices.Where(x => x.Currentmode == 3).ToList().Count;
+                int tableStatusCount = localDevices.Where(x => x.Currentmode == (int)DeviceMode.Modi).ToList().Count;
                 if (tableStatusCount > 1)
                 {
-                    ViewModelBase.MainWindowViewModel.ShowModiRecoveryMessageWindow(true, 2537);
+                    ViewModelBase.MainWindowViewModel.ShowModiRecoveryMessageWindow(true, (int)MsgConstants.MODIMULTIPLEDEVCONNECTED);
                     return;
                 }
 
@@ -471,9 +471,9 @@ namespace HeadSetupProUI.ViewModel
                         {
                             LocalUpdateDevice(localUpdateDevicesList.FirstOrDefault(x => x.IsRecoveryDevice == true));
                         }
-                        else if (localUpdateDevicesList.Exists(x => x.Currentmode == 3))
+                        else if (localUpdateDevicesList.Exists(x => x.Currentmode == (int)DeviceMode.Modi))
                         {
-                            LocalUpdateDevice(localUpdateDevicesList.FirstOrDefault(x => x.Currentmode == 3));
+                            LocalUpdateDevice(localUpdateDevicesList.FirstOrDefault(x => x.Currentmode == (int)DeviceMode.Modi));
                         }
                         else
                         {
