@@ -628,7 +628,7 @@ namespace HeadSetupProUI.ViewModel
             string tradeMarkSymbol = string.Empty;
             try
             {
-                tradeMarkSymbol = Char.ConvertFromUtf32((Int32.Parse("2122", System.Globalization.NumberStyles.HexNumber))).ToString();
+                tradeMarkSymbol = Char.ConvertFromUtf32(Int32.Parse("2122", System.Globalization.NumberStyles.HexNumber));
             }
             catch (Exception ex)
             {

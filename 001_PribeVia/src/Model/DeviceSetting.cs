@@ -113,7 +113,7 @@ namespace HeadSetupProUI.Model
         {
             get
             {
-                lockStatus = ((ViewModel.SettingsViewModel)SettingsViewModel).LockStatus;
+                lockStatus = SettingsViewModel.LockStatus;
                 return lockStatus;
             }
             set
@@ -302,7 +302,7 @@ namespace HeadSetupProUI.Model
             {
                 ringtoneFileName = value;
                 OnPropertyChanged(nameof(RingtoneFileName));
-                ((ViewModel.SettingsViewModel)SettingsViewModel).CheckRingtoneFileNameForSettings(this);
+                SettingsViewModel.CheckRingtoneFileNameForSettings(this);
             }
         }
         public string RingtoneFileNameSelected
@@ -503,7 +503,7 @@ namespace HeadSetupProUI.Model
                     OnPropertyChanged(nameof(SelectedFeatureItem));
                     if (!string.IsNullOrEmpty(SelectedFeatureItem))
                     {
-                        ((ViewModel.SettingsViewModel)SettingsViewModel).CheckToAddSoftphoneIntegration(SelectedFeatureItem);
+                        SettingsViewModel.CheckToAddSoftphoneIntegration(SelectedFeatureItem);
                         if (SelectedFeatureItem.Contains("_Manual_Custom_ABL_"))
                         {
                             CustomColorButtonVisible = Visibility.Visible;
@@ -517,7 +517,7 @@ namespace HeadSetupProUI.Model
                             ComboBoxWidth = 170;
                         }
                     }
-                    ((ViewModel.SettingsViewModel)SettingsViewModel).UpdateSaveRestoreButton(IsCallBackRecieved);
+                    SettingsViewModel.UpdateSaveRestoreButton(IsCallBackRecieved);
                 }
                 catch (Exception ex)
                 {
@@ -832,7 +832,7 @@ namespace HeadSetupProUI.Model
         {
             try
             {
-                ((ViewModel.SettingsViewModel)SettingsViewModel).ExecuteDeviceFeaturesCommand(this, string.Empty);
+                SettingsViewModel.ExecuteDeviceFeaturesCommand(this, string.Empty);
             }
             catch (Exception ex)
             {
@@ -895,7 +895,7 @@ namespace HeadSetupProUI.Model
                 IsUploadButtonEnabled = false;
                 DeleteButtonVisible = Visibility.Collapsed;
                 UploadTextBoxVisible = Visibility.Collapsed;
-                ((ViewModel.SettingsViewModel)SettingsViewModel).ExecuteUploadButton_Click(obj);
+                SettingsViewModel.ExecuteUploadButton_Click(obj);
             }
             catch (Exception ex)
             {
@@ -914,7 +914,7 @@ namespace HeadSetupProUI.Model
                 {
                     IsSidetoneToggled = true;
                     IsDeleteButtonEnabled = false;
-                    ((ViewModel.SettingsViewModel)SettingsViewModel).ExecuteDeviceFeaturesCommand(this, string.Empty);
+                    SettingsViewModel.ExecuteDeviceFeaturesCommand(this, string.Empty);
                 }
                 else if (FeatureName == Constants.SelectedFeatureName.Custom_Ringtone_ABL.ToString())
                 {
@@ -942,7 +942,7 @@ namespace HeadSetupProUI.Model
             {
                 if (IsCustomColorBtnEnabled)
                 {
-                    ((ViewModel.SettingsViewModel)SettingsViewModel).GetCustomColorForSelectedFeature(SelectedFeatureItem, FeatureGroupName, FeatureName, true);
+                    SettingsViewModel.GetCustomColorForSelectedFeature(SelectedFeatureItem, FeatureGroupName, FeatureName, true);
                 }
             }
             catch (Exception ex)

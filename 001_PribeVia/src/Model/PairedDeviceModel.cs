@@ -47,7 +47,7 @@ namespace HeadSetupProUI.Model
             {
                 deviceName = value;
 
-                if (!string.IsNullOrEmpty(deviceName) && ((SettingsViewModel)SettingsViewModel).GetNumberOfPixelForDescription(deviceName).Width > MaxWidth)
+                if (!string.IsNullOrEmpty(deviceName) && SettingsViewModel.GetNumberOfPixelForDescription(deviceName).Width > MaxWidth)
                 {
                     IsTooltipVisible = Visibility.Visible;
                     DeviceNameToolTip = new BitmapImage(new Uri(localFolderPath + "\\Logos\\ToolTip.PNG"));
@@ -280,9 +280,9 @@ namespace HeadSetupProUI.Model
                 object cmdString = new { deviceIndex = pd.DeviceIndex, operation = "Lock" };
                 jresult = Newtonsoft.Json.JsonConvert.SerializeObject(cmdString);
                 List<PairedDevices> lstPairedDevices = CurrentDeviceSetting.PairedDevices.ToList();
-                lstPairedDevices.FirstOrDefault((PairedDevices x) => x.DeviceIndex == pd.DeviceIndex).ToggledDeviceIndex = pd.DeviceIndex;
+                lstPairedDevices.FirstOrDefault(x => x.DeviceIndex == pd.DeviceIndex).ToggledDeviceIndex = pd.DeviceIndex;
                 CurrentDeviceSetting.PairedDevices = new System.Collections.ObjectModel.ObservableCollection<PairedDevices>(lstPairedDevices);
-                SettingsViewModel settingsViewModel = (SettingsViewModel)SettingsViewModel;
+                SettingsViewModel settingsViewModel = SettingsViewModel;
                 settingsViewModel.ExecuteDeviceFeaturesCommand(CurrentDeviceSetting, jresult);
             }
             catch (Exception ex)

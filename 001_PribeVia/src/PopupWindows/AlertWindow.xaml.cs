@@ -119,8 +119,8 @@ namespace HeadSetupProUI.PopupWindows
                 UpdatesViewModel.localUpdateDevicesList = null;
                 UpdatesViewModel.cloudUpdateDevicesList = null;
                 CommonService.PopupWindowClose((Window)sender);
-                ((OptionsMenuViewModel)(ViewModelBase.OptionsMenuViewModel)).dectHeadSet = null;
-                ((OptionsMenuViewModel)(ViewModelBase.OptionsMenuViewModel)).modiHeadSetDevice = null;
+                ViewModelBase.OptionsMenuViewModel.dectHeadSet = null;
+                ViewModelBase.OptionsMenuViewModel.modiHeadSetDevice = null;
                 CommonService.ResetMainWindowOpacity();
             }
             catch (Exception ex)

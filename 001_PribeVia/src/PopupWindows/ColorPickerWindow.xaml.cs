@@ -54,13 +54,13 @@ namespace HeadSetupProUI.PopupWindows
         {
             try
             {
-                List<DeviceConfigurationSettings> configurationSettings = new List<DeviceConfigurationSettings>(((SettingsViewModel)(ViewModelBase.SettingsViewModel)).ConfigurationSettings);
+                List<DeviceConfigurationSettings> configurationSettings = new List<DeviceConfigurationSettings>(ViewModelBase.SettingsViewModel.ConfigurationSettings);
                 DeviceSetting deviceSetting = configurationSettings
-                    .FirstOrDefault(deviceConfigurationSettings => deviceConfigurationSettings.DeviceName.Equals(((SettingsViewModel)(ViewModelBase.SettingsViewModel)).SelectedDevice.DeviceName))
+                    .FirstOrDefault(deviceConfigurationSettings => deviceConfigurationSettings.DeviceName.Equals(ViewModelBase.SettingsViewModel.SelectedDevice.DeviceName))
                     .GroupConfigurationSettings.FirstOrDefault(groupConfigurationSettings => groupConfigurationSettings.FeatureGroupName.Equals(featureGroupName))
                     .DeviceSettings.FirstOrDefault(setting => setting.FeatureName.Equals(featureName));
 
-                deviceSetting.ColorCode = !string.IsNullOrEmpty(_colorCode) ? (string)_colorCode : string.Empty;
+                deviceSetting.ColorCode = !string.IsNullOrEmpty(_colorCode) ? _colorCode : string.Empty;
                 foreach (var key in deviceSetting.FeatureKeyValues.Keys.ToList())
                 {
                     if (key.Equals(selectedFeatureName))
@@ -68,7 +68,7 @@ namespace HeadSetupProUI.PopupWindows
                         deviceSetting.FeatureKeyValues[key] = ColorPickerWindow.RGBCode;
                     }
                 }
-                ((SettingsViewModel)(ViewModelBase.SettingsViewModel)).ConfigurationSettings = new ObservableCollection<DeviceConfigurationSettings>(configurationSettings);
+                ViewModelBase.SettingsViewModel.ConfigurationSettings = new ObservableCollection<DeviceConfigurationSettings>(configurationSettings);
             }
             catch (Exception x)
             {
@@ -90,10 +90,10 @@ namespace HeadSetupProUI.PopupWindows
                 ColorPickerWindow.RGBCode = "Custom - R:" + this.colorCanvas1.R +
                     ", G:" + this.colorCanvas1.G +
                     ", B:" + this.colorCanvas1.B;
-                List<DeviceConfigurationSettings> configurationSettings = new List<DeviceConfigurationSettings>(((SettingsViewModel)(ViewModelBase.SettingsViewModel)).ConfigurationSettings);
+                List<DeviceConfigurationSettings> configurationSettings = new List<DeviceConfigurationSettings>(ViewModelBase.SettingsViewModel.ConfigurationSettings);
 
                 DeviceSetting deviceSetting = configurationSettings
-                    .FirstOrDefault(deviceConfigurationSettings => deviceConfigurationSettings.DeviceName.Equals(((SettingsViewModel)(ViewModelBase.SettingsViewModel)).SelectedDevice.DeviceName))
+                    .FirstOrDefault(deviceConfigurationSettings => deviceConfigurationSettings.DeviceName.Equals(ViewModelBase.SettingsViewModel.SelectedDevice.DeviceName))
                     .GroupConfigurationSettings.FirstOrDefault(groupConfigurationSettings => groupConfigurationSettings.FeatureGroupName.Equals(featureGroupName))
                     .DeviceSettings.FirstOrDefault(setting => setting.FeatureName.Equals(featureName));
 
@@ -110,8 +110,8 @@ namespace HeadSetupProUI.PopupWindows
                 deviceSetting.FeatureKeyValues.Add(customColorString, ColorPickerWindow.RGBCode);
                 deviceSetting.SelectedFeatureItem = customColorString;
 
-                ((SettingsViewModel)(ViewModelBase.SettingsViewModel)).ConfigurationSettings = new ObservableCollection<DeviceConfigurationSettings>(configurationSettings);
-                ((SettingsViewModel)(ViewModelBase.SettingsViewModel)).IsSaveButtonEnabled = true;
+                ViewModelBase.SettingsViewModel.ConfigurationSettings = new ObservableCollection<DeviceConfigurationSettings>(configurationSettings);
+                ViewModelBase.SettingsViewModel.IsSaveButtonEnabled = true;
                 CommonService.SetMainWindowNormalOpacity();
                 this.Close();
                 CommonService.ResetMainWindowOpacity();
@@ -135,15 +135,15 @@ namespace HeadSetupProUI.PopupWindows
                 IsBtnOKClicked = false;
 
                 var connectedDevice1 = MainWindowViewModel.connectedDevices;
-                DeviceInfo? connectedDevice = connectedDevice1.Where(x => x.deviceName.Contains(((SettingsViewModel)(ViewModelBase.SettingsViewModel)).SelectedDevice.DeviceName)).Cast<DeviceInfo?>().FirstOrDefault();
+                DeviceInfo? connectedDevice = connectedDevice1.Where(x => x.deviceName.Contains(ViewModelBase.SettingsViewModel.SelectedDevice.DeviceName)).Cast<DeviceInfo?>().FirstOrDefault();
                 if (connectedDevice != null)
                 {
-                    var configSettings = ((SettingsViewModel)(ViewModelBase.SettingsViewModel)).DeserializeConfigValues(connectedDevice.Value.configs);
+                    var configSettings = ViewModelBase.SettingsViewModel.DeserializeConfigValues(connectedDevice.Value.configs);
 
                     var selectedConfig = configSettings.FirstOrDefault(y => y.FeatureName.Equals(this.featureName));
-                    List<DeviceConfigurationSettings> configurationSettings = new List<DeviceConfigurationSettings>(((SettingsViewModel)(ViewModelBase.SettingsViewModel)).ConfigurationSettings);
+                    List<DeviceConfigurationSettings> configurationSettings = new List<DeviceConfigurationSettings>(ViewModelBase.SettingsViewModel.ConfigurationSettings);
                     foreach (var deviceSetting in (from deviceConfigurationSettings in configurationSettings
-                                                   where deviceConfigurationSettings.DeviceName.Equals(((SettingsViewModel)(ViewModelBase.SettingsViewModel)).SelectedDevice.DeviceName)
+                                                   where deviceConfigurationSettings.DeviceName.Equals(ViewModelBase.SettingsViewModel.SelectedDevice.DeviceName)
                                                    from groupConfigurationSettings in deviceConfigurationSettings.GroupConfigurationSettings
                                                    where groupConfigurationSettings.FeatureGroupName.Equals(featureGroupName)
                                                    from deviceSetting in groupConfigurationSettings.DeviceSettings
@@ -162,7 +162,7 @@ namespace HeadSetupProUI.PopupWindows
                             deviceSetting.ComboBoxWidth = 170;
                         }
                     }
-                    ((SettingsViewModel)(ViewModelBase.SettingsViewModel)).ConfigurationSettings = new ObservableCollection<DeviceConfigurationSettings>(configurationSettings);
+                    ViewModelBase.SettingsViewModel.ConfigurationSettings = new ObservableCollection<DeviceConfigurationSettings>(configurationSettings);
                 }
                 CommonService.SetMainWindowNormalOpacity();
                 this.Close();

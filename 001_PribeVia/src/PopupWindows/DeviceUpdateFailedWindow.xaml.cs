@@ -1,5 +1,3 @@
-#pragma warning disable 1591
-
 namespace HeadSetupProUI.PopupWindows {
     using System;
     using System.Diagnostics;

@@ -129,5 +129,3 @@ namespace HeadSetupProUI.PopupWindows
         }
     }
 }
-
-#pragma warning restore 1591

@@ -39,7 +39,7 @@ namespace HeadSetupProUI.View
             }
             if(e.Key == Key.Return)
             {
-                OptionsMenuViewModel optionsViewModel = (OptionsMenuViewModel)(Model.ViewModelBase.OptionsMenuViewModel);
+                OptionsMenuViewModel optionsViewModel = Model.ViewModelBase.OptionsMenuViewModel;
                 optionsViewModel.Normal_Click(sender); 
                 optionsViewModel.IsOptionsMenuOpened = false;
                 e.Handled = true;
@@ -54,7 +54,7 @@ namespace HeadSetupProUI.View
             }
             if (e.Key == Key.Return)
             {
-                OptionsMenuViewModel optionsViewModel = (OptionsMenuViewModel)(Model.ViewModelBase.OptionsMenuViewModel);
+                OptionsMenuViewModel optionsViewModel = Model.ViewModelBase.OptionsMenuViewModel;
                 optionsViewModel.UpdateFromFile_Click(sender);
                 optionsViewModel.IsOptionsMenuOpened = false;
                 e.Handled = true;
@@ -75,7 +75,7 @@ namespace HeadSetupProUI.View
             }
             if (e.Key == Key.Return)
             {
-                OptionsMenuViewModel optionsViewModel = (OptionsMenuViewModel)(Model.ViewModelBase.OptionsMenuViewModel);
+                OptionsMenuViewModel optionsViewModel = Model.ViewModelBase.OptionsMenuViewModel;
                 optionsViewModel.LogFile_Click(sender);
                 optionsViewModel.IsOptionsMenuOpened = false;
                 e.Handled = true;
@@ -90,7 +90,7 @@ namespace HeadSetupProUI.View
             }
             if (e.Key == Key.Return)
             {
-                OptionsMenuViewModel optionsViewModel = (OptionsMenuViewModel)(Model.ViewModelBase.OptionsMenuViewModel);
+                OptionsMenuViewModel optionsViewModel = Model.ViewModelBase.OptionsMenuViewModel;
                 optionsViewModel.UserGuide_Click(sender);
                 optionsViewModel.IsOptionsMenuOpened = false;
                 e.Handled = true;

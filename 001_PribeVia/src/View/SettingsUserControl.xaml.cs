@@ -45,8 +45,8 @@ namespace HeadSetupProUI.View
                 isUserClickedTab = true;
                 TextBlock tabText = sender as TextBlock;
                 string textValue = tabText.Text;
-                int i = (ViewModelBase.SettingsViewModel as SettingsViewModel).deviceConfigurationSettingsList.IndexOf((ViewModelBase.SettingsViewModel as SettingsViewModel).deviceConfigurationSettingsList.FirstOrDefault(d => d.DisplayName == textValue));
-                if (isUserClickedTab && (ViewModelBase.SettingsViewModel as SettingsViewModel).IsSaveButtonEnabled && settingsTabControl.Items.Count > 0 && settingsTabControl.SelectedIndex != i)
+                int i = ViewModelBase.SettingsViewModel.deviceConfigurationSettingsList.IndexOf(ViewModelBase.SettingsViewModel.deviceConfigurationSettingsList.FirstOrDefault(d => d.DisplayName == textValue));
+                if (isUserClickedTab && ViewModelBase.SettingsViewModel.IsSaveButtonEnabled && settingsTabControl.Items.Count > 0 && settingsTabControl.SelectedIndex != i)
                 {
 
                     ConfigurationStatusWindow statusView = new ConfigurationStatusWindow(Properties.Resources.ConfigurationSwitchToOtherTab, "SwitchToOtherTab", null);
@@ -61,7 +61,7 @@ namespace HeadSetupProUI.View
                     }
                     else
                     {
-                        (ViewModelBase.SettingsViewModel as SettingsViewModel).RefreshSettingsPage();
+                        ViewModelBase.SettingsViewModel.RefreshSettingsPage();
                         isSwitch = true;
                         ConfigurationStatusWindow.IsYesButtonClicked = false;
                         settingsTabControl.SelectedIndex = i;
@@ -82,7 +82,7 @@ namespace HeadSetupProUI.View
             try
             {
                 DeviceSetting sidetoneDeviceSetting = null;
-                sidetoneDeviceSetting = (ViewModelBase.SettingsViewModel as SettingsViewModel)
+                sidetoneDeviceSetting = ViewModelBase.SettingsViewModel
                 .SelectedDevice.GroupConfigurationSettings.SelectMany(x => x.DeviceSettings).ToList()
                 .FirstOrDefault(y => (y.FeatureName == SelectedFeatureName.Sidetone_Modi.ToString()) ||
                 (y.FeatureName == SelectedFeatureName.Sidetone_Scorpio.ToString()) || (y.FeatureName == SelectedFeatureName.Sidetone_Capricon.ToString()));
@@ -92,7 +92,7 @@ namespace HeadSetupProUI.View
                     
                 }
                 else
-                (ViewModelBase.SettingsViewModel as SettingsViewModel).ExecuteDeviceFeaturesCommand(sidetoneDeviceSetting, string.Empty);
+                ViewModelBase.SettingsViewModel.ExecuteDeviceFeaturesCommand(sidetoneDeviceSetting, string.Empty);
             }
             catch (Exception ex)
             {

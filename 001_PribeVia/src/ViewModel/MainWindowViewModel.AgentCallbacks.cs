@@ -225,7 +225,7 @@ namespace HeadSetupProUI.ViewModel
                 CommonService.LogMsg("SilentRecoveryStart for Device: " + productName);
                 UpdateInfo recoveryDevice = UpdatesViewModel.updateDevicesList.FirstOrDefault(x => x.IsRecoveryDevice);
                 recoveryDevice.RecoveryDeviceProductName = productName;
-                ((UpdatesViewModel)UpdateViewModel).CallAgentMethodForDeviceRecovery(recoveryDevice, "Cloud");
+                UpdateViewModel.CallAgentMethodForDeviceRecovery(recoveryDevice, "Cloud");
             }
             catch (Exception ex)
             {
@@ -249,7 +249,7 @@ namespace HeadSetupProUI.ViewModel
                     modiDevice.RecoveryDeviceProductName = selectedProduct.ProductName;
                     modiDevice.NewVersion = selectedProduct.NewVersion;
                     modiDevice.IsModiRecoveryTriggered = true;
-                    ((UpdatesViewModel)UpdateViewModel).CloudUpdate(modiDevice);
+                    UpdateViewModel.CloudUpdate(modiDevice);
                 }
             }
             catch (Exception ex)
@@ -290,7 +290,7 @@ namespace HeadSetupProUI.ViewModel
                     genericEvent = new GenericEventMapper() { EventType = "default_generic_event", EventSubType = "default_generic_event" };
                 }
 
-                System.Windows.Application.Current.Dispatcher.Invoke((Action)(() =>
+                System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
                     switch (genericEvent.EventSubType)
                     {
@@ -363,7 +363,7 @@ namespace HeadSetupProUI.ViewModel
                             break;
                     }
 
-                }));
+                });
             }
             catch (Exception ex)
             {

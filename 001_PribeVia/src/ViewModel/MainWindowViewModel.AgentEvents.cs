@@ -330,7 +330,7 @@ namespace HeadSetupProUI.ViewModel
                         UpdatesViewModel.IsUpdateFailed = true;
                         break;
                     case (int)AgentEventMap.EventMap.FWUEVT_DECT_BASE_UPDATE_SUCCESSFUL:
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.UPDATE_SUCCESSFUL) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.UPDATE_SUCCESSFUL +
                                              " -dect base Update completed " + " value1 " +
                                              value1 + " value2 " + value2);
                         UpdateViewModel.ShowUpdateWindow(Resources.BaseUptodate, (IntPtr)100);
@@ -339,7 +339,7 @@ namespace HeadSetupProUI.ViewModel
                         ShowBallonPopUp(Resources.UpdateCompleted);
                         break;
                     case (int)AgentEventMap.EventMap.FWUEVT_DECT_HS_UPDATE_SUCCESSFUL:
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.UPDATE_SUCCESSFUL) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.UPDATE_SUCCESSFUL +
                                              " - dect headset Update completed " + " value1 " +
                                              value1 + " value2 " + value2);
                         UpdateViewModel.ShowUpdateWindow(Resources.HeadsetUptodate, (IntPtr)100);
@@ -487,7 +487,7 @@ namespace HeadSetupProUI.ViewModel
                         break;
                     
                     case (int)AgentEventMap.EventMap.CALLBACK_PUT_HEADSET_ON_CRADLE:
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.CALLBACK_PAIRED_DEVICE_NOTIFICATION) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_PAIRED_DEVICE_NOTIFICATION +
                                              " - Recieved PUT_HEADSET_ON_CRADLE ");
 
                         if (OptionsMenuViewModel.checkforupdatewindow != null)
@@ -504,7 +504,7 @@ namespace HeadSetupProUI.ViewModel
                             CommonService.IUILog("Discarding CALLBACK_PAIRED_DEVICE_NOTIFICATION popup window when Check for Updates is in progress");
                             break;
                         }
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.CALLBACK_PAIRED_DEVICE_NOTIFICATION) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_PAIRED_DEVICE_NOTIFICATION +
                                              " - Recieved CALLBACK_PAIRED_DEVICE_NOTIFICATION ");
 
                         PostponeUpdateWindow.IsForceUpdateStarted = false;
@@ -521,10 +521,10 @@ namespace HeadSetupProUI.ViewModel
                             CommonService.IUILog("Discarding TRIGGER_DUPLEX_DEVICE_UPDATE popup window when Check for Updates is in progress");
                             break;
                         }
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.TRIGGER_DUPLEX_DEVICE_UPDATE) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.TRIGGER_DUPLEX_DEVICE_UPDATE +
                                              " - Recieved TRIGGER_DUPLEX_DEVICE_UPDATE ");
 
-                        ((MainWindow)MainWindow).SwitchToOtherTab(TabItems.TabSelectionEnum.UpdatesTab);
+                        MainWindow.SwitchToOtherTab(TabItems.TabSelectionEnum.UpdatesTab);
                         CheckConnectedDevices();
                         
                         if (UpdatesViewModel.IsLocalUpdateStarted || UpdatesViewModel.IsCloudUpdateStarted)
@@ -538,7 +538,7 @@ namespace HeadSetupProUI.ViewModel
                         }
                         
                     case (int)AgentEventMap.EventMap.CALLBACK_REMOVE_FORCE_POPUP_NOTIFICATION:
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.CALLBACK_REMOVE_FORCE_POPUP_NOTIFICATION) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_REMOVE_FORCE_POPUP_NOTIFICATION +
                                              " - Recieved CALLBACK_REMOVE_FORCE_POPUP_NOTIFICATION ");
                         UpdatesViewModel.forceUpdatesList = null;
                         if (UpdatesViewModel.agentForceUpdate != null)
@@ -549,40 +549,40 @@ namespace HeadSetupProUI.ViewModel
                         break;
 
                     case (int)AgentEventMap.EventMap.MSG_NOT_IN_DEVICE_LIST:
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.MSG_NOT_IN_DEVICE_LIST) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.MSG_NOT_IN_DEVICE_LIST +
                                              " - Recieved MSG_NOT_IN_DEVICE_LIST ");
                         UpdatesViewModel.IsDeviceNotInList = true;
 
                         UpdateViewModel.SetUpdatesPage();
                         break;
                     case (int)AgentEventMap.EventMap.CALLBACK_DOWNLOADING_CFU:
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.CALLBACK_DOWNLOADING_CFU) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_DOWNLOADING_CFU +
                                              " - Recieved CALLBACK_DOWNLOADING_CFU ");
                         OptionsMenuViewModel.HandleCheckforUpdates(Resources.DownloadingUpdates);
                         break;
                     case (int)AgentEventMap.EventMap.CALLBACK_NO_UPDFATES_CFU:
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.CALLBACK_NO_UPDFATES_CFU) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_NO_UPDFATES_CFU +
                                              " - Recieved CALLBACK_NO_UPDFATES_CFU ");
                         OptionsMenuViewModel.HandleCheckforUpdates(Resources.UpToDate);
                         break;
                     case (int)AgentEventMap.EventMap.CALLBACK_UPDATE_AVAILABLE_CFU:
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.CALLBACK_UPDATE_AVAILABLE_CFU) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_UPDATE_AVAILABLE_CFU +
                                              " - Recieved CALLBACK_UPDATE_AVAILABLE_CFU ");
                         OptionsMenuViewModel.HandleCheckforUpdates(Resources.UpdatesAvailable);
                         break;
                     case (int)AgentEventMap.EventMap.CALLBACK_CHECK_FOR_UPDATE_FAILED:
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.CALLBACK_CHECK_FOR_UPDATE_FAILED) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_CHECK_FOR_UPDATE_FAILED +
                                              " - Recieved CALLBACK_CHECK_FOR_UPDATE_FAILED ");
                         OptionsMenuViewModel.HandleCheckforUpdates(Resources.UpdateFailed);
                         break;
                     case (int)AgentEventMap.EventMap.CALLBACK_CHECK_FOR_UPDATES_CANCELLED:
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.CALLBACK_CHECK_FOR_UPDATES_CANCELLED) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_CHECK_FOR_UPDATES_CANCELLED +
                                              " - Recieved CALLBACK_CHECK_FOR_UPDATES_CANCELLED ");
                         OptionsMenuViewModel.HandleCheckforUpdates(Resources.CancellingDownload);
                         break;
 
                     case (int)AgentEventMap.EventMap.CALLBACK_INCORRECT_FILENAME:
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.CALLBACK_INCORRECT_FILENAME) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_INCORRECT_FILENAME +
                                              " - Recieved CALLBACK_INCORRECT_FILENAME ");
                         UpdateViewModel.ShowUpdateWindow(Resources.UpdateFailed, (IntPtr)100);
                         UpdateViewModel.ClosePopupWindowDuringUpdate();
@@ -597,7 +597,7 @@ namespace HeadSetupProUI.ViewModel
                         }
                         break;
                     case (int)AgentEventMap.EventMap.CALLBACK_MAJORFIRMWARE_DOWNGRADE:
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.CALLBACK_MAJORFIRMWARE_DOWNGRADE) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_MAJORFIRMWARE_DOWNGRADE +
                                              " - Recieved CALLBACK_MAJORFIRMWARE_DOWNGRADE ");
                         UpdateViewModel.ShowUpdateWindow(Resources.UpdateFailed, (IntPtr)100);
                         UpdateViewModel.ClosePopupWindowDuringUpdate();
@@ -605,29 +605,29 @@ namespace HeadSetupProUI.ViewModel
                         break;
 
                     case (int)AgentEventMap.EventMap.CALLBACK_CONFIG_SUCCESS:
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.CALLBACK_CONFIG_SUCCESS) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_CONFIG_SUCCESS +
                                              " - Recieved CALLBACK_CONFIG_SUCCESS ");
                         SettingsViewModel.GetSaveConfigurationStatus(true);
                         break;
                     case (int)AgentEventMap.EventMap.CALLBACK_CONFIG_FAILED:
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.CALLBACK_CONFIG_FAILED) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_CONFIG_FAILED +
                                              " - Recieved CALLBACK_CONFIG_FAILED ");
                         SettingsViewModel.GetSaveConfigurationStatus(false);
                         break;
 
                     case ((int)AgentEventMap.EventMap.CALLBACK_SHOW_MOMO_UPDATE_POPUP):
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.CALLBACK_SHOW_MOMO_UPDATE_POPUP) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_SHOW_MOMO_UPDATE_POPUP +
                                                  " - Recieved CALLBACK_SHOW_MOMO_UPDATE_POPUP ");
                         UpdateViewModel.ShowRemoveDeviceMessage(Resources.BTDDongleAlertMsg);
                         break;
                     case ((int)AgentEventMap.EventMap.CALLBACK_CLOSE_MOMO_UPDATE_POPUP):
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.CALLBACK_CLOSE_MOMO_UPDATE_POPUP) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_CLOSE_MOMO_UPDATE_POPUP +
                                                      " - Recieved CALLBACK_CLOSE_MOMO_UPDATE_POPUP ");
                         CloseRemoveDevicePopup();
                         break;
 
                     case (int)(AgentEventMap.EventMap.CALLBACK_DEVICE_IN_CALL):
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.CALLBACK_DEVICE_IN_CALL) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_DEVICE_IN_CALL +
                                                  " - Recieved CALLBACK_DEVICE_IN_CALL ");
                         CloseRemoveDevicePopup();
                         if(UpdatesViewModel.currentDevice!=null)
@@ -637,7 +637,7 @@ namespace HeadSetupProUI.ViewModel
                         break;
 
                     case (int)(AgentEventMap.EventMap.CALLBACK_DEVICE_IN_CALL_CONFIG):
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.CALLBACK_DEVICE_IN_CALL_CONFIG) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_DEVICE_IN_CALL_CONFIG +
                                                  " - Recieved CALLBACK_DEVICE_IN_CALL_CONFIG ");
                         CloseRemoveDevicePopup();
                         SettingsViewModel.EnableOtherControlDuringConfiguration(true);
@@ -651,17 +651,17 @@ namespace HeadSetupProUI.ViewModel
                         break;
                     case (int)AgentEventMap.EventMap.CALLBACK_CC_REDIAL:
                         CommonService.LogMsg(
-                            $"Event {(AgentEventMap.EventMap) AgentEventMap.EventMap.CALLBACK_CC_REDIAL} - Recieved CALLBACK_CC_REDIAL ");
+                            $"Event {AgentEventMap.EventMap.CALLBACK_CC_REDIAL} - Recieved CALLBACK_CC_REDIAL ");
                         GetSoftphoneNameForRedial();
                         break;
                     case (int)AgentEventMap.EventMap.CALLBACK_CC_STATE_CHANGE:
                         CommonService.LogMsg(
-                            $"Event {(AgentEventMap.EventMap) AgentEventMap.EventMap.CALLBACK_CC_STATE_CHANGE} - Recieved CALLBACK_CC_STATE_CHANGE ");
+                            $"Event {AgentEventMap.EventMap.CALLBACK_CC_STATE_CHANGE} - Recieved CALLBACK_CC_STATE_CHANGE ");
                         ChangeIconState(value1);
                         break;
                     case (int)AgentEventMap.EventMap.CALLBACK_CC_REDIAL_FAILED:
                         CommonService.LogMsg(
-                            $"Event {(AgentEventMap.EventMap) AgentEventMap.EventMap.CALLBACK_CC_REDIAL_FAILED} - Recieved CALLBACK_CC_REDIAL_FAILED ");
+                            $"Event {AgentEventMap.EventMap.CALLBACK_CC_REDIAL_FAILED} - Recieved CALLBACK_CC_REDIAL_FAILED ");
                         string message = Resources.ResourceManager.GetString(
                             "NoRedialHistory_Message",
                             new CultureInfo(OptionsMenuViewModel.GetLanguageCode()));
@@ -705,12 +705,12 @@ namespace HeadSetupProUI.ViewModel
                         ShowDeviceRecoveryMessageWindow(true, (int)MsgConstants.DEVICEBUSYFORUPDATE);
                         break;
                     case (int) AgentEventMap.EventMap.CALLBACK_VPNOTAVAILABLE_POPUP:
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.CALLBACK_VPNOTAVAILABLE_POPUP) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_VPNOTAVAILABLE_POPUP +
                                              " - Recieved CALLBACK_VPNOTAVAILABLE_POPUP ");
                         OptionsMenuViewModel.HandleCheckforUpdates(Resources.VoicePromptNotAvailable);
                         break;
                     case (int) AgentEventMap.EventMap.CALLBACK_Voice_Prompt_Activation:
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.CALLBACK_Voice_Prompt_Activation) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_Voice_Prompt_Activation +
                                                  " - Recieved CALLBACK_Voice_Prompt_Activation ");
                         if ((int)value1 == 1)
                         {
@@ -722,7 +722,7 @@ namespace HeadSetupProUI.ViewModel
                         }
                         break;
                     case (int)AgentEventMap.EventMap.CALLBACK_LOCK_TOGGLED:
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.CALLBACK_LOCK_TOGGLED) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_LOCK_TOGGLED +
                                                  " - Recieved CALLBACK_VPNOTAVAILABLE_POPUP ");
                         if ((int)value1 == 0)
                         {
@@ -730,7 +730,7 @@ namespace HeadSetupProUI.ViewModel
                         }
                         break;
                     case (int)AgentEventMap.EventMap.CALLBACK_INIATILIZATION_FAILED:
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.CALLBACK_INIATILIZATION_FAILED) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_INIATILIZATION_FAILED +
                                              " - Recieved CALLBACK_INIATILIZATION_FAILED ");
                         if (MainWindowViewModel.count == 0)
                         {
@@ -754,7 +754,7 @@ namespace HeadSetupProUI.ViewModel
                         }
                         break;
                     case (int)AgentEventMap.EventMap.CALLBACK_UI_RESTART_SERVICE_SUCCESS:
-                        CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)AgentEventMap.EventMap.CALLBACK_UI_RESTART_SERVICE_SUCCESS) +
+                        CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_UI_RESTART_SERVICE_SUCCESS +
                                              " - Recieved CALLBACK_UI_RESTART_SERVICE_SUCCESS ");
                         HomeViewModel.IsTryAgainButton = false;
                         MainWindowViewModel.count = 0;

@@ -47,7 +47,7 @@ namespace HeadSetupProUI.ViewModel
                                 if (currentDevice.IfwAdapter != (int)EnumDeviceFramework.BSPSeries)
                                 {
                                     CommonService.LogMsg("Device selected for update disconnected before starting update");
-                                    ((UpdatesViewModel)UpdateViewModel).SetUpdatesPage();
+                                    UpdateViewModel.SetUpdatesPage();
                                 }
                                 return;
                             }
@@ -237,7 +237,7 @@ namespace HeadSetupProUI.ViewModel
                         {
                             UpdatesViewModel.isCancelClicked = true;
                             IChangeState();
-                            ((UpdatesViewModel)UpdateViewModel).EnableOkButtonForProgressBar();
+                            UpdateViewModel.EnableOkButtonForProgressBar();
                         }
                     }
                 }
@@ -247,11 +247,11 @@ namespace HeadSetupProUI.ViewModel
                     {
                         if ((disconnectedDevice.ifwAdapter == (int)EnumDeviceFramework.Wireless) || (disconnectedDevice.ifwAdapter == (int)EnumDeviceFramework.WirelessDual))
                         {
-                            ((UpdatesViewModel)UpdateViewModel).RemoveDectHeadSetFromDeviceList(disconnectedDevice);
+                            UpdateViewModel.RemoveDectHeadSetFromDeviceList(disconnectedDevice);
                         }
                         CommonService.SetMainWindowNormalOpacity();
                         deviceupdateFailedWindow.Close();
-                        ((UpdatesViewModel)UpdateViewModel).SetUpdatesPage();
+                        UpdateViewModel.SetUpdatesPage();
                     }
                 }
                 if (removeDeviceWindow != null)
@@ -514,9 +514,9 @@ namespace HeadSetupProUI.ViewModel
                     CommonService.LogMsg("CloudUpdate Started for DeviceId: " + deviceId + " Mode: " + upgradeMode);
                     UpdatesViewModel.currentDevice.IsButtonEnabled = false;
                     UpdatesViewModel.IsCloudUpdateStarted = true;
-                    ((UpdatesViewModel)UpdateViewModel).DisableUpdateButtonOfAllDevices();
-                    ((UpdatesViewModel)UpdateViewModel).DisableOtherControlDuringUpdate();
-                    ((UpdatesViewModel)UpdateViewModel).IsCloudUpdateAllButtonEnabled = false;
+                    UpdateViewModel.DisableUpdateButtonOfAllDevices();
+                    UpdateViewModel.DisableOtherControlDuringUpdate();
+                    UpdateViewModel.IsCloudUpdateAllButtonEnabled = false;
                     if (UpdatesViewModel.isAutoUpdate == true)
                     {
                         IDeviceUpdateAsync(string.Empty, deviceId, deviceAddress, upgradeMode, true);
@@ -548,9 +548,9 @@ namespace HeadSetupProUI.ViewModel
                     CommonService.LogMsg("CloudRecovery Started for Device: " + deviceName + " Mode: " + upgradeMode);
                     UpdatesViewModel.currentDevice.IsButtonEnabled = false;
                     UpdatesViewModel.IsCloudUpdateStarted = true;
-                    ((UpdatesViewModel)UpdateViewModel).DisableUpdateButtonOfAllDevices();
-                    ((UpdatesViewModel)UpdateViewModel).DisableOtherControlDuringUpdate();
-                    ((UpdatesViewModel)UpdateViewModel).IsCloudUpdateAllButtonEnabled = false;
+                    UpdateViewModel.DisableUpdateButtonOfAllDevices();
+                    UpdateViewModel.DisableOtherControlDuringUpdate();
+                    UpdateViewModel.IsCloudUpdateAllButtonEnabled = false;
                     IRecoverDeviceAsync(deviceUpdateFilePath, deviceName, upgradeMode);
                 }
             }
@@ -573,10 +573,10 @@ namespace HeadSetupProUI.ViewModel
                 {
                     CommonService.LogMsg("LocalUpdate Started for DeviceId: " + deviceId + " Mode: " + upgradeMode);
                     UpdatesViewModel.IsLocalUpdateStarted = true;
-                    ((UpdatesViewModel)UpdateViewModel).DisableBrowseButtonForAllDevices();
-                    ((UpdatesViewModel)UpdateViewModel).DisableRemoveButtonForDevicesInUpdate();
-                    ((UpdatesViewModel)UpdateViewModel).DisableOtherControlDuringUpdate();
-                    ((UpdatesViewModel)UpdateViewModel).IsLocalUpdateAllButtonEnabled = false;
+                    UpdateViewModel.DisableBrowseButtonForAllDevices();
+                    UpdateViewModel.DisableRemoveButtonForDevicesInUpdate();
+                    UpdateViewModel.DisableOtherControlDuringUpdate();
+                    UpdateViewModel.IsLocalUpdateAllButtonEnabled = false;
                     IDeviceUpdateAsync(filePath, deviceId, deviceAddress, upgradeMode, false);
                 }
             }
@@ -599,10 +599,10 @@ namespace HeadSetupProUI.ViewModel
                 {
                     CommonService.LogMsg("LocalDeviceRecovery Started for Device: " + deviceName + " Mode: " + upgradeMode);
                     UpdatesViewModel.IsLocalUpdateStarted = true;
-                    ((UpdatesViewModel)UpdateViewModel).DisableBrowseButtonForAllDevices();
-                    ((UpdatesViewModel)UpdateViewModel).DisableRemoveButtonForDevicesInUpdate();
-                    ((UpdatesViewModel)UpdateViewModel).DisableOtherControlDuringUpdate();
-                    ((UpdatesViewModel)UpdateViewModel).IsLocalUpdateAllButtonEnabled = false;
+                    UpdateViewModel.DisableBrowseButtonForAllDevices();
+                    UpdateViewModel.DisableRemoveButtonForDevicesInUpdate();
+                    UpdateViewModel.DisableOtherControlDuringUpdate();
+                    UpdateViewModel.IsLocalUpdateAllButtonEnabled = false;
                     IRecoverDeviceAsync(deviceUpdateFilePath, deviceName, upgradeMode);
                 }
             }
@@ -677,8 +677,8 @@ namespace HeadSetupProUI.ViewModel
                 ni.Dispose();
                 callback = null;
                 callbackNew = null;
-                ((OptionsMenuViewModel)OptionsMenuViewModel).CloseLogFile();
-                ((OptionsMenuViewModel)OptionsMenuViewModel).CloseGuideFile();
+                OptionsMenuViewModel.CloseLogFile();
+                OptionsMenuViewModel.CloseGuideFile();
                 CloseBackgroundWindow();
                 System.Windows.Application.Current.Shutdown();
             }

@@ -51,7 +51,7 @@ namespace HeadSetupProUI.ViewModel
 
         public void ShowAllOpenedWindows()
         {
-            System.Windows.Window window = (System.Windows.Window)MainWindow;
+            System.Windows.Window window = MainWindow;
             if (window != null)
             {
                 _ = System.Windows.Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background,
@@ -67,9 +67,9 @@ namespace HeadSetupProUI.ViewModel
                 window.ShowInTaskbar = true;
 
             }
-            ((OptionsMenuViewModel)OptionsMenuViewModel).ShowCheckForUpdatesWindow();
-            ((UpdatesViewModel)UpdateViewModel).ShowPostPoneWindow();
-            ((UpdatesViewModel)UpdateViewModel).ShowUpdatesTab();
+            OptionsMenuViewModel.ShowCheckForUpdatesWindow();
+            UpdateViewModel.ShowPostPoneWindow();
+            UpdateViewModel.ShowUpdatesTab();
 
         }
 
@@ -86,7 +86,7 @@ namespace HeadSetupProUI.ViewModel
                 IsLanguageChangeClicked = true;
                 CreateUserPreferenceLanguageConfig(languageName);
                 SetTray();
-                ((OptionsMenuViewModel)OptionsMenuViewModel).UpdateLanguages(languageName);
+                OptionsMenuViewModel.UpdateLanguages(languageName);
                 CheckConnectedDevices();
 
             }
@@ -223,7 +223,7 @@ namespace HeadSetupProUI.ViewModel
             try
             {
                 busyLight.Visible = isVisible;
-                ((OptionsMenuViewModel)OptionsMenuViewModel).EnableBusyLight(isVisible);
+                OptionsMenuViewModel.EnableBusyLight(isVisible);
             }
             catch (Exception ex)
             {
@@ -236,7 +236,7 @@ namespace HeadSetupProUI.ViewModel
             try
             {
                 advancedBusyLight.Visible = isVisible;
-                ((OptionsMenuViewModel)OptionsMenuViewModel).EnableAdvancedBusyLight(isVisible);
+                OptionsMenuViewModel.EnableAdvancedBusyLight(isVisible);
             }
             catch (Exception ex)
             {
@@ -270,7 +270,7 @@ namespace HeadSetupProUI.ViewModel
 
                     }
                 }
-                ((OptionsMenuViewModel)OptionsMenuViewModel).UpdateOptionMenuBusyLightValue(configSettings);
+                OptionsMenuViewModel.UpdateOptionMenuBusyLightValue(configSettings);
 
             }
             catch (Exception ex)
@@ -327,7 +327,7 @@ namespace HeadSetupProUI.ViewModel
                         }
 
                     }
-                    ((OptionsMenuViewModel)OptionsMenuViewModel).UpdateOptionMenuAdvancedBusyLightValue(configSettings);
+                    OptionsMenuViewModel.UpdateOptionMenuAdvancedBusyLightValue(configSettings);
                 }
             }
             catch (Exception ex)
@@ -375,10 +375,10 @@ namespace HeadSetupProUI.ViewModel
         public void SilentUpdateStart(List<PayloadDetails> payloadDetails)
         {
             CommonService.LogMsg("Payload silentupdate: " + JsonConvert.SerializeObject(payloadDetails));
-            ((UpdatesViewModel)UpdateViewModel).IsSilentUpdate = true;
-            ((UpdatesViewModel)UpdateViewModel).ClosePopupWindowDuringUpdate();
-            ((MainWindow)MainWindow).SwitchToOtherTab(Constants.TabItems.TabSelectionEnum.UpdatesTab);
-            ((UpdatesViewModel)UpdateViewModel).DisableOtherControlDuringUpdate();
+            UpdateViewModel.IsSilentUpdate = true;
+            UpdateViewModel.ClosePopupWindowDuringUpdate();
+            MainWindow.SwitchToOtherTab(Constants.TabItems.TabSelectionEnum.UpdatesTab);
+            UpdateViewModel.DisableOtherControlDuringUpdate();
             List<SilentUpdateDetails> silentUpdateDetails = null;
             if (connectedDevices != null && connectedDevices.Count > 0)
             {
@@ -436,7 +436,7 @@ namespace HeadSetupProUI.ViewModel
                         if (UpdatesViewModel.currentDevice.IfwAdapter == (int)Model.DevicePath.serial_usb_com_port && UpdatesViewModel.currentDevice.DevicePath.Contains("MasterHSPaired@"))
                         {
 
-                            ((UpdatesViewModel)UpdateViewModel).AddModiSilentUpdateDevices(UpdatesViewModel.currentDevice);
+                            UpdateViewModel.AddModiSilentUpdateDevices(UpdatesViewModel.currentDevice);
                             UpdatesViewModel.currentDevice.CloudUpdateProgressBarVisibilty = Visibility.Visible;
                             UpdatesViewModel.modiBaseDevice = connectedUpdateDevices.Where(x => x.IfwAdapter == (int)Model.DevicePath.serial_usb_com_port && !x.DevicePath.Contains("MasterHSPaired@")).FirstOrDefault();
                             if (UpdatesViewModel.modiBaseDevice != null)
@@ -456,7 +456,7 @@ namespace HeadSetupProUI.ViewModel
                             }
                             if (UpdatesViewModel.modiBaseDevice != null)
                             {
-                                ((UpdatesViewModel)UpdateViewModel).AddModiSilentUpdateDevices(UpdatesViewModel.modiBaseDevice);
+                                UpdateViewModel.AddModiSilentUpdateDevices(UpdatesViewModel.modiBaseDevice);
                             }
                         }
 
@@ -497,15 +497,15 @@ namespace HeadSetupProUI.ViewModel
                         UpdatesViewModel.currentDevice.ProductImage = File.Exists(applicationPath1) ? new BitmapImage(new Uri(applicationPath1)) : new BitmapImage(new Uri(defaultDeviceImagePath));
                         object sender = new object();
 
-                        ((OptionsMenuViewModel)OptionsMenuViewModel).Normal_Click(sender);
+                        OptionsMenuViewModel.Normal_Click(sender);
                         CommonService.LogMsg("Device Id is received and current device is updated");
                         return;
                     }
                 }
             }
 
-            ((UpdatesViewModel)UpdateViewModel).WarningMessageForUpdate = Visibility.Visible;
-            ((UpdatesViewModel)UpdateViewModel).WarningMessage = Resources.SilentUpdate_Progress;
+            UpdateViewModel.WarningMessageForUpdate = Visibility.Visible;
+            UpdateViewModel.WarningMessage = Resources.SilentUpdate_Progress;
         }
 
         /// <summary>
@@ -516,7 +516,7 @@ namespace HeadSetupProUI.ViewModel
         {
             try
             {
-                ((UpdatesViewModel)UpdateViewModel).WarningMessage = Resources.UpdateStatus_Progress + " " + value.ToString() + "%";
+                UpdateViewModel.WarningMessage = Resources.UpdateStatus_Progress + " " + value.ToString() + "%";
             }
             catch (Exception ex)
             {
@@ -531,8 +531,8 @@ namespace HeadSetupProUI.ViewModel
         {
             try
             {
-                ((UpdatesViewModel)UpdateViewModel).StartProgressBar();
-                ((UpdatesViewModel)UpdateViewModel).WarningMessage = Resources.Downloading;
+                UpdateViewModel.StartProgressBar();
+                UpdateViewModel.WarningMessage = Resources.Downloading;
             }
             catch (Exception ex)
             {
@@ -555,7 +555,7 @@ namespace HeadSetupProUI.ViewModel
         {
             try
             {
-                ((UpdatesViewModel)UpdateViewModel).WarningMessage = Resources.DownloadCompleted;
+                UpdateViewModel.WarningMessage = Resources.DownloadCompleted;
             }
             catch (Exception ex)
             {
@@ -586,8 +586,8 @@ namespace HeadSetupProUI.ViewModel
         {
             try
             {
-                ((UpdatesViewModel)UpdateViewModel).EnableOkButtonForProgressBar();
-                ((UpdatesViewModel)UpdateViewModel).IsSilentUpdate = false;
+                UpdateViewModel.EnableOkButtonForProgressBar();
+                UpdateViewModel.IsSilentUpdate = false;
             }
             catch (Exception ex)
             {

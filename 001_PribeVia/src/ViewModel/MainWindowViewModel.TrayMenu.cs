@@ -237,7 +237,7 @@ namespace HeadSetupProUI.ViewModel
                 miStatus = new ToolStripMenuItem();
                 miStatus.Name = "Language";
                 miStatus.Text = Resources.TrayLanguage;
-                foreach (Language language in ((OptionsMenuViewModel)OptionsMenuViewModel).Languages)
+                foreach (Language language in OptionsMenuViewModel.Languages)
                 {
                     ToolStripMenuItem miLanguage = new ToolStripMenuItem();
                     miLanguage.Name = language.LanguageName;
@@ -276,7 +276,7 @@ namespace HeadSetupProUI.ViewModel
 
                 ni.ContextMenuStrip = menu;
 
-                ((MainWindow)MainWindow).UpdateTabItemsLanguages();
+                MainWindow.UpdateTabItemsLanguages();
             }
             catch (Exception ex)
             {
@@ -338,24 +338,24 @@ namespace HeadSetupProUI.ViewModel
 
         protected void BusyLight_Click(object sender, EventArgs e)
         {
-            ((OptionsMenuViewModel)OptionsMenuViewModel).BusyLight_Click(sender);
+            OptionsMenuViewModel.BusyLight_Click(sender);
         }
 
         protected void AdvancedBusyLight_Click(object sender, EventArgs e)
         {
-            ((OptionsMenuViewModel)OptionsMenuViewModel).AdvancedBusyLight_Click(sender);
+            OptionsMenuViewModel.AdvancedBusyLight_Click(sender);
         }
 
         protected void LogFile_Click(object sender, EventArgs e)
         {
-            ((OptionsMenuViewModel)OptionsMenuViewModel).LogFile_Click(sender);
+            OptionsMenuViewModel.LogFile_Click(sender);
         }
 
         protected void Email_Click(object sender, EventArgs e)
         {
             try
             {
-                ((OptionsMenuViewModel)OptionsMenuViewModel).Mail_Click(sender);
+                OptionsMenuViewModel.Mail_Click(sender);
                 foreach (System.Windows.Window window in Application.Current.Windows)
                 {
                     if (window.Title.Contains("HeadSetup"))
@@ -372,7 +372,7 @@ namespace HeadSetupProUI.ViewModel
 
         protected void UserGuide_Click(object sender, EventArgs e)
         {
-            ((OptionsMenuViewModel)OptionsMenuViewModel).UserGuide_Click(sender);
+            OptionsMenuViewModel.UserGuide_Click(sender);
         }
 
         protected void Language_Click(object sender, EventArgs e)
@@ -392,7 +392,7 @@ namespace HeadSetupProUI.ViewModel
 
         protected void Exit_Click(object sender, EventArgs e)
         {
-            ((OptionsMenuViewModel)OptionsMenuViewModel).HandleExit();
+            OptionsMenuViewModel.HandleExit();
         }
 
         private void NotifyIcon_BalloonTipClicked(object sender, EventArgs e)
@@ -404,14 +404,14 @@ namespace HeadSetupProUI.ViewModel
                     if (IsUpdateTabFocus)
                     {
                         CommonService.LogMsg("Focusing to Updates Page");
-                        ((MainWindow)MainWindow).SwitchToOtherTab(TabItems.TabSelectionEnum.UpdatesTab);
-                        ((OptionsMenuViewModel)OptionsMenuViewModel).Normal_Click(sender);
+                        MainWindow.SwitchToOtherTab(TabItems.TabSelectionEnum.UpdatesTab);
+                        OptionsMenuViewModel.Normal_Click(sender);
                         IsUpdateTabFocus = false;
                     }
                     else
                     {
                         CommonService.LogMsg("Focusing to Home Page");
-                        ((MainWindow)MainWindow).SwitchToOtherTab(TabItems.TabSelectionEnum.HomeTab);
+                        MainWindow.SwitchToOtherTab(TabItems.TabSelectionEnum.HomeTab);
                     }
                 }
                 ShowAllOpenedWindows();

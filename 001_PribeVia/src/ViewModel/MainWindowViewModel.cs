@@ -168,7 +168,7 @@ namespace HeadSetupProUI.ViewModel
                     {
                         string readFile = reader.ReadToEnd();
                         JObject root = JObject.Parse(readFile);
-                        currentVersion = ((JToken)root).First.Last.ToString();
+                        currentVersion = root.First.Last.ToString();
                     }
                 }
             }
@@ -253,8 +253,8 @@ namespace HeadSetupProUI.ViewModel
                             Override = item["Override"].ToString()
                         }).ToList();
 
-                        languageSelectedDuringInstallation = (string)jsonData[0].Language;
-                        overRideValue = (string)jsonData[0].Override;
+                        languageSelectedDuringInstallation = jsonData[0].Language;
+                        overRideValue = jsonData[0].Override;
 
                         CommonService.LogMsg("Language Selected During Installation: " + languageSelectedDuringInstallation + " Override Value: " + overRideValue);
                     }

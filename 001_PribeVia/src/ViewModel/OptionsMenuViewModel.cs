@@ -283,7 +283,7 @@ namespace HeadSetupProUI.ViewModel
         /// <param name="sender">the busy light feature value</param>
         public void BusyLight_Click(object sender)
         {
-            ((MainWindowViewModel)MainWindowViewModel).UpdateTrayIconBusyLightValue(SaveSoftPhoneSetting(SP_FeatureName.Busy_Light_Integration_Level_HSUP, (string)sender));
+            MainWindowViewModel.UpdateTrayIconBusyLightValue(SaveSoftPhoneSetting(SP_FeatureName.Busy_Light_Integration_Level_HSUP, (string)sender));
         }
 
         /// <summary>
@@ -292,7 +292,7 @@ namespace HeadSetupProUI.ViewModel
         /// <param name="sender">the advanced busy light feature value</param>
         public void AdvancedBusyLight_Click(object sender)
         {
-            ((MainWindowViewModel)MainWindowViewModel).UpdateTrayIconAdvancedBusyLightValue(SaveSoftPhoneSetting(SP_FeatureName.LED_Color_ABL, (string)sender));
+            MainWindowViewModel.UpdateTrayIconAdvancedBusyLightValue(SaveSoftPhoneSetting(SP_FeatureName.LED_Color_ABL, (string)sender));
         }
 
         /// <summary>

@@ -80,7 +80,7 @@ namespace HeadSetupProUI.ViewModel
                 if (HSDeviceInfo == null || string.IsNullOrEmpty(HSDeviceInfo.Value.deviceName) || DEVICE_FOR_SI == null)
                     return;
 
-                string LangCode = ((OptionsMenuViewModel)OptionsMenuViewModel).GetLanguageCode();
+                string LangCode = OptionsMenuViewModel.GetLanguageCode();
 
                 DeviceConfigurationSettings devConfigSettings = DEVICE_FOR_SI;
                 GroupConfigurationSettings SoftphoneIntegrationSettings = GetSoftphoneIntegration(devConfigSettings.GroupConfigurationSettings.FirstOrDefault(nme => nme.FeatureGroupName == SoftphoneTabGroups.Softphone_Integration_HSUP.ToString()), LangCode, HSDeviceInfo);
@@ -107,7 +107,7 @@ namespace HeadSetupProUI.ViewModel
                     List<DeviceConfigurationSettings> copyConfigsDevice = deviceConfigurationSettingsList;
                     copyConfigsDevice.FirstOrDefault(y => y.DeviceName.Equals(Resources.Softphone)).GroupConfigurationSettings.RemoveAt(2);
                     ConfigSettings = copyConfigsDevice;
-                    ((MainWindowViewModel)MainWindowViewModel).ChangeBusyLightVisibility(false);
+                    MainWindowViewModel.ChangeBusyLightVisibility(false);
                 }
 
                 if (ConfigSettings != null)

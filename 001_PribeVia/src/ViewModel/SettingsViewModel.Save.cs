@@ -363,7 +363,7 @@ public void UpdateSettingsForVPLangUpdate() // Called on resetting the current V
                     {
                         DeviceId = "WebToolWindows",
                         DeviceName = Resources.Softphone,
-                        IfwAdapter = (int)Constants.IfwAdapter.SOFTPHONE
+                        IfwAdapter = Constants.IfwAdapter.SOFTPHONE
 
                     };
                     config = new Configuration()

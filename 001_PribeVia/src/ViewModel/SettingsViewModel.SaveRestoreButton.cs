@@ -88,7 +88,7 @@ namespace HeadSetupProUI.ViewModel
                         if (deviceSelected.GroupConfigurationSettings.Count == 4)
                         {
                             Configuration _softphoneConfigs = null;
-                            DeviceInfo? selectedDevice = default(DeviceInfo?);
+                            DeviceInfo? selectedDevice = null;
 
                             List<DeviceInfo> connectedDeviceInfo = MainWindowViewModel.connectedDevices;
                             if (connectedDeviceInfo != null)
@@ -98,7 +98,7 @@ namespace HeadSetupProUI.ViewModel
                         
                             List<string> softphoneConfigValues = new List<string>();
 
-                            if (selectedDevice.HasValue && selectedDevice.HasValue && !string.IsNullOrWhiteSpace(selectedDevice.Value.softphoneFeatures))
+                            if (selectedDevice.HasValue && !string.IsNullOrWhiteSpace(selectedDevice.Value.softphoneFeatures))
                             {
                                 softphoneConfigValues = JsonConvert.DeserializeObject<List<string>>(selectedDevice.Value.softphoneFeatures);
                             }
@@ -172,7 +172,7 @@ namespace HeadSetupProUI.ViewModel
                         {
                             DeviceInfo? currentDevice = connectedDeviceList?.
                             FirstOrDefault(x => x.deviceName == defaultDeviceSelected.Split('(').FirstOrDefault().Trim());
-                            if (currentDevice.HasValue && currentDevice.HasValue && !string.IsNullOrWhiteSpace(currentDevice.Value.softphoneFeatures))
+                            if (currentDevice.HasValue && !string.IsNullOrWhiteSpace(currentDevice.Value.softphoneFeatures))
                             {
                                 var features = JsonConvert.DeserializeObject<List<string>>(currentDevice.Value.softphoneFeatures);
                                 if (features != null && features.Count > 0)
@@ -195,7 +195,7 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 IsAlwaysAudioVisible = Visibility.Collapsed;
                             }
-                            if (currentDevice.HasValue && currentDevice.HasValue && !currentDevice.Value.dualSoftphoneSupport)
+                            if (currentDevice.HasValue && !currentDevice.Value.dualSoftphoneSupport)
                             {
                                 IsDisableCCVisible = Visibility.Visible;
                                 IsDisableCCMessageVisible = Visibility.Visible;
@@ -245,14 +245,14 @@ namespace HeadSetupProUI.ViewModel
                         List<Configuration> currentConfigSettings = selectedDeviceConfigs.Where(p => !deviceSettings.
                         Any(l => p.FeatureName == l.FeatureName
                         && p.FeatureValue == l.SelectedFeatureItem)).ToList();                       
-                        bool isSettingChanged = currentConfigSettings.Any(r => deviceSettings.Where(d => d.SelectedFeatureItem != null).Select((DeviceSetting s) => s.FeatureName).Contains(r.FeatureName));
+                        bool isSettingChanged = currentConfigSettings.Any(r => deviceSettings.Where(d => d.SelectedFeatureItem != null).Select(s => s.FeatureName).Contains(r.FeatureName));
                         List<Configuration> settingsNeedDevReboot = currentConfigSettings.Where(p => deviceSettings.
                         Any(l => p.FeatureName == l.FeatureName && l.IsRebootRequired == AgentEventMap.IsConfigForDeviceReboot.YES.ToString())).ToList();                        
                         List<Configuration> restartWarningMessageForFeatures = currentConfigSettings.Where(p => deviceSettings.
                         Any(l => p.FeatureName == l.FeatureName && l.IsWarningRequired == AgentEventMap.IsConfigForDeviceReboot.YES.ToString()
                         && l.ControlType==DeviceSettingControlType.DropDown.ToString())
                         && p.Options != null).ToList();                        
-                        bool rebootRequiredforFeatures = currentConfigSettings.Any(r => Enum.GetNames(typeof(AgentEventMap.ModiRebootConfigs)).ToList().Select(s => s.ToString()).Contains(r.FeatureName));
+                        bool rebootRequiredforFeatures = currentConfigSettings.Any(r => Enum.GetNames(typeof(AgentEventMap.ModiRebootConfigs)).Contains(r.FeatureName));
 
                         if ((currentConfigSettings != null && currentConfigSettings.Count > 0) & isSettingChanged)
                         {

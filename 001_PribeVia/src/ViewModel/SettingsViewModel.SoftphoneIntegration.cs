@@ -75,7 +75,7 @@ namespace HeadSetupProUI.ViewModel
             Configuration softphoneConfigInfo = null;
             List<String> softphoneCapabilities = new List<String>();
 
-            if (selectedHS != null && selectedHS != null && !string.IsNullOrWhiteSpace(selectedHS.Value.softphoneFeatures))
+            if (selectedHS != null && !string.IsNullOrWhiteSpace(selectedHS.Value.softphoneFeatures))
             {
                 softphoneCapabilities = JsonConvert.DeserializeObject<List<String>>(selectedHS.Value.softphoneFeatures);
             }
@@ -179,8 +179,8 @@ namespace HeadSetupProUI.ViewModel
                                     var deviceInfo = selectedHS.Value;
                                     if (deviceInfo.ifwAdapter.Equals(5))
                                     {
-                                       ((MainWindowViewModel)MainWindowViewModel).ChangeBusyLightVisibility(true);
-                                       ((MainWindowViewModel)MainWindowViewModel).UpdateTrayIconBusyLightValue(HeadSetupProUI.ViewModel.MainWindowViewModel.connectedSoftPhoneSettings?.CCConfigs);
+                                       MainWindowViewModel.ChangeBusyLightVisibility(true);
+                                       MainWindowViewModel.UpdateTrayIconBusyLightValue(HeadSetupProUI.ViewModel.MainWindowViewModel.connectedSoftPhoneSettings?.CCConfigs);
                                     }
                                 }
                                 if (softphoneIntegrationFeature.Preference == ConfigurationPreference.Tenant)

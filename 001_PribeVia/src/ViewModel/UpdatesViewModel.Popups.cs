@@ -77,15 +77,15 @@ namespace HeadSetupProUI.ViewModel
                                 postponeUpdateWindow.Closing += postponeUpdateWindow_Closing;
                                 ShowMainWindow();
                                 postponeUpdateWindow.btnPostpone.IsEnabled = !(oneHourTimer != null && oneHourTimer.IsEnabled.Equals(true));
-                                ((MainWindow)MainWindow).SwitchToOtherTab(TabSelectionEnum.UpdatesTab);
+                                MainWindow.SwitchToOtherTab(TabSelectionEnum.UpdatesTab);
                                 CommonService.PopUpWindow(postponeUpdateWindow);
                             }));
-                            ((Window)MainWindow).Activate();
+                            MainWindow.Activate();
                             postponeUpdateWindow.Activate();
                         }
                         else
                         {
-                            ((MainWindow)MainWindow).SwitchToOtherTab(TabSelectionEnum.UpdatesTab);
+                            MainWindow.SwitchToOtherTab(TabSelectionEnum.UpdatesTab);
                             if (postponeUpdateWindow != null && string.IsNullOrEmpty(updateMessage))
                             {
                                 postponeUpdateWindow.UpdateForceUpdateDevicesList(forceUpdatesList);
@@ -366,7 +366,7 @@ namespace HeadSetupProUI.ViewModel
                 {
                     CommonService.LogMsg("Bring PostPoneWindow Into Focus");
                     CommonService.SetMainWindowGrayOpacity();
-                    ((MainWindow)MainWindow).SwitchToOtherTab(TabSelectionEnum.UpdatesTab);
+                    MainWindow.SwitchToOtherTab(TabSelectionEnum.UpdatesTab);
                     if (postponeUpdateWindow.IsVisible)
                     {
                         postponeUpdateWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
@@ -489,7 +489,7 @@ namespace HeadSetupProUI.ViewModel
             {
                 if (IsCloudUpdateStarted || IsLocalUpdateStarted || !string.IsNullOrEmpty(AlertWindow.SelectedDeviceName) || IsSilentUpdate)
                 {
-                    ((MainWindow)MainWindow).SwitchToOtherTab(TabSelectionEnum.UpdatesTab);
+                    MainWindow.SwitchToOtherTab(TabSelectionEnum.UpdatesTab);
                 }
             }
             catch (Exception ex)
@@ -504,7 +504,7 @@ namespace HeadSetupProUI.ViewModel
         {
             try
             {
-                var mainWindow = (Window)MainWindow;
+                var mainWindow = MainWindow;
                 Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, new Action(() =>
                 {
                     mainWindow.WindowState = WindowState.Normal;

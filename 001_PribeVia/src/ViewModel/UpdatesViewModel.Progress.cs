@@ -388,7 +388,7 @@ namespace HeadSetupProUI.ViewModel
                 worker.ProgressChanged += new ProgressChangedEventHandler(worker_ProgressChanged);
 
                 worker.RunWorkerAsync();
-                if (UpdatesViewModel.currentDevice != null && UpdatesViewModel.currentDevice != null)
+                if (UpdatesViewModel.currentDevice != null)
                 {
                     if (currentDevice.LocalUpdateProgressBarVisibilty == Visibility.Collapsed || currentDevice.CloudUpdateProgressBarVisibilty == Visibility.Collapsed)
                     {

@@ -251,7 +251,7 @@ namespace HeadSetupProUI.ViewModel
             try
             {
                 CommonService.LogMsg("Back Button Clicked on Updates Page");
-                (MainWindow as MainWindow).SwitchToOtherTab(TabItems.TabSelectionEnum.HomeTab);
+                MainWindow.SwitchToOtherTab(TabItems.TabSelectionEnum.HomeTab);
               
             }
             catch (Exception ex)

@@ -225,7 +225,7 @@ namespace HeadSetupProUI.ViewModel
                         currentDevice.LocalUpdateCurrentVersionVisibilty = Visibility.Visible;
                         currentDevice.LocalUpdateProgressBarVisibilty = Visibility.Collapsed;
                     }
-					if (currentDevice.ProductName.Contains("Presence")|| currentDevice.ProductName.Contains("BTD 800") || currentDevice.ProductName.Contains("MB Pro") || currentDevice.ProductName.Contains("Presence"))
+					if (currentDevice.ProductName.Contains("Presence")|| currentDevice.ProductName.Contains("BTD 800") || currentDevice.ProductName.Contains("MB Pro"))
                     {
                         currentDevice.CloudUpdateProgressBarVisibilty = Visibility.Collapsed;
                         currentDevice.CloudUpdateCurrentVersionVisibilty = Visibility.Visible;                        
