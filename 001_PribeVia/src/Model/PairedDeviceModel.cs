@@ -275,15 +275,13 @@ namespace HeadSetupProUI.Model
         {
             try
             {
-                string jresult = string.Empty;
                 PairedDevices pd = (PairedDevices)obj;
                 object cmdString = new { deviceIndex = pd.DeviceIndex, operation = "Lock" };
-                jresult = Newtonsoft.Json.JsonConvert.SerializeObject(cmdString);
+                string jresult = Newtonsoft.Json.JsonConvert.SerializeObject(cmdString);
                 List<PairedDevices> lstPairedDevices = CurrentDeviceSetting.PairedDevices.ToList();
                 lstPairedDevices.FirstOrDefault(x => x.DeviceIndex == pd.DeviceIndex).ToggledDeviceIndex = pd.DeviceIndex;
                 CurrentDeviceSetting.PairedDevices = new System.Collections.ObjectModel.ObservableCollection<PairedDevices>(lstPairedDevices);
-                SettingsViewModel settingsViewModel = SettingsViewModel;
-                settingsViewModel.ExecuteDeviceFeaturesCommand(CurrentDeviceSetting, jresult);
+                SettingsViewModel.ExecuteDeviceFeaturesCommand(CurrentDeviceSetting, jresult);
             }
             catch (Exception ex)
             {

@@ -134,8 +134,7 @@ namespace HeadSetupProUI.PopupWindows
                 IsBtnCancelClicked = true;
                 IsBtnOKClicked = false;
 
-                var connectedDevice1 = MainWindowViewModel.connectedDevices;
-                DeviceInfo? connectedDevice = connectedDevice1.Where(x => x.deviceName.Contains(ViewModelBase.SettingsViewModel.SelectedDevice.DeviceName)).Cast<DeviceInfo?>().FirstOrDefault();
+                DeviceInfo? connectedDevice = MainWindowViewModel.connectedDevices.Where(x => x.deviceName.Contains(ViewModelBase.SettingsViewModel.SelectedDevice.DeviceName)).Cast<DeviceInfo?>().FirstOrDefault();
                 if (connectedDevice != null)
                 {
                     var configSettings = ViewModelBase.SettingsViewModel.DeserializeConfigValues(connectedDevice.Value.configs);

@@ -81,8 +81,7 @@ namespace HeadSetupProUI.PopupWindows
             IsContinueButtonClicked = true;
             CloseAllPopups();
             List<DeviceInfo> devices = MainWindowViewModel.connectedDevices.Where(x => x.isRecoveryDevice == true).ToList();
-            ViewModel.UpdatesViewModel updateViewModel = Model.ViewModelBase.UpdateViewModel;
-            updateViewModel.UpdateDevice_Click(commonService.ConvertDeviceInfoListToUpdateInfoList(devices).FirstOrDefault(x=>x.IsRecoveryDevice));
+            Model.ViewModelBase.UpdateViewModel.UpdateDevice_Click(commonService.ConvertDeviceInfoListToUpdateInfoList(devices).FirstOrDefault(x=>x.IsRecoveryDevice));
         }
 
         /// <summary>

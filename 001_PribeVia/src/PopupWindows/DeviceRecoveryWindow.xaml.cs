@@ -97,14 +97,12 @@ namespace HeadSetupProUI.PopupWindows
 
         private Model.UpdateInfo GetSelectedDevice(Model.DeviceRecovery _drecovery)
         {
-            Model.UpdateInfo _uinfo = new Model.UpdateInfo()
+            return new Model.UpdateInfo()
             {
                 ProductName = _drecovery.ProductName,
                 ProductImage = _drecovery.ProductImage,
                 IsRecoveryDevice = true
             };
-
-            return _uinfo;
         }
         #endregion
 

@@ -69,10 +69,7 @@ namespace HeadSetupProUI.PopupWindows
                 if (isConditionMet)
                 {
                     // device based headings for voice prompts langauge change
-                    string voicePromptLanguageChangeLabel = Properties.Resources.VP_LanguageChange_UserMsg;
-
-
-                    txtBlockAlertMessage.Text = voicePromptLanguageChangeLabel;
+                    txtBlockAlertMessage.Text = Properties.Resources.VP_LanguageChange_UserMsg;
                 }
             }
             CommonService.SetMainWindowGrayOpacity();
@@ -134,8 +131,7 @@ namespace HeadSetupProUI.PopupWindows
                 if (configObject.GetType() == typeof(Model.PairedDevices))
                 {
                     PairedDevices pairedDeviceTemp = (PairedDevices)configObject;
-                    string query = string.Empty;
-                    query = JsonConvert.SerializeObject(new { index = pairedDeviceTemp.DeviceIndex, action = "Delete" });
+                    string query = JsonConvert.SerializeObject(new { index = pairedDeviceTemp.DeviceIndex, action = "Delete" });
                     ViewModelBase.SettingsViewModel.ExecuteDeviceFeaturesCommand(pairedDeviceTemp.CurrentDeviceSetting, query);
                 }
                 else if (configObject.GetType() == typeof(Model.DeviceSetting))

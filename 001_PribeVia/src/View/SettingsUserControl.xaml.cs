@@ -81,8 +81,7 @@ namespace HeadSetupProUI.View
         {
             try
             {
-                DeviceSetting sidetoneDeviceSetting = null;
-                sidetoneDeviceSetting = ViewModelBase.SettingsViewModel
+                DeviceSetting sidetoneDeviceSetting = ViewModelBase.SettingsViewModel
                 .SelectedDevice.GroupConfigurationSettings.SelectMany(x => x.DeviceSettings).ToList()
                 .FirstOrDefault(y => (y.FeatureName == SelectedFeatureName.Sidetone_Modi.ToString()) ||
                 (y.FeatureName == SelectedFeatureName.Sidetone_Scorpio.ToString()) || (y.FeatureName == SelectedFeatureName.Sidetone_Capricon.ToString()));

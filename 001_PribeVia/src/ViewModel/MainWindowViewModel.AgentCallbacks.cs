@@ -306,8 +306,7 @@ namespace HeadSetupProUI.ViewModel
                         case CPCallBack.Voice_Prompt_Activation:
                             {
                                 CommonService.LogMsg("Event: " + CPCallBack.Voice_Prompt_Activation + " - Recieved from Agent.");
-                                SettingsViewModel settingsVM = ViewModelBase.SettingsViewModel;
-                                settingsVM.VoicePromptLanguageChangeCallback();
+                                ViewModelBase.SettingsViewModel.VoicePromptLanguageChangeCallback();
                             }
                             break;
                         case CPCallBack.Voice_Prompt_Change_Success:
@@ -424,8 +423,7 @@ namespace HeadSetupProUI.ViewModel
                         case AgentEventMap.EventMap.UPDATE_PROGRESS:
                             ViewModelBase.UpdateViewModel.WarningMessageForUpdate = Visibility.Visible;
                             CommonService.LogMsg("Event " + AgentEventMap.EventMap.UPDATE_PROGRESS + " - Call Back for UpdateForce. Display DataBridge_Update_Popup");
-                            UpdatesViewModel updatesVM = ViewModelBase.UpdateViewModel;
-                            updatesVM.WarningMessage = Properties.Resources.UpdateStatus_Progress + " " + value1.ToString() + "%";
+                            ViewModelBase.UpdateViewModel.WarningMessage = Properties.Resources.UpdateStatus_Progress + " " + value1.ToString() + "%";
                             if ((int)value1 > 0)
                                 UpdatesViewModel.IsProgressBarEventRecieved = true;
                             break;
@@ -682,9 +680,7 @@ namespace HeadSetupProUI.ViewModel
                 }
                 else
                 {
-                    previouslyConnectedDevices = new List<DeviceInfo>();
                     previouslyConnectedDevices = connectedDevices;
-                    connectedDevices = new List<DeviceInfo>();
                     connectedDevices = currentConnectedDevices;
                     if (!IsLanguageChangeClicked)
                     {

@@ -130,11 +130,10 @@ namespace HeadSetupProUI.ViewModel
                             CommonService.LogMsg("Event " + ((AgentEventMap.EventMap)agentEvent) +
                                                  " - Recieved CALLBACK_INIATILIZATION_DONE ");
                             CommonService.IsCallControlAvailable = ((int) value1 == 1)?true:false;
-                                bool value = true;
                                 CommonService.IsControlEnabled = true;
                                 OptionsMenuViewModel.EnableOptions(true);
                                 SettingsViewModel.EnableAllButtons(true);
-                                SettingsViewModel.UpdateSaveRestoreButton(value);
+                                SettingsViewModel.UpdateSaveRestoreButton(true);
                         }
                         break;
                     case (int)AgentEventMap.EventMap.CALLBACK_SHUTDOWN_DONE:
@@ -510,8 +509,7 @@ namespace HeadSetupProUI.ViewModel
                         PostponeUpdateWindow.IsForceUpdateStarted = false;
                         if (UpdatesViewModel.currentDevice != null)
                         {
-                            var updateInfo = UpdatesViewModel.currentDevice;
-                            UpdateViewModel.ShowConnectDeviceWindow(updateInfo);
+                            UpdateViewModel.ShowConnectDeviceWindow(UpdatesViewModel.currentDevice);
                         }
                         break;
                     case (int)AgentEventMap.EventMap.TRIGGER_DUPLEX_DEVICE_UPDATE:

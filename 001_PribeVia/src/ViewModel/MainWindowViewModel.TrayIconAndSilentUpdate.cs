@@ -495,9 +495,7 @@ namespace HeadSetupProUI.ViewModel
                         string productName1 = UpdatesViewModel.currentDevice.ProductName.Split('(').FirstOrDefault().TrimEnd().Replace(' ', '_');
                         string applicationPath1 = pathTillNamespace + "\\PELLABEX" + "\\PELLABEX Connect" + "\\Images\\UpdatesImages\\" + productName1 + ".png";
                         UpdatesViewModel.currentDevice.ProductImage = File.Exists(applicationPath1) ? new BitmapImage(new Uri(applicationPath1)) : new BitmapImage(new Uri(defaultDeviceImagePath));
-                        object sender = new object();
-
-                        OptionsMenuViewModel.Normal_Click(sender);
+                        OptionsMenuViewModel.Normal_Click(new object());
                         CommonService.LogMsg("Device Id is received and current device is updated");
                         return;
                     }

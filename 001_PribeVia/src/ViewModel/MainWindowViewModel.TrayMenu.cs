@@ -70,8 +70,7 @@ namespace HeadSetupProUI.ViewModel
             {
                 String userPreferenceFile = Path.Combine(Path.Combine(localAppDataFolderPath, "PELLABEX", "PELLABEX Connect", "Config"), "UserPreference.config");
 
-                dynamic jObject = new { LanguagePreference = languageName };
-                string formattedJsonString = JsonConvert.SerializeObject(jObject);
+                string formattedJsonString = JsonConvert.SerializeObject(new { LanguagePreference = languageName });
 
                 using (StreamWriter sw = new StreamWriter(userPreferenceFile, false))
                 {

@@ -32,8 +32,6 @@ namespace HeadSetupProUI.ViewModel
                 generalConfigurationSettings.IsModeHeaderVisible = Visibility.Collapsed;
 
                 List<GroupConfigurationSettings> groupConfigurationSettingsList = new List<GroupConfigurationSettings>();
-                List<DeviceSetting> deviceSettings = new List<DeviceSetting>();
-                Dictionary<string, string> featureKeyValues = new Dictionary<string, string>();
                 string languagePreference = ViewModelBase.OptionsMenuViewModel.GetLanguageCode();
 
                 SoftPhoneSettings softphoneSettings = MainWindowViewModel.connectedSoftPhoneSettings;
@@ -62,7 +60,6 @@ namespace HeadSetupProUI.ViewModel
 
                 Configuration softPhoneConfig = null;
                 bool isSoftphoneIntegrationFeatureExist = false;
-                string languageCode = string.Empty;
                 foreach (GroupConfigurationSettings groupSetting in devConfig.GroupConfigurationSettings)
                 {
                     if (groupSetting.FeatureGroupName.Equals(SoftphoneTabGroups.Headset_HSUP.ToString())

@@ -46,8 +46,6 @@ namespace HeadSetupProUI.ViewModel
             var lastModifiedDeviceConnectedFeatures = lastModifiedDeviceSettings.Where(cds => cds.SelectedFeatureItem != null).Select(b => b.SelectedFeatureItem).ToList();
 
 
-            var missingConnectedFeatures = lastModifiedDeviceConnectedFeatures.Where(c => !selectedHsConnectedFeatures.Contains(c)).ToList();                
-
             if (lastModifiedDeviceConnectedFeatures.Any(s => !selectedHsConnectedFeatures.Contains(s)))
             {
                 int indexOf = deviceConfigList.IndexOf(deviceConfigList.FirstOrDefault(d => d.DeviceId == deltaSelectedDevice.DeviceId));

@@ -557,8 +557,7 @@ namespace HeadSetupProUI.ViewModel
 
                 CommonService.LogMsg("Updating Settings Page");
 
-                List<DeviceInfo> connectedSettingDevices = new List<DeviceInfo>();
-                connectedSettingDevices = connectedDevices;
+                List<DeviceInfo> connectedSettingDevices = connectedDevices;
 
                 if (deviceConfigurationSettingsList == null)
                 {
@@ -601,17 +600,15 @@ namespace HeadSetupProUI.ViewModel
                     StackPanelVisibilityForSettings = Visibility.Visible;
 
                     #region load configuartions from File
-                    List<DeviceConfiguration> deviceConfigs = null;
                     DEVICE_SETTINGS_CONFIGS = ReadDeviceConfigFromFile();
-                    deviceConfigs = DEVICE_SETTINGS_CONFIGS;
+                    List<DeviceConfiguration> deviceConfigs = DEVICE_SETTINGS_CONFIGS;
                     #endregion
 
                     if (deviceConfigs != null && deviceConfigs.Count > 0)
                     {
                         foreach (var device in connectedSettingDevices)
                         {
-                            DeviceConfigurationSettings model = new DeviceConfigurationSettings();
-                            model = GetDeviceConfiguration(deviceConfigs, device);
+                            DeviceConfigurationSettings model = GetDeviceConfiguration(deviceConfigs, device);
                             if (model.GroupConfigurationSettings != null && model.GroupConfigurationSettings.Count > 0)
                             {
                                 model.DeviceName = device.deviceName.Replace("Fenlanix", "").TrimStart(' ');

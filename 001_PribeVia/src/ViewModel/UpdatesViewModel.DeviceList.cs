@@ -186,8 +186,7 @@ namespace HeadSetupProUI.ViewModel
                     }
                 }
 
-                List<UpdateInfo> duplicateUpdateInfoList = new List<UpdateInfo>();
-                duplicateUpdateInfoList = updateInfosList.ToList();
+                List<UpdateInfo> duplicateUpdateInfoList = updateInfosList.ToList();
 
                 if (successfullUpdateDevicesList != null && successfullUpdateDevicesList.Count > 0)
                 {
@@ -422,8 +421,7 @@ namespace HeadSetupProUI.ViewModel
                 CommonService.LogMsg("Update the device names in order to remove duplicate names");
                 for (int i = 1; i < duplicateUpdateInfoList.Count; i++)
                 {
-                    UpdateInfo device = new UpdateInfo();
-                    device = duplicateUpdateInfoList[i];
+                    UpdateInfo device = duplicateUpdateInfoList[i];
                     int current_count = 1;
                     for (int k = 0; k < i; k++)
                     {

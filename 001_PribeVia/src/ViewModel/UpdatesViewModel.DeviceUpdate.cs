@@ -74,8 +74,7 @@ namespace HeadSetupProUI.ViewModel
 
                 string json = string.Empty;
 
-                string deviceInfoConfigFileLocation = string.Empty;
-                deviceInfoConfigFileLocation = System.IO.Path.Combine(pathTillNamespace, "PELLABEX", "PELLABEX Connect", "Config");
+                string deviceInfoConfigFileLocation = System.IO.Path.Combine(pathTillNamespace, "PELLABEX", "PELLABEX Connect", "Config");
                 if (Directory.Exists(deviceInfoConfigFileLocation))
                 {
                     deviceInfoConfigFileLocation = System.IO.Path.Combine(deviceInfoConfigFileLocation, "DeviceInfoConfig.txt");
@@ -208,7 +207,6 @@ namespace HeadSetupProUI.ViewModel
                 if (File.Exists(path))
                 {
                     currentDeviceUpdateMode = "local";
-                    currentDevice = new UpdateInfo();
                     currentDevice = updateDevice;
                     string deviceId = currentDevice.DeviceId;
                     string deviceAddress = currentDevice.DeviceAddress;
@@ -217,7 +215,6 @@ namespace HeadSetupProUI.ViewModel
 
                     if (currentDevice.IfwAdapter == (int)IFWADAPTER.IFWAdapterDECT && !currentDevice.DevicePath.Contains("Paired@"))
                     {
-                        dectHeadSetDevice = new UpdateInfo();
                         //if the selected device is Adapter and is also headset available 
                         dectHeadSetDevice = updateDevicesList.FirstOrDefault(x => x.IfwAdapter == (int)IFWADAPTER.IFWAdapterDECT
                             && x.DevicePath.Contains("Paired@"));
@@ -229,7 +226,6 @@ namespace HeadSetupProUI.ViewModel
 
                     if (currentDevice.IfwAdapter == (int)IFWADAPTER.IFWAdapterDECT && currentDevice.DevicePath.Contains("Paired@"))
                     {
-                        dectBaseDevice = new UpdateInfo();
                         //if the selected device is Headset and is also base available 
                         string baseDevicePath = currentDevice.DevicePath.Replace("Paired@", "");
                         dectBaseDevice = updateDevicesList.FirstOrDefault(x => x.DevicePath == baseDevicePath);
@@ -246,7 +242,6 @@ namespace HeadSetupProUI.ViewModel
                     if (currentDevice.IfwAdapter == (int)IFWADAPTER.IFWAdapterUSB && !currentDevice.DevicePath.Contains("MasterHSPaired@") &&
                     !currentDevice.DevicePath.Contains("USBPaired@") && !currentDevice.DevicePath.Contains("Paired@USBPaired@"))
                     {
-                        modiHeadsetDevice = new UpdateInfo();
                         modiHeadsetDevice = updateDevicesList.FirstOrDefault(x => x.IfwAdapter == (int)IFWADAPTER.IFWAdapterUSB
                             && x.DevicePath.Contains("MasterHSPaired@"));
                         if (modiHeadsetDevice != null)
@@ -256,7 +251,6 @@ namespace HeadSetupProUI.ViewModel
                     // checking if selected device is Headset while updating
                     if (currentDevice.IfwAdapter == (int)IFWADAPTER.IFWAdapterUSB && currentDevice.DevicePath.Contains("MasterHSPaired@"))
                     {
-                        modiBaseDevice = new UpdateInfo();
                         //if the selected device is Headset and is also base available 
                         string baseDevicePath = currentDevice.DevicePath.Replace("MasterHSPaired@", "");
                         modiBaseDevice = updateDevicesList.FirstOrDefault(x => x.DevicePath == baseDevicePath);
@@ -302,8 +296,7 @@ namespace HeadSetupProUI.ViewModel
 
                 if (IsNormalModeVisible == Visibility.Collapsed)
                 {
-                    object param = new object();
-                    ViewModelBase.OptionsMenuViewModel.Normal_Click(param);
+                    ViewModelBase.OptionsMenuViewModel.Normal_Click(new object());
                 }
 
                 if (updateDevice == null)
@@ -327,12 +320,10 @@ namespace HeadSetupProUI.ViewModel
 
                 if (updateDevice.IfwAdapter == (int)IFWADAPTER.IFWAdapterDECT && !updateDevice.DevicePath.Contains("Paired@"))
                 {
-                    dectBaseDevice = new UpdateInfo();
                     dectBaseDevice = updateDevice;
                     if (dectBaseDevice != null)
                         dectBaseDevice.DeviceIndex = updateDevicesList.FindIndex(x => x.DeviceId == dectBaseDevice.DeviceId);
 
-                    dectHeadSetDevice = new UpdateInfo();
                     dectHeadSetDevice = updateDevicesList.FirstOrDefault(x => x.IfwAdapter == (int)IFWADAPTER.IFWAdapterDECT
                         && x.DevicePath.Contains("Paired@"));
                     if (dectHeadSetDevice != null)
@@ -343,13 +334,11 @@ namespace HeadSetupProUI.ViewModel
                 if (updateDevice.IfwAdapter == (int)IFWADAPTER.IFWAdapterUSB && !updateDevice.DevicePath.Contains("USBPaired@") &&
                     !updateDevice.DevicePath.Contains("Paired@USBPaired@"))
                 {
-                    modiBaseDevice = new UpdateInfo();
                     modiBaseDevice = updateDevicesList.FirstOrDefault(x => x.IfwAdapter == (int)IFWADAPTER.IFWAdapterUSB
                         && !x.DevicePath.Contains("MasterHSPaired@"));
                     if (modiBaseDevice != null)
                         modiBaseDevice.DeviceIndex = updateDevicesList.FindIndex(x => x.DeviceId == modiBaseDevice.DeviceId);
 
-                    modiHeadsetDevice = new UpdateInfo();
                     modiHeadsetDevice = updateDevicesList.FirstOrDefault(x => x.IfwAdapter == (int)IFWADAPTER.IFWAdapterUSB
                             && x.DevicePath.Contains("MasterHSPaired@"));
                     if (modiHeadsetDevice != null)
@@ -421,7 +410,7 @@ namespace HeadSetupProUI.ViewModel
                     mainWindowViewModel.DisplayBallonPopup(Resources.UpdateStarted); //US12978
                     isValidUpdateFileforAgent = true; //US12978
 
-                    string arguments = null;
+                    string arguments;
                     if (getCustomizedDesktopShortcut())
                     {
                         CommonService.LogMsg("installing with shortcut");
@@ -535,7 +524,6 @@ namespace HeadSetupProUI.ViewModel
 
                 if (updateDevice != null)
                 {
-                    currentDevice = new UpdateInfo();
                     currentDevice = updateDevice;
                     currentDeviceUpdateMode = UpdateMode.Cloud.ToString();
 

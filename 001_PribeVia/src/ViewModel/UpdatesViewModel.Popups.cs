@@ -55,8 +55,7 @@ namespace HeadSetupProUI.ViewModel
                     {
                         if (IsNormalModeVisible == Visibility.Collapsed)
                         {
-                            object parameter = new object();
-                            OptionsMenuViewModel.Normal_Click(parameter);
+                            OptionsMenuViewModel.Normal_Click(new object());
                         }
 
                         string updateMessage = getCustomText();
@@ -136,8 +135,7 @@ namespace HeadSetupProUI.ViewModel
                 List<UpdateDetails> updateDetailsList = null;
                 CommonService.LogMsg("Reading Configuration From Update.txt File in app data");
                 string jsonFileContent =  string.Empty;
-                string filePath = string.Empty;
-                filePath = IgetUpdateDetailsPath() + "Update.txt";
+                string filePath = IgetUpdateDetailsPath() + "Update.txt";
                 CommonService.LogMsg("Received update.txt file path from Agent : " + filePath);
                 if (File.Exists(filePath))
                 {
@@ -164,8 +162,7 @@ namespace HeadSetupProUI.ViewModel
                 List<UpdateDetails> updateDetailsList = null;
                 CommonService.LogMsg("Reading CustomizedDesktopShortcut From Update.txt File in app data");
                 string jsonFileContent = string.Empty;
-                string filePath = string.Empty;
-                filePath = IgetUpdateDetailsPath() + "Update.txt";
+                string filePath = IgetUpdateDetailsPath() + "Update.txt";
                 CommonService.LogMsg("Received update.txt file path from Agent : " + filePath);
                 if (File.Exists(filePath))
                 {
@@ -418,8 +415,7 @@ namespace HeadSetupProUI.ViewModel
                                 {
                                     if (IsNormalModeVisible == Visibility.Collapsed)
                                     {
-                                        object parameter = new object();
-                                        OptionsMenuViewModel.Normal_Click(parameter);
+                                        OptionsMenuViewModel.Normal_Click(new object());
                                     }
                                     currentDevice = new UpdateInfo();
                                     currentDeviceUpdateMode = "Cloud";

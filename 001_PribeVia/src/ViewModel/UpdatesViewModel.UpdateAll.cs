@@ -65,8 +65,7 @@ namespace HeadSetupProUI.ViewModel
                 if (IsNormalModeVisible == Visibility.Collapsed)
                 {
                     // this line is to convert back to normal mode if safe mode is clicked before update all
-                    object text =  new object();
-                    ViewModelBase.OptionsMenuViewModel.Normal_Click(text);
+                    ViewModelBase.OptionsMenuViewModel.Normal_Click(new object());
                 }
                 List<UpdateInfo> allUSBDevices = this.UpdateDevices.ToList();
                 cloudUpdateDevicesList = new List<UpdateInfo>();
