@@ -13,7 +13,7 @@ namespace HeadSetupProUI
             InitializeComponent();
         }
 
-        private void removeDeviceWindowOkBtn_Click(object sender, RoutedEventArgs e)
+        private void backgroundWindowOkBtn_Click(object sender, RoutedEventArgs e)
         {
             this.Close();
         }

@@ -23,7 +23,7 @@ namespace HeadSetupProUI.ViewModel
     {
         #region Initialization
         string localFolderPath = Directory.GetParent(Assembly.GetExecutingAssembly().Location).ToString();
-        string pathTillNamespace = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+        string commonAppDataFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
         MainWindowViewModel mainWindowViewModel = new MainWindowViewModel();
         private static string localAppDataFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
 
@@ -103,7 +103,7 @@ namespace HeadSetupProUI.ViewModel
             UpdateInfo agentUpdate = new UpdateInfo();
             try
             {
-                agentUpdate.ProductImage = new BitmapImage(new Uri(pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Images\\UpdatesImages\\AldeZa_S.png"));
+                agentUpdate.ProductImage = new BitmapImage(new Uri(commonAppDataFolderPath + "\\PELLABEX\\PELLABEX Connect\\Images\\UpdatesImages\\AldeZa_S.png"));
                 agentUpdate.ProductName = Properties.Resources.HeadSetupPro.Insert(9, GetTradeMarkSymbol());
                 agentUpdate.IsUsb = true;
                 agentUpdate.CurrentVersion = GetAgentCurrentVersion();
@@ -158,7 +158,7 @@ namespace HeadSetupProUI.ViewModel
             UpdateInfo agentDetails = new UpdateInfo();
             try
             {
-                agentDetails.ProductImage = new BitmapImage(new Uri(pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Images\\DetailsImages\\AldeZa_S.png"));
+                agentDetails.ProductImage = new BitmapImage(new Uri(commonAppDataFolderPath + "\\PELLABEX\\PELLABEX Connect\\Images\\DetailsImages\\AldeZa_S.png"));
                 agentDetails.ProductName = Properties.Resources.HeadSetupPro.Insert(9, GetTradeMarkSymbol());
                 agentDetails.IsUsb = true;
                 agentDetails.CurrentVersion = GetAgentCurrentVersion();
@@ -228,7 +228,7 @@ namespace HeadSetupProUI.ViewModel
             string agentCurentVersion = string.Empty;
             try
             {
-                string configFilePath = Path.Combine(pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Config\\", "PribeViaVersion.dat");
+                string configFilePath = Path.Combine(commonAppDataFolderPath + "\\PELLABEX\\PELLABEX Connect\\Config\\", "PribeViaVersion.dat");
                 if (File.Exists(configFilePath))
                 {
                     using (FileStream fs = File.Open(configFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
@@ -366,10 +366,10 @@ namespace HeadSetupProUI.ViewModel
                         }
                         if (updateInfo.Currentmode == (int)Mode.DFU && !updateInfo.IsRecoveryDevice && CommonService.IsControlEnabled)
                         {
-                            string agentNewVersion = IGetNewFWVersion(updateInfo.ProductName);
-                            if (!string.IsNullOrEmpty(agentNewVersion))
+                            string newFirmwareVersion = IGetNewFWVersion(updateInfo.ProductName);
+                            if (!string.IsNullOrEmpty(newFirmwareVersion))
                             {
-                                updateInfo.NewVersion = agentNewVersion;
+                                updateInfo.NewVersion = newFirmwareVersion;
                             }
                             else
                             {
@@ -724,7 +724,7 @@ namespace HeadSetupProUI.ViewModel
         /// Used to check whether the OS is windows 7 or not.
         /// </summary>
         /// <returns></returns>
-        public static bool GetOSVersion()
+        public static bool IsWindows7()
         {
             //6.1 - Windows 7, 6.2 - Windows 8
             if ((Environment.OSVersion.Version.Major == 6) & (Environment.OSVersion.Version.Minor == 1))

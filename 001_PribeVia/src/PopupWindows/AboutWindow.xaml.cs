@@ -23,7 +23,7 @@ namespace HeadSetupProUI.PopupWindows
         /// <summary>
         /// path till namespace
         /// </summary>
-        private string pathTillNamespace = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+        private string commonAppDataFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
 
         /// <summary> 
         /// EnduserLicense window 
@@ -175,18 +175,18 @@ namespace HeadSetupProUI.PopupWindows
 
                 if (!string.IsNullOrEmpty(appVersion))
                 {
-                    Version version1 = new Version(appVersion);
-                    if (version1.MajorRevision >= 0) // If components are less than four, MajorRevision will be -1
+                    Version version = new Version(appVersion);
+                    if (version.MajorRevision >= 0) // If components are less than four, MajorRevision will be -1
                     {
-                        txtBlockVersion.Text = version1.MinorRevision <= 0 ?
-                    version1.Major.ToString() + "." + version1.Minor.ToString() + " (" + version1.Build.ToString() + ")" :
-                    version1.Major.ToString() + "." + version1.Minor.ToString() + "." + version1.Build.ToString() + " (" + version1.MinorRevision.ToString() + ")";
+                        txtBlockVersion.Text = version.MinorRevision <= 0 ?
+                    version.Major.ToString() + "." + version.Minor.ToString() + " (" + version.Build.ToString() + ")" :
+                    version.Major.ToString() + "." + version.Minor.ToString() + "." + version.Build.ToString() + " (" + version.MinorRevision.ToString() + ")";
                     }
                     else
                     {
-                        txtBlockVersion.Text = version1.MinorRevision <= 0 ?
-                     version1.Major.ToString() + "." + version1.Minor.ToString() + " (" + version1.Build.ToString() + ")" :
-                     version1.Major.ToString() + "." + version1.Minor.ToString() + " (" + version1.MinorRevision.ToString() + ")";
+                        txtBlockVersion.Text = version.MinorRevision <= 0 ?
+                     version.Major.ToString() + "." + version.Minor.ToString() + " (" + version.Build.ToString() + ")" :
+                     version.Major.ToString() + "." + version.Minor.ToString() + " (" + version.MinorRevision.ToString() + ")";
 
                     }
                 }
@@ -274,18 +274,18 @@ namespace HeadSetupProUI.PopupWindows
             string licencePath = string.Empty;
             try
             {
-                string incorrectLicencePath = pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Config\\HeadSetupProOpenSourceLicence.txt";
-                licencePath = incorrectLicencePath;
+                string configLicencePath = commonAppDataFolderPath + "\\PELLABEX\\PELLABEX Connect\\Config\\HeadSetupProOpenSourceLicence.txt";
+                licencePath = configLicencePath;
                 // if call control is available, update the licence txt file by competing with ccdll licence txt file
                 if (CommonService.IsCallControlAvailable)
                 {
                     //Retrieves the Program Files folder.
-                    string programFile = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
-                    programFile += "\\PELLABEX\\PELLABEX Connect\\CC_dlls\\OpenSourceLicense.txt";
-                    if (File.Exists(programFile))
+                    string callControlLicencePath = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
+                    callControlLicencePath += "\\PELLABEX\\PELLABEX Connect\\CC_dlls\\OpenSourceLicense.txt";
+                    if (File.Exists(callControlLicencePath))
                     {
                         licencePath = Path.GetTempPath() + "HeadSetupProOpenSourceLicence.txt";
-                        File.WriteAllText(licencePath, File.ReadAllText(incorrectLicencePath) + File.ReadAllText(programFile));
+                        File.WriteAllText(licencePath, File.ReadAllText(configLicencePath) + File.ReadAllText(callControlLicencePath));
                     }
                 }
             }
@@ -311,7 +311,7 @@ namespace HeadSetupProUI.PopupWindows
                 var substrings = languageCode.ToUpper().Split('-').ToArray();
                 languageCode = substrings[0];
                 countryCode = substrings[1];
-                string[] endUserLicenseFiles = Directory.GetFiles(pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\EndUserLicense\\");
+                string[] endUserLicenseFiles = Directory.GetFiles(commonAppDataFolderPath + "\\PELLABEX\\PELLABEX Connect\\EndUserLicense\\");
                 if ((endUserLicenseFiles != null) && (endUserLicenseFiles.Count() > 0))
                 {
                     foreach (string file in endUserLicenseFiles)

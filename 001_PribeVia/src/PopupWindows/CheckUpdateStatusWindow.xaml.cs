@@ -14,7 +14,7 @@ namespace HeadSetupProUI.PopupWindows
     /// </summary>
     public partial class CheckUpdateStatusWindow : Window
     {
-        string pathTillNamespace = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+        string commonAppDataFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
         string defaultDeviceImagePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\EPOS\PELLABEX Connect\Images\UpdatesImages\AldeZa_S.png";
 
         public CheckUpdateStatusWindow(bool isAvailable, List<UpdateInfo> updateDevicesList)

@@ -36,9 +36,9 @@ namespace HeadSetupProUI.PopupWindows
             string selectColorCodeInDict = selectedFeatureName.Split('_').Last();
             string[] selectColorCodeStrings = selectColorCodeInDict.Split(',');
             InitializeComponent();
-            colorCanvas1.R = Convert.ToByte(selectColorCodeStrings[0]);
-            colorCanvas1.G = Convert.ToByte(selectColorCodeStrings[1]);
-            colorCanvas1.B = Convert.ToByte(selectColorCodeStrings[2]);
+            colorCanvas.R = Convert.ToByte(selectColorCodeStrings[0]);
+            colorCanvas.G = Convert.ToByte(selectColorCodeStrings[1]);
+            colorCanvas.B = Convert.ToByte(selectColorCodeStrings[2]);
             CommonService.SetMainWindowGrayOpacity();
         }
 
@@ -87,9 +87,9 @@ namespace HeadSetupProUI.PopupWindows
             {
                 IsBtnCancelClicked = false;
                 IsBtnOKClicked = true;
-                ColorPickerWindow.RGBCode = "Custom - R:" + this.colorCanvas1.R +
-                    ", G:" + this.colorCanvas1.G +
-                    ", B:" + this.colorCanvas1.B;
+                ColorPickerWindow.RGBCode = "Custom - R:" + this.colorCanvas.R +
+                    ", G:" + this.colorCanvas.G +
+                    ", B:" + this.colorCanvas.B;
                 List<DeviceConfigurationSettings> configurationSettings = new List<DeviceConfigurationSettings>(ViewModelBase.SettingsViewModel.ConfigurationSettings);
 
                 DeviceSetting deviceSetting = configurationSettings
@@ -97,10 +97,10 @@ namespace HeadSetupProUI.PopupWindows
                     .GroupConfigurationSettings.FirstOrDefault(groupConfigurationSettings => groupConfigurationSettings.FeatureGroupName.Equals(featureGroupName))
                     .DeviceSettings.FirstOrDefault(setting => setting.FeatureName.Equals(featureName));
 
-                deviceSetting.ColorCode = this.colorCanvas1.R.ToString() + "," +
-                                this.colorCanvas1.G.ToString() + "," +
-                                this.colorCanvas1.B;
-                deviceSetting.CustomColorButtonBackground = new SolidColorBrush(Color.FromRgb(this.colorCanvas1.R, this.colorCanvas1.G, this.colorCanvas1.B));
+                deviceSetting.ColorCode = this.colorCanvas.R.ToString() + "," +
+                                this.colorCanvas.G.ToString() + "," +
+                                this.colorCanvas.B;
+                deviceSetting.CustomColorButtonBackground = new SolidColorBrush(Color.FromRgb(this.colorCanvas.R, this.colorCanvas.G, this.colorCanvas.B));
                 deviceSetting.ComboBoxWidth = 155;
                 deviceSetting.CustomColorButtonVisible = System.Windows.Visibility.Visible;
 

@@ -168,14 +168,14 @@ namespace HeadSetupProUI.PopupWindows
         }
         #endregion
          
-        public List<UpdateInfo> GetUpdatedDeviceList(List<UpdateInfo> cloudUpdateDevicesList)
+        public List<UpdateInfo> GetUpdatedDeviceList(List<UpdateInfo> deviceList)
         {
-            if (ViewModel.UpdatesViewModel.isCancelClicked && cloudUpdateDevicesList.Contains(ViewModel.UpdatesViewModel.currentDevice))
+            if (ViewModel.UpdatesViewModel.isCancelClicked && deviceList.Contains(ViewModel.UpdatesViewModel.currentDevice))
             {
-                cloudUpdateDevicesList.RemoveAll(x => x.IfwAdapter == IfwAdapters.CONEXANT && x.DeviceId == ViewModel.UpdatesViewModel.currentDevice.DeviceId);
-                return cloudUpdateDevicesList;
+                deviceList.RemoveAll(x => x.IfwAdapter == IfwAdapters.CONEXANT && x.DeviceId == ViewModel.UpdatesViewModel.currentDevice.DeviceId);
+                return deviceList;
             }
-            return cloudUpdateDevicesList;
+            return deviceList;
 
         }
          [DllImport("WebToolAgent.dll", CallingConvention = CallingConvention.Cdecl)]

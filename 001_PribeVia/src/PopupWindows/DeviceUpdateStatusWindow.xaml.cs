@@ -39,8 +39,8 @@ namespace HeadSetupProUI.PopupWindows
                     deviceUpdateStatusWindowImage.Source = new BitmapImage(new Uri(localFolderPath + @"\Logos\UptoDate.png"));
                     if (updateSuccessfulList.Count == 1)
                     {
-                        var modelId = !string.IsNullOrEmpty(updateSuccessfulList.FirstOrDefault().BTName) ? updateSuccessfulList.FirstOrDefault().BTName : string.Empty;
-                        deviceUpdateStatusWindowTextForSingleDevice.Text = updateSuccessfulList.FirstOrDefault().DisplayName + modelId + Environment.NewLine + HeadSetupProUI.Properties.Resources.WasSuccessFullyUpdated;
+                        var btName = !string.IsNullOrEmpty(updateSuccessfulList.FirstOrDefault().BTName) ? updateSuccessfulList.FirstOrDefault().BTName : string.Empty;
+                        deviceUpdateStatusWindowTextForSingleDevice.Text = updateSuccessfulList.FirstOrDefault().DisplayName + btName + Environment.NewLine + HeadSetupProUI.Properties.Resources.WasSuccessFullyUpdated;
                     }
                     else if (updateSuccessfulList.Count > 1)
                     {
@@ -48,8 +48,8 @@ namespace HeadSetupProUI.PopupWindows
                         deviceUpdateStatusWindowTextForSingleDevice.Text = HeadSetupProUI.Properties.Resources.UpdateSuccessfulText;
                         foreach (var item in updateSuccessfulList.Take(2).ToList())
                         {
-                            var modelId = !string.IsNullOrEmpty(item.BTName) ? item.BTName : string.Empty;
-                            deviceUpdateStatusWindowTextForMultipleDevice.Text += item.DisplayName + modelId + Environment.NewLine;
+                            var btName = !string.IsNullOrEmpty(item.BTName) ? item.BTName : string.Empty;
+                            deviceUpdateStatusWindowTextForMultipleDevice.Text += item.DisplayName + btName + Environment.NewLine;
                         }
                         if (updateSuccessfulList.Count > 2)
                         {

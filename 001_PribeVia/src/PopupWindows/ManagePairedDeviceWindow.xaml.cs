@@ -61,12 +61,12 @@ namespace HeadSetupProUI.PopupWindows
                 DeviceConfigurationSettings deviceSettingTemp = (DeviceConfigurationSettings)obj;
                 DeviceSetting currentDeviceSetting = deviceSettingTemp.GroupConfigurationSettings.SelectMany(x => x.DeviceSettings).ToList().Where(y => y.FeatureName.Contains("Voice_Prompt_Language")).FirstOrDefault();
                 this.configObject = currentDeviceSetting;
-                bool isConditionMet = deviceSettingTemp.GroupConfigurationSettings
+                bool hasVoicePromptLanguageSetting = deviceSettingTemp.GroupConfigurationSettings
                                                                 .SelectMany(x => x.DeviceSettings)
                                                                 .ToList()
                                                                 .Any(y => y.FeatureName.Contains("Voice_Prompt_Language"));
 
-                if (isConditionMet)
+                if (hasVoicePromptLanguageSetting)
                 {
                     // device based headings for voice prompts langauge change
                     txtBlockAlertMessage.Text = Properties.Resources.VP_LanguageChange_UserMsg;
@@ -92,7 +92,7 @@ namespace HeadSetupProUI.PopupWindows
         {
             try
             {
-                CloseAlertWindow(sender);
+                CloseManagePairedDeviceWindow(sender);
                 e.Handled = true;
             }
             catch (Exception ex)
@@ -101,7 +101,7 @@ namespace HeadSetupProUI.PopupWindows
             }
         }
 
-        public void CloseAlertWindow(object sender)
+        public void CloseManagePairedDeviceWindow(object sender)
         {
             try
             {
@@ -111,14 +111,14 @@ namespace HeadSetupProUI.PopupWindows
             }
             catch (Exception ex)
             {
-                CommonService.LogError("CloseAlertWindow: " + ex.Message + ex.StackTrace);
+                CommonService.LogError("CloseManagePairedDeviceWindow: " + ex.Message + ex.StackTrace);
             }
         }
 
         private void ManagePairedDeviceWindowCancelBtn_Click(object sender, RoutedEventArgs e)
         {
             IsBtnCancelClicked = true;
-            CloseAlertWindow(this);
+            CloseManagePairedDeviceWindow(this);
             e.Handled = true;
 
         }

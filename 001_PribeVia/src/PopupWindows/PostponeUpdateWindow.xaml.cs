@@ -20,8 +20,8 @@ namespace HeadSetupProUI.PopupWindows
         #region Variables
         UpdatesViewModel updatesViewModel = Model.ViewModelBase.UpdateViewModel;
         private static List<Model.UpdateInfo> postPoneforceUpdatesList;
-        private static System.DateTime oneMinuteTime;
-        public static DispatcherTimer oneMintimer;
+        private static System.DateTime autoUpdateTime;
+        public static DispatcherTimer countdownTimer;
         private static string localFolderPath = System.IO.Directory.GetParent(System.Reflection.Assembly.GetExecutingAssembly().Location).ToString();
         public static bool IsForceUpdateStarted = false;
         #endregion
@@ -47,14 +47,14 @@ namespace HeadSetupProUI.PopupWindows
                 UpdateForceUpdateDevicesList(forceUpdatesList);
                 if (UpdatesViewModel.oneHourTimer == null || !UpdatesViewModel.oneHourTimer.IsEnabled)
                 {
-                    oneMinuteTime = System.DateTime.Now.AddMinutes(10);
-                    if (oneMintimer == null)
+                    autoUpdateTime = System.DateTime.Now.AddMinutes(10);
+                    if (countdownTimer == null)
                     {
-                        oneMintimer = new DispatcherTimer();
+                        countdownTimer = new DispatcherTimer();
                     }
-                    oneMintimer.Interval = new TimeSpan(0, 0, 1);
-                    oneMintimer.Tick += oneMintimer_Tick;
-                    oneMintimer.Start();
+                    countdownTimer.Interval = new TimeSpan(0, 0, 1);
+                    countdownTimer.Tick += countdownTimer_Tick;
+                    countdownTimer.Start();
                 }
             }
             catch (Exception ex)
@@ -114,30 +114,30 @@ namespace HeadSetupProUI.PopupWindows
             postPoneforceUpdatesList = UpdatesViewModel.forceUpdatesList;
             if (UpdatesViewModel.oneHourTimer == null || !UpdatesViewModel.oneHourTimer.IsEnabled)
             {
-                oneMinuteTime = System.DateTime.Now.AddMinutes(10);
-                if (oneMintimer == null)
+                autoUpdateTime = System.DateTime.Now.AddMinutes(10);
+                if (countdownTimer == null)
                 {
-                    oneMintimer = new DispatcherTimer();
+                    countdownTimer = new DispatcherTimer();
                 }
-                oneMintimer.Interval = new TimeSpan(0, 0, 1);
-                oneMintimer.Tick += oneMintimer_Tick;
-                oneMintimer.Start();
+                countdownTimer.Interval = new TimeSpan(0, 0, 1);
+                countdownTimer.Tick += countdownTimer_Tick;
+                countdownTimer.Start();
             }
 
         }
 
 
-        private void oneMintimer_Tick(object sender, EventArgs e)
+        private void countdownTimer_Tick(object sender, EventArgs e)
         {
-            System.TimeSpan end_time = oneMinuteTime - System.DateTime.Now;
-            txtBlockTimerValue.Text = end_time.ToString(@"mm\:ss");
-            if (!IsForceUpdateStarted && end_time.Minutes == 0 && end_time.Seconds == 0)
+            System.TimeSpan remainingTime = autoUpdateTime - System.DateTime.Now;
+            txtBlockTimerValue.Text = remainingTime.ToString(@"mm\:ss");
+            if (!IsForceUpdateStarted && remainingTime.Minutes == 0 && remainingTime.Seconds == 0)
             {
                 CommonService.LogMsg("Postpone - Started automatically after time expires");
                 UpdatesViewModel.isAutoUpdate = true;
                 ForceUpdate();
             }
-            if (end_time.Hours < 0 || end_time.Minutes < 0 || end_time.Seconds < 0)
+            if (remainingTime.Hours < 0 || remainingTime.Minutes < 0 || remainingTime.Seconds < 0)
             {
                 CommonService.LogMsg("Postpone TenMin timer completed");
                 txtBlockTimerValue.Text = "00:00";
@@ -152,7 +152,7 @@ namespace HeadSetupProUI.PopupWindows
             {
                 CommonService.LogMsg("ForceUpdate Triggered");
                 IsForceUpdateStarted = true;
-                StopOneMinTimer();
+                StopCountdownTimer();
                 updatesViewModel.StopOneHourTimer();
                 CommonService.SetMainWindowNormalOpacity();
                 Close();
@@ -196,8 +196,8 @@ namespace HeadSetupProUI.PopupWindows
                 {
                     CommonService.LogMsg("Postpone Button Clicked at : " + System.DateTime.Now.ToString());
                     string deviceid = string.Empty;
-                    string selectedDeviceName = string.Empty;
-                    StopOneMinTimer();
+                    string deviceNames = string.Empty;
+                    StopCountdownTimer();
                     updatesViewModel.SetOneHourTimer();
                     btnPostpone.IsEnabled = false;
                     foreach (var device in postPoneforceUpdatesList)
@@ -205,16 +205,16 @@ namespace HeadSetupProUI.PopupWindows
                         if (device.ProductName.Contains("HeadSetup"))
                         {
                             deviceid += "/";
-                            selectedDeviceName += "PELLABEX Connect" + "/";
+                            deviceNames += "PELLABEX Connect" + "/";
                         }
                         else
                         {
                             deviceid += device.DeviceId + "/";
-                            selectedDeviceName += device.ProductName + "/";
+                            deviceNames += device.ProductName + "/";
                         }
                     }
                     deviceid = deviceid.TrimEnd('/');
-                    selectedDeviceName = selectedDeviceName.TrimEnd('/');
+                    deviceNames = deviceNames.TrimEnd('/');
                     CommonService.LogMsg("StartPostPoneTimer :Checking Application Exit");
                     if (!MainWindowViewModel.IsApplicationExit)
                     {
@@ -223,7 +223,7 @@ namespace HeadSetupProUI.PopupWindows
                         if (!MainWindowViewModel.IsApplicationExit)
                         {
                             CommonService.LogMsg("StartPostPoneTimer : Calling Agent method for Postpone");
-                            IWaitforPostponeUpdates(deviceid, selectedDeviceName, UpdatesViewModel.postPoneAttemps);
+                            IWaitforPostponeUpdates(deviceid, deviceNames, UpdatesViewModel.postPoneAttemps);
                         }
                     }
                 }
@@ -244,12 +244,12 @@ namespace HeadSetupProUI.PopupWindows
             CommonService.MovePopupWindow(this, e);
         }
 
-        public void StopOneMinTimer()
+        public void StopCountdownTimer()
         {
-            if (oneMintimer != null)
+            if (countdownTimer != null)
             {
-                oneMintimer.Stop();
-                oneMintimer = null;
+                countdownTimer.Stop();
+                countdownTimer = null;
             }
         }
 

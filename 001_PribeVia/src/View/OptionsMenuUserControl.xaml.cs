@@ -23,13 +23,13 @@ namespace HeadSetupProUI.View
             if (e.Key == Key.Left)
                 e.Handled = true;
         }
-        private void Menu_PreviewKeyDown1(object sender, KeyEventArgs e)
+        private void UpdateModeMenuItem_PreviewKeyDown(object sender, KeyEventArgs e)
         {
 
             if (e.Key == Key.Left || e.Key == Key.Right)
                 e.Handled = true;
         }
-        private void Menu_PreviewKeyDown2(object sender, KeyEventArgs e)
+        private void NormalMenuItem_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             // To prevent Right key closing the Menu when in sub menu
             if (e.Key == Key.Right)
@@ -45,7 +45,7 @@ namespace HeadSetupProUI.View
                 e.Handled = true;
             }
         }
-        private void Menu_PreviewKeyDown3(object sender, KeyEventArgs e)
+        private void UpdateFromFileMenuItem_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Left || e.Key == Key.Right)
             {
@@ -60,12 +60,12 @@ namespace HeadSetupProUI.View
                 e.Handled = true;
             }
         }
-        private void Menu_PreviewKeyDown4(object sender, KeyEventArgs e)
+        private void HelpMenuItem_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Right)
                 e.Handled = true;
         }
-        private void MenuItem_PreviewKeyDown(object sender, KeyEventArgs e)
+        private void LogFileMenuItem_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             // To prevent Right key closing the Menu when in sub menu
             if (e.Key == Key.Right)
@@ -81,7 +81,7 @@ namespace HeadSetupProUI.View
                 e.Handled = true;
             }
         }
-        private void MenuItem_PreviewKeyDown_1(object sender, KeyEventArgs e)
+        private void UserGuideMenuItem_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Left || e.Key == Key.Right)
             {

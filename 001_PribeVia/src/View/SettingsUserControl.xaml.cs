@@ -18,13 +18,13 @@ namespace HeadSetupProUI.View
     /// </summary>
     public partial class SettingsUserControl : UserControl
     {
-        SettingsViewModel device = ViewModelBase.SettingsViewModel;
+        SettingsViewModel settingsViewModel = ViewModelBase.SettingsViewModel;
         public bool isUserClickedTab = false;
         public bool isSwitch = false;
         public SettingsUserControl()
         {
             InitializeComponent();
-            settingsPageGrid.Margin = CommonService.GetOSVersion() ? new Thickness(21, 21, 22, 21) : new Thickness(21, 21, 26, 25);
+            settingsPageGrid.Margin = CommonService.IsWindows7() ? new Thickness(21, 21, 22, 21) : new Thickness(21, 21, 26, 25);
         }
 
         public void settingsDataGrid_SelectionChanged(object sender, SelectionChangedEventArgs e)

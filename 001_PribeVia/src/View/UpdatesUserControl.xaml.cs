@@ -11,7 +11,7 @@ namespace HeadSetupProUI.View
         public UpdatesUserControl()
         {
             InitializeComponent();
-            updatesPageGrid.Margin = CommonService.GetOSVersion() ? new System.Windows.Thickness(21, 21, 22, 21) : new System.Windows.Thickness(21, 21, 26, 25);
+            updatesPageGrid.Margin = CommonService.IsWindows7() ? new System.Windows.Thickness(21, 21, 22, 21) : new System.Windows.Thickness(21, 21, 26, 25);
         }
 
         private void updateDeviceGrid_SelectionChanged(object sender, SelectionChangedEventArgs e)

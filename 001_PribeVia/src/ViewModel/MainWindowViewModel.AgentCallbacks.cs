@@ -35,7 +35,7 @@ namespace HeadSetupProUI.ViewModel
             try
             {
                 CommonService.LogMsg("Reading Products From DeviceInfoConfig File");
-                string folderPath = Path.Combine(pathTillNamespace, "PELLABEX", "PELLABEX Connect", "Config");
+                string folderPath = Path.Combine(commonAppDataFolderPath, "PELLABEX", "PELLABEX Connect", "Config");
                 if (Directory.Exists(folderPath))
                 {
                     fileName = Path.Combine(folderPath, "DeviceInfoConfig.txt");
@@ -202,7 +202,7 @@ namespace HeadSetupProUI.ViewModel
             foreach (DeviceInfoConfig item in _productList)
             {
                 _deviceObject = new DeviceRecovery();
-                imagepath = pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Images\\UpdatesImages\\" + item.USB_userfriendly_Name + ".png";
+                imagepath = commonAppDataFolderPath + "\\PELLABEX\\PELLABEX Connect\\Images\\UpdatesImages\\" + item.USB_userfriendly_Name + ".png";
                 _deviceObject.ProductImage = (File.Exists(imagepath)) ? new BitmapImage(new Uri(imagepath)) : new BitmapImage(new Uri(defaultDeviceImagePath));
                 _deviceObject.ProductName = item.USB_userfriendly_Name.TrimEnd().Replace('_', ' ');
                 _deviceObject.DeviceRecoveryAutoID = "RecoveryAutoID_" + item.USB_userfriendly_Name;
@@ -243,7 +243,7 @@ namespace HeadSetupProUI.ViewModel
             {
                 CommonService.LogMsg("SilentModiRecoveryStart for Device: " + selectedProduct.ProductName);
                 UpdateInfo modiDevice = UpdatesViewModel.updateDevicesList.FirstOrDefault(x => x.Currentmode == (int)DeviceMode.Modi);
-                // Without a new version the recovery window has shown the message 2369
+                // Without a new version the recovery window has shown the message MsgConstants.FILENOTFOUND
                 if (!string.IsNullOrEmpty(selectedProduct.NewVersion))
                 {
                     modiDevice.RecoveryDeviceProductName = selectedProduct.ProductName;
@@ -511,7 +511,7 @@ namespace HeadSetupProUI.ViewModel
                             break;
                         #endregion
 
-                        #region WNSTALATION_COMPLETED
+                        #region WINDOW_INSTALLATION_COMPLETED
                         case AgentEventMap.EventMap.WINDOW_INSTALLATION_COMPLETED:
                         case AgentEventMap.EventMap.WINDOW_INSTALLATION_CANCELED:
                         case AgentEventMap.EventMap.WINDOW_INSTALLATION_FAILED:

@@ -730,16 +730,16 @@ namespace HeadSetupProUI.ViewModel
                     case (int)AgentEventMap.EventMap.CALLBACK_INIATILIZATION_FAILED:
                         CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_INIATILIZATION_FAILED +
                                              " - Recieved CALLBACK_INIATILIZATION_FAILED ");
-                        if (MainWindowViewModel.count == 0)
+                        if (MainWindowViewModel.initializationFailedCount == 0)
                         {
                             HomeViewModel.IsTryAgainButton = true;
                             HomeViewModel.SetHomePage(MainWindowViewModel.connectedDevices);
-                            MainWindowViewModel.count++;
+                            MainWindowViewModel.initializationFailedCount++;
                         }
                         else
                         {
                             HomeViewModel.IsTryAgainButton = true;
-                            if (MainWindowViewModel.hSUNotificationWindow == null && MainWindowViewModel.count > 0)
+                            if (MainWindowViewModel.hSUNotificationWindow == null && MainWindowViewModel.initializationFailedCount > 0)
                             {
                                 Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Send, new Action(() =>
                                 {
@@ -755,7 +755,7 @@ namespace HeadSetupProUI.ViewModel
                         CommonService.LogMsg("Event " + AgentEventMap.EventMap.CALLBACK_UI_RESTART_SERVICE_SUCCESS +
                                              " - Recieved CALLBACK_UI_RESTART_SERVICE_SUCCESS ");
                         HomeViewModel.IsTryAgainButton = false;
-                        MainWindowViewModel.count = 0;
+                        MainWindowViewModel.initializationFailedCount = 0;
                         break;
                     #endregion
                 }

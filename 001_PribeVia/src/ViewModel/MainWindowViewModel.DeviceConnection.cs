@@ -448,7 +448,7 @@ namespace HeadSetupProUI.ViewModel
             bool flag = false;
             try
             {
-                string AgentLaunchModeFile = Path.Combine(pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Config\\", "AgentLaunchMode.txt");
+                string AgentLaunchModeFile = Path.Combine(commonAppDataFolderPath + "\\PELLABEX\\PELLABEX Connect\\Config\\", "AgentLaunchMode.txt");
                 string AgentLaunchFile = Path.Combine(localAppDataFolderPath + "\\PELLABEX\\PELLABEX Connect\\Config\\", "AgentLaunch.txt");
                 if (File.Exists(AgentLaunchModeFile))
                 {

@@ -30,7 +30,7 @@ namespace HeadSetupProUI.ViewModel
 {
     public partial class MainWindowViewModel : ViewModelBase
     {
-        static string pathTillNamespace = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData);
+        static string commonAppDataFolderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData);
         static string localFolderPath = Directory.GetParent(Assembly.GetExecutingAssembly().Location).ToString();
         static string localAppDataFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
         public static bool IsApplicationExit = false;
@@ -41,7 +41,7 @@ namespace HeadSetupProUI.ViewModel
         private static DeviceRecoveryWindow recoveryDeviceWindow = null;
         public static DeviceRecoveryMessageWindow deviceRecoveryMessageWindow = null;
         public static ModiRecoveryMessageWindow modiRecoveryMessageWindow = null;
-        private static int count = 0;
+        private static int initializationFailedCount = 0;
 
         public static HSUNotificationWindow hSUNotificationWindow = null;
         private static IntPtr pngIconHandle = IntPtr.Zero;
@@ -424,8 +424,8 @@ namespace HeadSetupProUI.ViewModel
                             if (UpdatesViewModel.dectHeadSetDevice != null)
                             {
                                 string productName = UpdatesViewModel.dectHeadSetDevice.ProductName.Split('(').FirstOrDefault().TrimEnd().Replace(' ', '_');
-                                string applicationPath = pathTillNamespace + "\\PELLABEX" + "\\PELLABEX Connect" + "\\Images\\UpdatesImages\\" + productName + ".png";
-                                UpdatesViewModel.dectHeadSetDevice.ProductImage = File.Exists(applicationPath) ? new BitmapImage(new Uri(applicationPath)) : new BitmapImage(new Uri(defaultDeviceImagePath));
+                                string productImagePath = commonAppDataFolderPath + "\\PELLABEX" + "\\PELLABEX Connect" + "\\Images\\UpdatesImages\\" + productName + ".png";
+                                UpdatesViewModel.dectHeadSetDevice.ProductImage = File.Exists(productImagePath) ? new BitmapImage(new Uri(productImagePath)) : new BitmapImage(new Uri(defaultDeviceImagePath));
                                 UpdatesViewModel.dectHeadSetDevice.DeviceIndex = connectedUpdateDevices.FindIndex(x => x.DeviceId == UpdatesViewModel.dectHeadSetDevice.DeviceId);
                                 UpdatesViewModel.dectHeadSetDevice.UpdateFileName = Resources.SelectFirmware;
                                 UpdatesViewModel.dectHeadSetDevice.NewVersion = newVersion;
@@ -448,8 +448,8 @@ namespace HeadSetupProUI.ViewModel
                                 UpdatesViewModel.modiBaseDevice.UpdateStatus = Resources.WaitingText;
                                 UpdatesViewModel.modiBaseDevice.NewVersionColor = (System.Windows.Media.Brush)brushConverter.ConvertFrom("#000000");
                                 string productName = UpdatesViewModel.modiBaseDevice.ProductName.Split('(').FirstOrDefault().TrimEnd().Replace(' ', '_');
-                                string applicationPath = pathTillNamespace + "\\PELLABEX" + "\\PELLABEX Connect" + "\\Images\\UpdatesImages\\" + productName + ".png";
-                                UpdatesViewModel.modiBaseDevice.ProductImage = File.Exists(applicationPath) ? new BitmapImage(new Uri(applicationPath)) : new BitmapImage(new Uri(defaultDeviceImagePath));
+                                string productImagePath = commonAppDataFolderPath + "\\PELLABEX" + "\\PELLABEX Connect" + "\\Images\\UpdatesImages\\" + productName + ".png";
+                                UpdatesViewModel.modiBaseDevice.ProductImage = File.Exists(productImagePath) ? new BitmapImage(new Uri(productImagePath)) : new BitmapImage(new Uri(defaultDeviceImagePath));
                                 UpdatesViewModel.modiBaseDevice.DeviceIndex = connectedUpdateDevices.FindIndex(x => x.DeviceId == UpdatesViewModel.modiBaseDevice.DeviceId);
                                 UpdatesViewModel.modiBaseDevice.UpdateFileName = Resources.SelectFirmware;
                                 UpdatesViewModel.modiBaseDevice.CloudUpdateProgressBarVisibilty = Visibility.Visible;
@@ -481,8 +481,8 @@ namespace HeadSetupProUI.ViewModel
                                         if (UpdatesViewModel.modiHeadsetDevice != null)
                                         {
                                             string productName = UpdatesViewModel.modiHeadsetDevice.ProductName.Split('(').FirstOrDefault().TrimEnd().Replace(' ', '_');
-                                            string applicationPath = pathTillNamespace + "\\PELLABEX" + "\\PELLABEX Connect" + "\\Images\\UpdatesImages\\" + productName + ".png";
-                                            UpdatesViewModel.modiHeadsetDevice.ProductImage = File.Exists(applicationPath) ? new BitmapImage(new Uri(applicationPath)) : new BitmapImage(new Uri(defaultDeviceImagePath));
+                                            string productImagePath = commonAppDataFolderPath + "\\PELLABEX" + "\\PELLABEX Connect" + "\\Images\\UpdatesImages\\" + productName + ".png";
+                                            UpdatesViewModel.modiHeadsetDevice.ProductImage = File.Exists(productImagePath) ? new BitmapImage(new Uri(productImagePath)) : new BitmapImage(new Uri(defaultDeviceImagePath));
                                             UpdatesViewModel.modiHeadsetDevice.DeviceIndex = connectedUpdateDevices.FindIndex(x => x.DeviceId == UpdatesViewModel.modiHeadsetDevice.DeviceId);
                                             UpdatesViewModel.modiHeadsetDevice.UpdateFileName = Resources.SelectFirmware;
                                         }
@@ -492,9 +492,9 @@ namespace HeadSetupProUI.ViewModel
                         }
 
                         UpdatesViewModel.currentDevice.UpdateFileName = Resources.SelectFirmware;
-                        string productName1 = UpdatesViewModel.currentDevice.ProductName.Split('(').FirstOrDefault().TrimEnd().Replace(' ', '_');
-                        string applicationPath1 = pathTillNamespace + "\\PELLABEX" + "\\PELLABEX Connect" + "\\Images\\UpdatesImages\\" + productName1 + ".png";
-                        UpdatesViewModel.currentDevice.ProductImage = File.Exists(applicationPath1) ? new BitmapImage(new Uri(applicationPath1)) : new BitmapImage(new Uri(defaultDeviceImagePath));
+                        string currentDeviceProductName = UpdatesViewModel.currentDevice.ProductName.Split('(').FirstOrDefault().TrimEnd().Replace(' ', '_');
+                        string currentDeviceImagePath = commonAppDataFolderPath + "\\PELLABEX" + "\\PELLABEX Connect" + "\\Images\\UpdatesImages\\" + currentDeviceProductName + ".png";
+                        UpdatesViewModel.currentDevice.ProductImage = File.Exists(currentDeviceImagePath) ? new BitmapImage(new Uri(currentDeviceImagePath)) : new BitmapImage(new Uri(defaultDeviceImagePath));
                         OptionsMenuViewModel.Normal_Click(new object());
                         CommonService.LogMsg("Device Id is received and current device is updated");
                         return;

@@ -24,7 +24,7 @@ namespace HeadSetupProUI.ViewModel
 
                 dynamic array = string.Empty;
 
-                string jsonFilePath = Path.Combine(pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Config\\", "LanguagePreferenceDuringInstallation.txt");
+                string jsonFilePath = Path.Combine(commonAppDataFolderPath + "\\PELLABEX\\PELLABEX Connect\\Config\\", "LanguagePreferenceDuringInstallation.txt");
 
                 if (File.Exists(jsonFilePath))
                 {
@@ -109,20 +109,20 @@ namespace HeadSetupProUI.ViewModel
                     CreateUserPreferenceLanguageConfig("English");
                 }
                 #endregion
-                ToolStripMenuItem miStatus;
+                ToolStripMenuItem menuItem;
 
                 menu = new ContextMenuStrip();
-                miStatus = new ToolStripMenuItem();
-                miStatus.Text = Resources.TrayAbout;
-                miStatus.Image = System.Drawing.Image.FromFile(localFolderPath + "\\Logos\\About.ico");
-                miStatus.Click += About_Click;
-                menu.Items.Add(miStatus);
+                menuItem = new ToolStripMenuItem();
+                menuItem.Text = Resources.TrayAbout;
+                menuItem.Image = System.Drawing.Image.FromFile(localFolderPath + "\\Logos\\About.ico");
+                menuItem.Click += About_Click;
+                menu.Items.Add(menuItem);
 
-                miStatus = new ToolStripMenuItem();
-                miStatus.Text = Resources.TrayOpen;
-                miStatus.Image = System.Drawing.Image.FromFile(localFolderPath + "\\Logos\\TrayIcon.ico");
-                miStatus.Click += Open_Click;
-                menu.Items.Add(miStatus);
+                menuItem = new ToolStripMenuItem();
+                menuItem.Text = Resources.TrayOpen;
+                menuItem.Image = System.Drawing.Image.FromFile(localFolderPath + "\\Logos\\TrayIcon.ico");
+                menuItem.Click += Open_Click;
+                menu.Items.Add(menuItem);
 
                 //Busylight
                 //Declare each of them for setting visibility.
@@ -131,8 +131,8 @@ namespace HeadSetupProUI.ViewModel
                 busyLight.Text = Resources.BusyLightTrayModi;
                 busyLight.Image = System.Drawing.Image.FromFile(localFolderPath + "\\Logos\\Busylight.png");
 
-                miStatus = new ToolStripMenuItem();
-                miStatus.Text = Resources.ManualTrayModi;
+                menuItem = new ToolStripMenuItem();
+                menuItem.Text = Resources.ManualTrayModi;
 
                 ToolStripMenuItem miManual;
 
@@ -140,37 +140,37 @@ namespace HeadSetupProUI.ViewModel
                 miManual.Text = Resources.ManualRedTrayModi;
                
                 miManual.Click += (sender, e) => BusyLight_Click("Manual_Red_Busy_Light_HSUP", e);
-                miStatus.DropDownItems.Add(miManual);
+                menuItem.DropDownItems.Add(miManual);
 
                 miManual = new ToolStripMenuItem();
                 miManual.Text = Resources.ManualYellowTrayModi;
                 
                 miManual.Click += (sender, e) => BusyLight_Click("Manual_Yellow_Busy_Light_HSUP", e);
-                miStatus.DropDownItems.Add(miManual);
+                menuItem.DropDownItems.Add(miManual);
 
                 miManual = new ToolStripMenuItem();
                 miManual.Text = Resources.ManualGreenTrayModi;
                 
                 miManual.Click += (sender, e) => BusyLight_Click("Manual_Green_Busy_Light_HSUP", e);
-                miStatus.DropDownItems.Add(miManual);
-                busyLight.DropDownItems.Add(miStatus);
+                menuItem.DropDownItems.Add(miManual);
+                busyLight.DropDownItems.Add(menuItem);
 
-                miStatus = new ToolStripMenuItem();
-                miStatus.Text = Resources.AutomaticTrayModi;
-                miStatus.Click += (sender, e) => BusyLight_Click("Automatic_Busy_Light_HSUP", e);
-                busyLight.DropDownItems.Add(miStatus);
+                menuItem = new ToolStripMenuItem();
+                menuItem.Text = Resources.AutomaticTrayModi;
+                menuItem.Click += (sender, e) => BusyLight_Click("Automatic_Busy_Light_HSUP", e);
+                busyLight.DropDownItems.Add(menuItem);
 
-                miStatus = new ToolStripMenuItem();
-                miStatus.Text = Resources.NoneTrayModi;
-                miStatus.Click += (sender, e) => BusyLight_Click("None_Busy_Light_HSUP", e);
-                busyLight.DropDownItems.Add(miStatus);
+                menuItem = new ToolStripMenuItem();
+                menuItem.Text = Resources.NoneTrayModi;
+                menuItem.Click += (sender, e) => BusyLight_Click("None_Busy_Light_HSUP", e);
+                busyLight.DropDownItems.Add(menuItem);
 
                 menu.Items.Add(busyLight);
 
-                miStatus = new ToolStripMenuItem();
-                miStatus.Text = Resources.OffTrayModi;
-                miStatus.Click += (sender, e) => BusyLight_Click("Off_Busy_Light_HSUP", e);
-                busyLight.DropDownItems.Add(miStatus);
+                menuItem = new ToolStripMenuItem();
+                menuItem.Text = Resources.OffTrayModi;
+                menuItem.Click += (sender, e) => BusyLight_Click("Off_Busy_Light_HSUP", e);
+                busyLight.DropDownItems.Add(menuItem);
 
                 menu.Items.Add(busyLight);
 
@@ -181,61 +181,61 @@ namespace HeadSetupProUI.ViewModel
                 advancedBusyLight.Text = Resources.ABLTrayMenu;
                 advancedBusyLight.Image = System.Drawing.Image.FromFile(localFolderPath + "\\Logos\\Busylight.png");
 
-                miStatus = new ToolStripMenuItem();
-                miStatus.Text = Resources.OffTrayABL;
-                miStatus.Click += (sender, e) => AdvancedBusyLight_Click("LED_Off_ABL", e);
-                advancedBusyLight.DropDownItems.Add(miStatus);
+                menuItem = new ToolStripMenuItem();
+                menuItem.Text = Resources.OffTrayABL;
+                menuItem.Click += (sender, e) => AdvancedBusyLight_Click("LED_Off_ABL", e);
+                advancedBusyLight.DropDownItems.Add(menuItem);
                 menu.Items.Add(advancedBusyLight);
 
-                miStatus = new ToolStripMenuItem();
-                miStatus.Text = Resources.ManualTrayABL;
+                menuItem = new ToolStripMenuItem();
+                menuItem.Text = Resources.ManualTrayABL;
 
                 miManual = new ToolStripMenuItem();
                 miManual.Text = Resources.ManualRedTrayABL;
                 
                 miManual.Click += (sender, e) => AdvancedBusyLight_Click("LED_Manual_Red_ABL", e);
-                miStatus.DropDownItems.Add(miManual);
+                menuItem.DropDownItems.Add(miManual);
 
                 miManual = new ToolStripMenuItem();
                 miManual.Text = Resources.ManualYellowTrayABL;
                 
                 miManual.Click += (sender, e) => AdvancedBusyLight_Click("LED_Manual_Yellow_ABL", e);
-                miStatus.DropDownItems.Add(miManual);
+                menuItem.DropDownItems.Add(miManual);
 
                 miManual = new ToolStripMenuItem();
                 miManual.Text = Resources.ManualGreenTrayABL;
                 
                 miManual.Click += (sender, e) => AdvancedBusyLight_Click("LED_Manual_Green_ABL", e);
-                miStatus.DropDownItems.Add(miManual);
+                menuItem.DropDownItems.Add(miManual);
 
                 miManual = new ToolStripMenuItem();
                 miManual.Text = Resources.ManualBlueTrayABL;
                 
                 miManual.Click += (sender, e) => AdvancedBusyLight_Click("LED_Manual_Blue_ABL", e);
-                miStatus.DropDownItems.Add(miManual);
+                menuItem.DropDownItems.Add(miManual);
 
                 miManual = new ToolStripMenuItem();
                 miManual.Text = Resources.ManualPurpleTrayABL;
                 
                 miManual.Click += (sender, e) => AdvancedBusyLight_Click("LED_Manual_Purple_ABL", e);
-                miStatus.DropDownItems.Add(miManual);
+                menuItem.DropDownItems.Add(miManual);
 
                 miManual = new ToolStripMenuItem();
                 miManual.Text = Resources.ManualCustomTrayABL;
                 
                 miManual.Click += (sender, e) => AdvancedBusyLight_Click("LED_Manual_Custom_ABL", e);
-                miStatus.DropDownItems.Add(miManual);
-                advancedBusyLight.DropDownItems.Add(miStatus);
+                menuItem.DropDownItems.Add(miManual);
+                advancedBusyLight.DropDownItems.Add(menuItem);
 
-                miStatus = new ToolStripMenuItem();
-                miStatus.Text = Resources.SPITrayABL;
-                miStatus.Click += (sender, e) => AdvancedBusyLight_Click("LED_Softphone_Integration_ABL", e);
-                advancedBusyLight.DropDownItems.Add(miStatus);
+                menuItem = new ToolStripMenuItem();
+                menuItem.Text = Resources.SPITrayABL;
+                menuItem.Click += (sender, e) => AdvancedBusyLight_Click("LED_Softphone_Integration_ABL", e);
+                advancedBusyLight.DropDownItems.Add(menuItem);
                 menu.Items.Add(advancedBusyLight);
 
-                miStatus = new ToolStripMenuItem();
-                miStatus.Name = "Language";
-                miStatus.Text = Resources.TrayLanguage;
+                menuItem = new ToolStripMenuItem();
+                menuItem.Name = "Language";
+                menuItem.Text = Resources.TrayLanguage;
                 foreach (Language language in OptionsMenuViewModel.Languages)
                 {
                     ToolStripMenuItem miLanguage = new ToolStripMenuItem();
@@ -243,35 +243,35 @@ namespace HeadSetupProUI.ViewModel
                     miLanguage.Text = language.LanguageDisplayName;
                     miLanguage.Checked = language.LanguageCode == Resources.Culture.Name;
                     miLanguage.Click += Language_Click;
-                    miStatus.DropDownItems.Add(miLanguage);
+                    menuItem.DropDownItems.Add(miLanguage);
                 }
-                menu.Items.Add(miStatus);
+                menu.Items.Add(menuItem);
 
-                miStatus = new ToolStripMenuItem();
-                miStatus.Text = Resources.TrayHelp;
-                miStatus.Image = System.Drawing.Image.FromFile(localFolderPath + "\\Logos\\Help_Tray.png");
+                menuItem = new ToolStripMenuItem();
+                menuItem.Text = Resources.TrayHelp;
+                menuItem.Image = System.Drawing.Image.FromFile(localFolderPath + "\\Logos\\Help_Tray.png");
 
                 ToolStripMenuItem miLogFile = new ToolStripMenuItem();
                 miLogFile.Text = Resources.TrayLogFile;
                 miLogFile.Click += LogFile_Click;
-                miStatus.DropDownItems.Add(miLogFile);
+                menuItem.DropDownItems.Add(miLogFile);
 
                 ToolStripMenuItem miEmail = new ToolStripMenuItem();
                 miEmail.Text = Resources.TrayMail;
                 miEmail.Click += Email_Click;
-                miStatus.DropDownItems.Add(miEmail);
+                menuItem.DropDownItems.Add(miEmail);
 
                 ToolStripMenuItem miUG = new ToolStripMenuItem();
                 miUG.Text = Resources.TrayUserGuide;
                 miUG.Click += UserGuide_Click;
-                miStatus.DropDownItems.Add(miUG);
-                menu.Items.Add(miStatus);
+                menuItem.DropDownItems.Add(miUG);
+                menu.Items.Add(menuItem);
 
-                miStatus = new ToolStripMenuItem();
-                miStatus.Text = Resources.TrayExit;
-                miStatus.Image = System.Drawing.Image.FromFile(localFolderPath + "\\Logos\\Close_Tray.png");
-                miStatus.Click += Exit_Click;
-                menu.Items.Add(miStatus);
+                menuItem = new ToolStripMenuItem();
+                menuItem.Text = Resources.TrayExit;
+                menuItem.Image = System.Drawing.Image.FromFile(localFolderPath + "\\Logos\\Close_Tray.png");
+                menuItem.Click += Exit_Click;
+                menu.Items.Add(menuItem);
 
                 ni.ContextMenuStrip = menu;
 

@@ -37,7 +37,7 @@ namespace HeadSetupProUI.ViewModel
         public static ToolStripMenuItem busyLight;
         public static ToolStripMenuItem advancedBusyLight;
         private static AgentEventMap.IconState selectedIconState;
-        private string defaultDeviceImagePath = pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Images\\UpdatesImages\\AldeZa_S.png";
+        private string defaultDeviceImagePath = commonAppDataFolderPath + "\\PELLABEX\\PELLABEX Connect\\Images\\UpdatesImages\\AldeZa_S.png";
         public static AgentEventMap.IconState SelectedIconState
         {
             get { return selectedIconState; }
@@ -159,7 +159,7 @@ namespace HeadSetupProUI.ViewModel
             try
             {
                 string configFileName = "PribeViaVersion.dat";  //fixed config name
-                string configFileLocation = pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Config\\";
+                string configFileLocation = commonAppDataFolderPath + "\\PELLABEX\\PELLABEX Connect\\Config\\";
                 string configFilePath = Path.Combine(configFileLocation, configFileName);
                 if (File.Exists(configFilePath))
                 {
@@ -216,7 +216,7 @@ namespace HeadSetupProUI.ViewModel
                 string valnevexConfigFolderPath = Path.Combine(localAppDataFolderPath, "PELLABEX", "PELLABEX Connect", "Config");
 
                 // old Valnevex Folder Path in the CurrentUser AppData
-                string oldConfigFolder = Path.Combine(pathTillNamespace, "PELLABEX", "PELLABEX Connect", "Config");
+                string oldConfigFolder = Path.Combine(commonAppDataFolderPath, "PELLABEX", "PELLABEX Connect", "Config");
                 if (!Directory.Exists(pellabexFolderPath)) // If Directory don't exists, create the Directory 
                 {
                     Directory.CreateDirectory(pellabexFolderPath);
@@ -237,7 +237,7 @@ namespace HeadSetupProUI.ViewModel
                 string overRideValue = string.Empty;
                 string jsonStr = string.Empty;
 
-                string languagePrefDuringInstallPath = Path.Combine(pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Config\\", "LanguagePreferenceDuringInstallation.txt");
+                string languagePrefDuringInstallPath = Path.Combine(commonAppDataFolderPath + "\\PELLABEX\\PELLABEX Connect\\Config\\", "LanguagePreferenceDuringInstallation.txt");
                 if (File.Exists(languagePrefDuringInstallPath))
                 {
                     using (var fs = new FileStream(languagePrefDuringInstallPath, FileMode.Open, FileAccess.Read))
@@ -260,7 +260,7 @@ namespace HeadSetupProUI.ViewModel
                     }
                 }
                 // if override option selected is No (or there is no installation language file), sets the language preference to English
-                var m_diskCacheTs = new
+                var defaultLanguagePreference = new
                 {
                     Language = Resources.English
 
@@ -268,7 +268,7 @@ namespace HeadSetupProUI.ViewModel
                 if (overRideValue == "No" || string.IsNullOrEmpty(overRideValue))
                 {
                     CommonService.LogMsg("Serializing Json Data With Language Preference as English");
-                    string serializedjson = JsonConvert.SerializeObject(m_diskCacheTs);
+                    string serializedjson = JsonConvert.SerializeObject(defaultLanguagePreference);
                     string pathuser = Path.Combine(valnevexConfigFolderPath, "UserPreference.config");
 
                     // Check for file existence, and if the file is not present, write at Users/AppData/Local/PELLABEX/PELLABEX Connect/Config

@@ -549,7 +549,7 @@ namespace HeadSetupProUI.ViewModel
                     isfeatureDisabled = false;
                 }
 
-                DeviceSetting hsSetting = new DeviceSetting()
+                DeviceSetting softphoneSetting = new DeviceSetting()
                 {
                     FeatureGroupName = Properties.Resources.SoftphoneGroupName,
                     FeatureDescription = Properties.Resources.DefaultSoftphoneDescription,
@@ -567,7 +567,7 @@ namespace HeadSetupProUI.ViewModel
                     IsFeatureDisabled = !isfeatureDisabled
                 };
 
-                deviceSettings.Add(hsSetting);
+                deviceSettings.Add(softphoneSetting);
 
                 connectedSPListConfigSettings.FeatureGroupName = Properties.Resources.SoftphoneGroupName;
                 connectedSPListConfigSettings.FeatureGroupOrder = 2;
@@ -586,7 +586,7 @@ namespace HeadSetupProUI.ViewModel
             string softphoneNamesJsonRaw = string.Empty;
             try
             {
-                string configFilePath = pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Config\\MapSoftphoneNames.txt";
+                string configFilePath = commonAppDataFolderPath + "\\PELLABEX\\PELLABEX Connect\\Config\\MapSoftphoneNames.txt";
                 if (File.Exists(configFilePath))
                 {
                     using (StreamReader reader = new StreamReader(configFilePath, Encoding.UTF8))

@@ -69,38 +69,38 @@ namespace HeadSetupProUI.ViewModel
                             }
                         }
 
-                        List<string> dictValues = new List<string>();
+                        List<string> savedConfigValues = new List<string>();
 
-                        string hSAlwaysAudio = GetDefaultHeadset();
+                        string defaultHeadset = GetDefaultHeadset();
 
-                        if (!string.IsNullOrWhiteSpace(hSAlwaysAudio))
+                        if (!string.IsNullOrWhiteSpace(defaultHeadset))
                         {
-                            dictValues.Add(hSAlwaysAudio);
+                            savedConfigValues.Add(defaultHeadset);
                         }
 
-                        string hSSoftPhone = GetDefaultSoftPhone();
+                        string defaultSoftphone = GetDefaultSoftPhone();
 
-                        if (!string.IsNullOrWhiteSpace(hSSoftPhone))
+                        if (!string.IsNullOrWhiteSpace(defaultSoftphone))
                         {
-                            dictValues.Add(hSSoftPhone);
+                            savedConfigValues.Add(defaultSoftphone);
                         }
 
                         if (deviceSelected.GroupConfigurationSettings.Count == 4)
                         {
                             Configuration _softphoneConfigs = null;
-                            DeviceInfo? selectedDevice = null;
+                            DeviceInfo? defaultDevice = null;
 
                             List<DeviceInfo> connectedDeviceInfo = MainWindowViewModel.connectedDevices;
                             if (connectedDeviceInfo != null)
                             {
-                                selectedDevice = connectedDeviceInfo.FirstOrDefault(x => x.isDefault);
+                                defaultDevice = connectedDeviceInfo.FirstOrDefault(x => x.isDefault);
                             }
                         
                             List<string> softphoneConfigValues = new List<string>();
 
-                            if (selectedDevice.HasValue && !string.IsNullOrWhiteSpace(selectedDevice.Value.softphoneFeatures))
+                            if (defaultDevice.HasValue && !string.IsNullOrWhiteSpace(defaultDevice.Value.softphoneFeatures))
                             {
-                                softphoneConfigValues = JsonConvert.DeserializeObject<List<string>>(selectedDevice.Value.softphoneFeatures);
+                                softphoneConfigValues = JsonConvert.DeserializeObject<List<string>>(defaultDevice.Value.softphoneFeatures);
                             }
 
                             if (MainWindowViewModel.connectedSoftPhoneSettings != null && MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs != null)
@@ -109,7 +109,7 @@ namespace HeadSetupProUI.ViewModel
                             }
                             if (_softphoneConfigs != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneConfigValues.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
                             {
-                                dictValues.Add(_softphoneConfigs.FeatureValue);
+                                savedConfigValues.Add(_softphoneConfigs.FeatureValue);
                             }
                             if (MainWindowViewModel.connectedSoftPhoneSettings != null && MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs != null)
                             {
@@ -118,7 +118,7 @@ namespace HeadSetupProUI.ViewModel
                             if (_softphoneConfigs != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && !_softphoneConfigs.FeatureValue.Equals("NA")
                                 && softphoneConfigValues.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
                             {
-                                dictValues.Add(_softphoneConfigs.FeatureValue);
+                                savedConfigValues.Add(_softphoneConfigs.FeatureValue);
                             }
 
                             if (MainWindowViewModel.connectedSoftPhoneSettings != null && MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs != null)
@@ -127,7 +127,7 @@ namespace HeadSetupProUI.ViewModel
                             }
                             if (_softphoneConfigs != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneConfigValues.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
                             {
-                                dictValues.Add(_softphoneConfigs.FeatureValue);
+                                savedConfigValues.Add(_softphoneConfigs.FeatureValue);
                             }
                             if (MainWindowViewModel.connectedSoftPhoneSettings != null && MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs != null)
                             {
@@ -135,14 +135,14 @@ namespace HeadSetupProUI.ViewModel
                             }
                             if (_softphoneConfigs != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneConfigValues.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
                             {
-                                dictValues.Add(_softphoneConfigs.FeatureValue);
+                                savedConfigValues.Add(_softphoneConfigs.FeatureValue);
                             }
 
                         }
 
                         int settingSaveButton = 0;
 
-                        if (currentConfigValues != null && dictValues != null && (!currentConfigValues.SequenceEqual(dictValues)))
+                        if (currentConfigValues != null && savedConfigValues != null && (!currentConfigValues.SequenceEqual(savedConfigValues)))
                         {
                             settingSaveButton++;
                         }

@@ -25,7 +25,7 @@ namespace HeadSetupProUI.ViewModel
             List<DeviceConfiguration> deviceConfigs = null;
             try
             {
-                string configFilePath = Path.Combine(pathTillNamespace, "PELLABEX", "PELLABEX Connect", "Config", "DeviceSettingsConfig.txt");
+                string configFilePath = Path.Combine(commonAppDataFolderPath, "PELLABEX", "PELLABEX Connect", "Config", "DeviceSettingsConfig.txt");
                 if (File.Exists(configFilePath))
                 {
                     using (StreamReader reader = new StreamReader(configFilePath, Encoding.UTF8))

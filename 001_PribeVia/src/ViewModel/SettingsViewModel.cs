@@ -22,9 +22,9 @@ namespace HeadSetupProUI.ViewModel
     public partial class SettingsViewModel : ViewModelBase
     {
         /// <summary>
-        /// Path till the Namespace.
+        /// Path of the common application data folder.
         /// </summary>
-        private string pathTillNamespace = System.Environment.GetFolderPath
+        private string commonAppDataFolderPath = System.Environment.GetFolderPath
                 (System.Environment.SpecialFolder.CommonApplicationData);
 
         /// <summary>

@@ -483,7 +483,7 @@ namespace HeadSetupProUI.ViewModel
                         device.ProductNameColumnWidth = 95;
 
                         string imageName = device.ProductName.Split('(').FirstOrDefault().TrimEnd().Replace(' ', '_');
-                        string imagepath = pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Images\\UpdatesImages\\" + imageName + ".png";
+                        string imagepath = commonAppDataFolderPath + "\\PELLABEX\\PELLABEX Connect\\Images\\UpdatesImages\\" + imageName + ".png";
 
                         device.ProductImage = CommonService.DecideImagePath(device.ProductName, imagepath);
 
@@ -529,7 +529,7 @@ namespace HeadSetupProUI.ViewModel
                         device.ProductNameColumnWidth = 95;
 
                         string imageName = device.ProductName.Split('(').FirstOrDefault().TrimEnd().Replace(' ', '_');
-                        string imagepath = pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Images\\UpdatesImages\\" + imageName + ".png";
+                        string imagepath = commonAppDataFolderPath + "\\PELLABEX\\PELLABEX Connect\\Images\\UpdatesImages\\" + imageName + ".png";
                         device.ProductImage = CommonService.DecideImagePath(device.ProductName, imagepath);
 
                         device.ProductImageAutoID = "Device" + deviceNumber.ToString() + "_ProductImageAutoID";

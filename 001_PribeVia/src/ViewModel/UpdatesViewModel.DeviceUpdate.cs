@@ -44,7 +44,7 @@ namespace HeadSetupProUI.ViewModel
             foreach (var item in _productList)
             {
                 _deviceRecovery = new DeviceRecovery();
-                imagePath = pathTillNamespace + @"\PELLABEX\PELLABEX Connect\Images\UpdatesImages\" + item.USB_userfriendly_Name + ".png";
+                imagePath = commonAppDataFolderPath + @"\PELLABEX\PELLABEX Connect\Images\UpdatesImages\" + item.USB_userfriendly_Name + ".png";
                 _deviceRecovery.ProductName = item.USB_userfriendly_Name.TrimEnd().Replace('_', ' ');
                 _deviceRecovery.DisplayName = item.DisplayName;
 
@@ -74,7 +74,7 @@ namespace HeadSetupProUI.ViewModel
 
                 string json = string.Empty;
 
-                string deviceInfoConfigFileLocation = System.IO.Path.Combine(pathTillNamespace, "PELLABEX", "PELLABEX Connect", "Config");
+                string deviceInfoConfigFileLocation = System.IO.Path.Combine(commonAppDataFolderPath, "PELLABEX", "PELLABEX Connect", "Config");
                 if (Directory.Exists(deviceInfoConfigFileLocation))
                 {
                     deviceInfoConfigFileLocation = System.IO.Path.Combine(deviceInfoConfigFileLocation, "DeviceInfoConfig.txt");

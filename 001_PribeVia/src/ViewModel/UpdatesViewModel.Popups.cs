@@ -146,13 +146,13 @@ namespace HeadSetupProUI.ViewModel
                     updateDetailsList = JsonConvert.DeserializeObject<List<UpdateDetails>>(jsonFileContent);
                 }
                 var updateMessage = updateDetailsList?.Where(x => x.UpdateSchedulerId == iSchedulerID).Select(x => x.UpdateMessage).FirstOrDefault();
-                text = CommonService.ConvertHexToString(updateMessage, System.Text.Encoding.UTF8);
+                customText = CommonService.ConvertHexToString(updateMessage, System.Text.Encoding.UTF8);
             }
             catch (Exception ex)
             {
                 CommonService.LogError("getCustomText : " + ex.Message + ex.StackTrace);
             }
-            return text;
+            return customText;
         }
 
         public bool getCustomizedDesktopShortcut()
@@ -194,7 +194,7 @@ namespace HeadSetupProUI.ViewModel
         {
             try
             {
-                postponeUpdateWindow.StopOneMinTimer();
+                postponeUpdateWindow.StopCountdownTimer();
                 postponeUpdateWindow = null;
                 CommonService.SetMainWindowNormalOpacity();
                 CommonService.LogMsg("postponeUpdateWindow_Closing ");
@@ -423,8 +423,8 @@ namespace HeadSetupProUI.ViewModel
                                     currentDevice.UpdateFileName = Properties.Resources.SelectFirmware;
                                     currentDevice.ProductNameColumnWidth = 95;
                                     string deviceName = currentDevice.ProductName.Split('(').FirstOrDefault().TrimEnd().Replace(' ', '_');
-                                    string productImageFolderPath = pathTillNamespace + "\\PELLABEX\\PELLABEX Connect\\Images\\UpdatesImages\\" + deviceName + ".png";
-                                    currentDevice.ProductImage = CommonService.DecideImagePath(currentDevice.ProductName, productImageFolderPath);
+                                    string productImagePath = commonAppDataFolderPath + "\\PELLABEX\\PELLABEX Connect\\Images\\UpdatesImages\\" + deviceName + ".png";
+                                    currentDevice.ProductImage = CommonService.DecideImagePath(currentDevice.ProductName, productImagePath);
                                     currentDevice.DeviceIndex = updateDevicesList.FindIndex(x => x.DeviceId == currentDevice.DeviceId);
                                     mainWindowViewModel.StartCloudUpdate(device.deviceId, device.deviceAddress, "Cloud");
                                 }

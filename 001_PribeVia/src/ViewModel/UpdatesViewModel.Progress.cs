@@ -304,13 +304,13 @@ namespace HeadSetupProUI.ViewModel
 
                 if (updateList.Where(x => x.IfwAdapter == Model.IfwAdapters.CONEXANT).Count() > 1)
                 {
-                    var ls = updateList.FirstOrDefault(x => x.IfwAdapter == Model.IfwAdapters.CONEXANT && !x.DevicePath.Contains("MasterHSPaired@"));
+                    var baseDevice = updateList.FirstOrDefault(x => x.IfwAdapter == Model.IfwAdapters.CONEXANT && !x.DevicePath.Contains("MasterHSPaired@"));
 
                     var index = updateList.FindIndex(x => x.IfwAdapter == Model.IfwAdapters.CONEXANT && !x.DevicePath.Contains("MasterHSPaired@"));
                     if (index != -1 && index < updateList.Count - 1)
                     {
                         updateList.RemoveAt(index);
-                        updateList.Insert(index + 1, ls);
+                        updateList.Insert(index + 1, baseDevice);
                     }
                 }
 
@@ -484,13 +484,13 @@ namespace HeadSetupProUI.ViewModel
 
                 UpdatesViewModel.forceUpdates = new List<string>();
 
-                StringBuilder returnedWmiXmlString = new StringBuilder(4096);
+                StringBuilder forceUpdateDeviceIds = new StringBuilder(4096);
                 if (!MainWindowViewModel.IsApplicationExit)
                 {
-                    IUpdatesForDevices(returnedWmiXmlString, ref UpdatesViewModel.postPoneAttemps, out UpdatesViewModel.iSchedulerID);
+                    IUpdatesForDevices(forceUpdateDeviceIds, ref UpdatesViewModel.postPoneAttemps, out UpdatesViewModel.iSchedulerID);
                 }
 
-                String forcedDevicesDetail = returnedWmiXmlString.ToString();
+                String forcedDevicesDetail = forceUpdateDeviceIds.ToString();
 
                 if (!MainWindowViewModel.IsApplicationExit)
                 {

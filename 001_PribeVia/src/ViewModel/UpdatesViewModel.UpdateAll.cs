@@ -115,24 +115,24 @@ namespace HeadSetupProUI.ViewModel
                     else if (cloudUpdateDevicesList.Where(x => x.IfwAdapter == IfwAdapters.DECT).Count() > 1)
                     {
                         var pairedDevice = cloudUpdateDevicesList.FirstOrDefault(x => x.IfwAdapter == IfwAdapters.DECT && x.DevicePath.Contains("Paired@"));
-                        var firstNonPaired = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == IfwAdapters.DECT && x.DevicePath.Contains("Paired@"));
-                        if (firstNonPaired != -1)
+                        var pairedDeviceIndex = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == IfwAdapters.DECT && x.DevicePath.Contains("Paired@"));
+                        if (pairedDeviceIndex != -1)
                         {
-                            var firstPaired = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == IfwAdapters.DECT && x.IsUsb);
-                            cloudUpdateDevicesList.RemoveAt(firstNonPaired);
-                            cloudUpdateDevicesList.Insert(firstPaired, pairedDevice);
+                            var usbDeviceIndex = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == IfwAdapters.DECT && x.IsUsb);
+                            cloudUpdateDevicesList.RemoveAt(pairedDeviceIndex);
+                            cloudUpdateDevicesList.Insert(usbDeviceIndex, pairedDevice);
                         }
                     }
                     if (cloudUpdateDevicesList.Where(x => x.IfwAdapter == IfwAdapters.CONEXANT).Count() > 1)
                     {
 
                         var MasterHS = cloudUpdateDevicesList.FirstOrDefault(x => x.IfwAdapter == IfwAdapters.CONEXANT && x.DevicePath.Contains("MasterHSPaired@"));
-                        var firstNonPairedMHS = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == IfwAdapters.CONEXANT && x.DevicePath.Contains("MasterHSPaired@"));
-                        if (firstNonPairedMHS != -1)
+                        var masterHSIndex = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == IfwAdapters.CONEXANT && x.DevicePath.Contains("MasterHSPaired@"));
+                        if (masterHSIndex != -1)
                         {
-                            cloudUpdateDevicesList.RemoveAt(firstNonPairedMHS);
-                            var firstPairedMHS = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == IfwAdapters.CONEXANT && x.IsUsb && MasterHS.BaseDeviceId == x.DeviceId);
-                            cloudUpdateDevicesList.Insert(firstPairedMHS + 1, MasterHS);
+                            cloudUpdateDevicesList.RemoveAt(masterHSIndex);
+                            var masterHSBaseIndex = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == IfwAdapters.CONEXANT && x.IsUsb && MasterHS.BaseDeviceId == x.DeviceId);
+                            cloudUpdateDevicesList.Insert(masterHSBaseIndex + 1, MasterHS);
                         }
                     }
 
@@ -292,7 +292,7 @@ namespace HeadSetupProUI.ViewModel
             {
                 string fileContents = string.Empty;
                 dynamic json_data;
-                string fileName = Path.Combine(pathTillNamespace + @"\EPOS\PELLABEX Connect\Config\", "LanguagePreferenceDuringInstallation.txt");
+                string fileName = Path.Combine(commonAppDataFolderPath + @"\EPOS\PELLABEX Connect\Config\", "LanguagePreferenceDuringInstallation.txt");
                 if (File.Exists(fileName))
                 {
                     using (FileStream fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read))

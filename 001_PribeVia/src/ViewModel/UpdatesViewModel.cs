@@ -78,12 +78,12 @@ namespace HeadSetupProUI.ViewModel
         [DllImport("WebToolAgent.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         public static extern string IGetNewFWVersion(string productname);
 
-        private string pathTillNamespace = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+        private string commonAppDataFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
         private string localFolderPath = Directory.GetParent(Assembly.GetExecutingAssembly().Location).ToString();
         private MainWindowViewModel mainWindowViewModel = new MainWindowViewModel();
         private string defaultDeviceImagePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\EPOS\PELLABEX Connect\Images\UpdatesImages\AldeZa_S.png";
         private string GenericDeviceImagePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\EPOS\PELLABEX Connect\Images\UpdatesImages\GenericImage.png";
-        public String text = string.Empty;
+        public String customText = string.Empty;
 
 
         private List<string> SpDevices = new List<string>() {
@@ -385,8 +385,8 @@ namespace HeadSetupProUI.ViewModel
                     ViewModelBase.MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, (int)MsgConstants.BATTERYLOW_MULTIPLEDEVCONNECTED);
                     return;
                 }
-                int tableStatusCount = localDevices.Where(x => x.Currentmode == (int)DeviceMode.Modi).ToList().Count;
-                if (tableStatusCount > 1)
+                int modiDevicesCount = localDevices.Where(x => x.Currentmode == (int)DeviceMode.Modi).ToList().Count;
+                if (modiDevicesCount > 1)
                 {
                     ViewModelBase.MainWindowViewModel.ShowModiRecoveryMessageWindow(true, (int)MsgConstants.MODIMULTIPLEDEVCONNECTED);
                     return;
